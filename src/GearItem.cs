@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class GearItem : MonoBehaviour, IPointerDownHandler {
+  [SerializeField] private List<GearItem> connectGear;
+
+  [SerializeField] private RectTransform gear;
+
+  [SerializeField] private RectTransform target;
+
+  private Action<GearItem> beginDrag;
+
+  private float offsetAngle;
+
+  private float startAngle;
+
+  private Camera mainCamera;
+
+  /// <summary>
+  /// Matched when the gear's z angle is within 5 degrees of the target's. The angle is tried both
+  /// as 360 minus it and as itself, so a gear at 358 matches a target at 2.
+  /// </summary>
+  public bool IsMatched => Mathf.Abs(Mathf.Abs(gear.transform.eulerAngles.z - 360) - target.eulerAngles.z) < 5f ||
+                           Mathf.Abs(Mathf.Abs(gear.transform.eulerAngles.z - 0) - target.eulerAngles.z) < 5f;
+
+  public void Init(Action<GearItem> beginDrag, Camera mainCamera) {
+    this.beginDrag = beginDrag;
+    this.mainCamera = mainCamera;
+  }
+
+  public void OnPointerDown(PointerEventData eventData) {
+    beginDrag?.Invoke(this);
+    Vector3 mousePosition = mainCamera.ScreenToWorldPoint(Input.mousePosition);
+    Vector3 localPos = gear.transform.position;
+    // The angle of the pointer relative to the gear when the press starts; later drags rotate by
+    // how far that angle has changed.
+    offsetAngle = Vector2.SignedAngle(mousePosition - localPos, localPos);
+    startAngle = gear.transform.eulerAngles.z;
+  }
+
+  public void Rotate(Vector3 pos) {
+    Transform transform1 = gear.transform;
+    Vector3 localPos = transform1.position;
+    float newAngle = Vector2.SignedAngle(pos - localPos, localPos);
+    // The angle is subtracted, so the gear follows the pointer; at the press, newAngle equals
+    // offsetAngle and the gear stays at startAngle.
+    float currentAngle = startAngle - (newAngle - offsetAngle);
+    // Linked gears turn by the same delta before this gear's angle is written, because the delta
+    // is read from the old angle.
+    connectGear.ForEach(x => { x.Rotate(currentAngle - transform1.eulerAngles.z); });
+    transform1.eulerAngles = new Vector3(0, 0, currentAngle);
+  }
+
+  /// <summary>
+  /// Turns a linked gear by a relative amount. It does not pass the turn on, so the chain stops one
+  /// gear away.
+  /// </summary>
+  private void Rotate(float angle) {
+    Transform transform1 = gear.transform;
+    transform1.eulerAngles = new Vector3(0, 0, transform1.eulerAngles.z + angle);
+  }
+}
