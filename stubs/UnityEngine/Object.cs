@@ -1,0 +1,366 @@
+// Stand-in for the Unity engine (not Unity's code): objects, game objects, components,
+// behaviours and transforms, with Unity's null semantics and life cycle (see Player.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum PrimitiveType { Quad = 5 }
+
+    public class Object
+    {
+        static int nextId;
+        readonly int id = ++nextId;
+        string objectName = "";
+        internal bool destroyed;
+
+        public virtual string name { get => objectName; set => objectName = value ?? ""; }
+        public HideFlags hideFlags { get; set; }
+        public int GetInstanceID() => id;
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = x is null || x.destroyed, yNull = y is null || y.destroyed;
+            return xNull || yNull ? xNull && yNull : ReferenceEquals(x, y);
+        }
+        public static bool operator !=(Object x, Object y) => !(x == y);
+        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
+        public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
+        public override int GetHashCode() => id;
+        public override string ToString() => $"{name} ({GetType().Name})";
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, null);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, position);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, position);
+        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, null);
+        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, null);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0);
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj) Engine.ScheduleDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go) go.transform.root.gameObject.keepOnLoad = true;
+        }
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.SceneObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components).Where(c => c is T && (!(c is Behaviour b) || b.enabled)).Cast<T>().ToArray();
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool active = true;
+        internal bool keepOnLoad;
+        /// <summary>Not in a scene: a loaded prefab or a prefab field's template; no life cycle runs.</summary>
+        internal bool isAsset;
+        /// <summary>Built by the stand-in in place of a prefab or scene object (DESIGN rule 7).</summary>
+        internal bool standInBuilt;
+        internal int wireDepth;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, Type.EmptyTypes) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            components_add(new RectTransform());
+            Engine.AddRoot(this);
+            foreach (var t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool asset)
+        {
+            this.name = name;
+            isAsset = asset;
+            components_add(new RectTransform());
+            if (!asset) Engine.AddRoot(this);
+        }
+        void components_add(Component c) { c.gameObject = this; components.Add(c); }
+
+        public Transform transform => (Transform)components[0];
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool CompareTag(string t) => tag == t;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => !destroyed && active && (transform.parent == null ? !isAsset : transform.parent.gameObject.activeInHierarchy);
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || active == value) return;
+            bool wasActive = activeInHierarchy;
+            active = value;
+            bool nowActive = activeInHierarchy;
+            if (!wasActive && nowActive) Engine.Activate(this);
+            else if (wasActive && !nowActive) Engine.Deactivate(this);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            components_add(c);
+            if (standInBuilt) Wiring.Wire(c, wireDepth);
+            if (c is MonoBehaviour mb && !isAsset) Engine.Register(mb);
+            if (activeInHierarchy) Engine.ActivateComponent(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            // A stand-in-built object holds what its prefab would have held (DESIGN rule 7).
+            if (standInBuilt && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !destroyed)
+                return AddComponent(type);
+            return null;
+        }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            void Walk(GameObject g)
+            {
+                if (!includeInactive && !g.activeInHierarchy && !g.isAsset) return;
+                if (!includeInactive && !g.active) return;
+                list.AddRange(g.GetComponents<T>());
+                foreach (var child in g.transform.children) Walk(child.gameObject);
+            }
+            Walk(this);
+            return list.ToArray();
+        }
+        public T GetComponentInParent<T>()
+        {
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var c = t.gameObject.GetComponents<T>();
+                if (c.Length > 0) return c[0];
+            }
+            return default;
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (var mb in components.OfType<MonoBehaviour>().ToList()) Engine.CallMessage(mb, methodName, value);
+        }
+
+        public static GameObject Find(string name) =>
+            Engine.SceneObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+                .FirstOrDefault(g => g.name == name);
+        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+    }
+
+    public class Component : Object
+    {
+        internal GameObject go;
+        public GameObject gameObject { get => go; internal set => go = value; }
+        public Transform transform => go.transform;
+        public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
+        public string tag { get => go.tag; set => go.tag = value; }
+        public bool CompareTag(string t) => go.CompareTag(t);
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
+    }
+
+    public class Behaviour : Component
+    {
+        bool isEnabled = true;
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (go != null && go.activeInHierarchy) Engine.EnabledChanged(this, value);
+            }
+        }
+        public bool isActiveAndEnabled => isEnabled && go != null && go.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, onEnabled;
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName) =>
+            Engine.StartCoroutine(this, (IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null);
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Engine.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 local;
+        internal Vector3 scale = Vector3.one;
+        internal Quaternion localRot = Quaternion.identity;
+
+        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentTransform) return;
+            var world = position;
+            bool wasActive = go.activeInHierarchy;
+            if (parentTransform != null) parentTransform.children.Remove(this);
+            else Engine.RemoveRoot(go);
+            parentTransform = p;
+            if (p != null) p.children.Add(this);
+            else if (!go.isAsset) Engine.AddRoot(go);
+            if (worldPositionStays) position = world;
+            bool nowActive = go.activeInHierarchy;
+            if (!wasActive && nowActive) Engine.Activate(go);
+            else if (wasActive && !nowActive) Engine.Deactivate(go);
+        }
+        public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (var part in path.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
+        public int GetSiblingIndex() => parentTransform != null ? parentTransform.children.IndexOf(this) : 0;
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            var list = parentTransform.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
+
+        public Vector3 localPosition { get => local; set => local = value; }
+        public Vector3 localScale { get => scale; set => scale = value; }
+        public Vector3 lossyScale => parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale);
+        public Vector3 position
+        {
+            get => parentTransform == null ? local : parentTransform.TransformPoint(local);
+            set => local = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+        }
+        public Quaternion localRotation { get => localRot; set => localRot = value; }
+        public Quaternion rotation
+        {
+            get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
+            set => localRot = Quaternion.Euler(value.eulerAngles - (parentTransform == null ? Vector3.zero : parentTransform.rotation.eulerAngles));
+        }
+        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 forward => Vector3.forward;
+        public Vector3 up => Vector3.up;
+        public Vector3 right => Vector3.right;
+        /// <summary>Plain 2D model: a child sits at the parent's position plus its scaled local position.</summary>
+        public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            var s = lossyScale;
+            var d = p - position;
+            return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+        }
+        public void Translate(Vector3 v) => local += v;
+        public void Rotate(Vector3 euler) => localRot = Quaternion.Euler(localRot.eulerAngles + euler);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
+        public void LookAt(Vector3 target) { }
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+
+        internal Vector2 size = new Vector2(100, 100);
+        internal Vector2 pivotValue = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchoredPosition { get => local; set => local = new Vector3(value.x, value.y, local.z); }
+        public Vector3 anchoredPosition3D { get => local; set => local = value; }
+        public Vector2 sizeDelta { get => size; set => size = value; }
+        public Vector2 pivot { get => pivotValue; set => pivotValue = value; }
+        public Rect rect => new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(size, pivotValue);
+            set { var d = value - offsetMin; size -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivotValue); }
+        }
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(size, Vector2.one - pivotValue);
+            set { var d = value - offsetMax; size += d; anchoredPosition += Vector2.Scale(d, pivotValue); }
+        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float value)
+        {
+            if (axis == Axis.Horizontal) size.x = value; else size.y = value;
+        }
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
+    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+}

@@ -1,0 +1,203 @@
+// Stand-in for the Unity player (not Unity's code): the start. It does the host's part: sets up
+// the application, creates the persistent objects the first scene would hold, loads the scene,
+// runs frames and takes typed commands from standard input (DESIGN, "The player").
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Player
+    {
+        /// <summary>The objects the first scene holds for the whole run, each named after its component.</summary>
+        static readonly string[] persistent = { "EventSystem", "TransitionHelper", "AndroidAdBridge", "AppStartBridge", "GiftCodeMonitor", "CountDownCenter" };
+        const float SettleSeconds = 1f;
+
+        public static int Main(string[] args)
+        {
+            Start(args.Length > 0 ? args[0] : "Home");
+            string line;
+            while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+            {
+                if (line.Trim().Length == 0) continue;
+                Console.WriteLine("> " + line.Trim());
+                Execute(line);
+            }
+            Quit();
+            return 0;
+        }
+
+        /// <summary>A new start: what a new process of the game would begin with, then the scene.</summary>
+        public static void Start(string scene = "Home")
+        {
+            Engine.Reset();
+            foreach (var name in persistent)
+            {
+                var type = Wiring.FindType(name);
+                if (type == null) continue;
+                var go = Wiring.Build(name, type, "Persistent/" + name, false);
+                go.keepOnLoad = true;
+                Engine.AddRoot(go);
+                if (go.GetComponent(type) is EventSystem es) EventSystem.current = es;
+                Engine.Activate(go);
+            }
+            Engine.LoadSceneNow(scene);
+            Frames(1);
+        }
+
+        public static void Quit()
+        {
+            Engine.Quit();
+            Engine.quitRequested = true;
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !Engine.quitRequested; i++) Engine.Frame();
+        }
+
+        public static void Wait(float seconds) => Frames(Mathf.CeilToInt(seconds / Engine.FrameTime));
+
+        /// <summary>Runs one typed command; false when it is not understood.</summary>
+        public static bool Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return false;
+            var rest = parts.Skip(1).ToArray();
+            try
+            {
+                switch (parts[0])
+                {
+                    case "show": Console.Write(Show()); return true;
+                    case "quit": Quit(); return true;
+                    case "wait": Wait(float.Parse(rest[0], CultureInfo.InvariantCulture)); return true;
+                    case "back": Back(); break;
+                    case "call": Call(rest[0], rest.Skip(1).ToArray()); break;
+                    case "click":
+                        Click(rest[0], rest.Length > 2 ? F(rest[1]) : 0, rest.Length > 2 ? F(rest[2]) : 0);
+                        break;
+                    case "drag": Drag(rest[0], F(rest[1]), F(rest[2]), F(rest[3]), F(rest[4])); break;
+                    default: Console.WriteLine("Unknown command: " + parts[0]); return false;
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is InvalidOperationException)
+            {
+                Console.WriteLine("Error: " + e.Message);
+                return false;
+            }
+            Wait(SettleSeconds);
+            return true;
+        }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        public static void Back()
+        {
+            Input.PressKey(KeyCode.Escape);
+            Frames(1);
+        }
+
+        /// <summary>A public method on the active component of that type, as a button's persistent onClick calls it.</summary>
+        public static object Call(string typeAndMethod, params string[] args)
+        {
+            int dot = typeAndMethod.LastIndexOf('.');
+            if (dot < 0) throw new ArgumentException("call takes Type.Method");
+            string typeName = typeAndMethod.Substring(0, dot), methodName = typeAndMethod.Substring(dot + 1);
+            var target = Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponentsInChildren<MonoBehaviour>())
+                .LastOrDefault(c => c.GetType().Name == typeName || BaseNames(c.GetType()).Contains(typeName))
+                ?? throw new ArgumentException($"no active {typeName}");
+            var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+                ?? throw new ArgumentException($"no public {methodName} on {target.GetType().Name} taking {args.Length} arguments");
+            var ps = method.GetParameters();
+            var values = ps.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            try { return method.Invoke(target, values); }
+            catch (TargetInvocationException e) { Engine.LogException(e.InnerException); return null; }
+        }
+
+        static IEnumerable<string> BaseNames(Type t) { for (var b = t.BaseType; b != null; b = b.BaseType) yield return b.Name; }
+
+        static object Parse(string s, Type t)
+        {
+            if (t == typeof(string)) return s;
+            if (t.IsEnum) return Enum.Parse(t, s);
+            return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The active object of that name, or path a/b/c; the newest root (top dialog) first.</summary>
+        public static GameObject Find(string nameOrPath)
+        {
+            var parts = nameOrPath.Split('/');
+            foreach (var root in Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy))
+                foreach (var t in root.GetComponentsInChildren<Transform>())
+                {
+                    var p = t;
+                    int i = parts.Length - 1;
+                    while (i >= 0 && p != null && Plain(p.name) == Plain(parts[i])) { p = p.parent; i--; }
+                    if (i < 0) return t.gameObject;
+                }
+            return null;
+        }
+
+        static string Plain(string name) => name.Replace("(Clone)", "");
+
+        /// <summary>A pointer click on the object, at a position local to it.</summary>
+        public static void Click(string nameOrPath, float x = 0, float y = 0)
+        {
+            var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
+            EventSystem.Click(go, go.transform.TransformPoint(new Vector3(x, y)));
+        }
+
+        public static void Drag(string nameOrPath, float x1, float y1, float x2, float y2)
+        {
+            var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
+            EventSystem.Drag(go, go.transform.TransformPoint(new Vector3(x1, y1)), go.transform.TransformPoint(new Vector3(x2, y2)), 5);
+        }
+
+        /// <summary>The screen: the scene's active objects and the open dialogs, with their texts.</summary>
+        public static string Show()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine($"Scene {SceneManagement.SceneManager.GetActiveScene().name}");
+            foreach (var root in Engine.SceneObjects().Where(g => g.activeInHierarchy && !persistent.Contains(g.name) && !g.name.StartsWith("[")))
+                Describe(root.transform, 0, sb);
+            return sb.ToString();
+        }
+
+        static bool Describe(Transform t, int depth, StringBuilder sb)
+        {
+            var go = t.gameObject;
+            var line = new StringBuilder();
+            var own = go.components.OfType<MonoBehaviour>().Where(c => c.enabled && !Wiring.IsEngineType(c.GetType()) && c.GetType().Name != Plain(go.name))
+                .Select(c => c.GetType().Name).ToList();
+            if (own.Count > 0) line.Append(" (" + string.Join(", ", own) + ")");
+            foreach (var c in go.components)
+            {
+                if (c is Behaviour b && !b.enabled) continue;
+                switch (c)
+                {
+                    case Button btn: line.Append(btn.IsInteractable() ? " [button]" : " [button, off]"); break;
+                    case Toggle tg: line.Append(tg.isOn ? " [x]" : " [ ]"); break;
+                    case InputField f: line.Append($" [input \"{f.text}\"]"); break;
+                    case Text tx when tx.text.Length > 0: line.Append($" \"{tx.text.Replace("\n", "\\n")}\""); break;
+                    case Image im when im.type == Image.Type.Filled && im.fillAmount < 1: line.Append($" [fill {im.fillAmount:0.##}]"); break;
+                }
+            }
+            var sub = new StringBuilder();
+            bool any = false;
+            foreach (var child in t.children.ToList())
+                if (child.gameObject.activeInHierarchy) any |= Describe(child, depth + 1, sub);
+            if (line.Length == 0 && !any && depth > 0) return false;
+            sb.Append(new string(' ', depth * 2)).Append(go.name).Append(line).AppendLine();
+            sb.Append(sub);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,489 @@
+// Stand-in for the Unity engine (not Unity's code): events, the UI as a plain 2D model and the
+// event system (DESIGN rule 10). Components keep the values the code sets and reads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+        public void RemoveAllListeners() => Listeners.Clear();
+        protected abstract List<Delegate> Listeners { get; }
+        protected void InvokeAll(params object[] args)
+        {
+            foreach (var l in Listeners.ToList()) l.DynamicInvoke(args);
+        }
+        public int GetPersistentEventCount() => 0;
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<Delegate> listeners = new List<Delegate>();
+        protected override List<Delegate> Listeners => listeners;
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+        public void Invoke() { foreach (UnityAction l in listeners.ToList()) l(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<Delegate> listeners = new List<Delegate>();
+        protected override List<Delegate> Listeners => listeners;
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in listeners.ToList()) l(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<Delegate> listeners = new List<Delegate>();
+        protected override List<Delegate> Listeners => listeners;
+        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> l in listeners.ToList()) l(arg0, arg1); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class BaseEventData
+    {
+        public GameObject selectedObject { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public Vector3 worldPosition { get; set; }
+        public Vector2 screenPosition { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left, Right, Middle }
+        public PointerEventData(EventSystem eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
+        public bool dragging { get; set; }
+        public InputButton button { get; set; }
+        public int clickCount { get; set; } = 1;
+        public Camera pressEventCamera => Camera.main;
+        public Camera enterEventCamera => Camera.main;
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
+
+        /// <summary>The first handler of the event's kind, from the object up through its parents.</summary>
+        internal static T Handler<T>(GameObject go) where T : class
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var h = t.gameObject.components.OfType<T>().FirstOrDefault(c => !(c is Behaviour b) || b.isActiveAndEnabled);
+                if (h != null) return h;
+            }
+            return null;
+        }
+
+        /// <summary>A tap on the object at a screen point: down, up, click, as the input module sends them.</summary>
+        internal static void Click(GameObject go, Vector2 screen)
+        {
+            var data = new PointerEventData(current) { position = screen, pressPosition = screen };
+            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = screen, worldPosition = screen };
+            Input.Press(screen);
+            var down = Handler<IPointerDownHandler>(go);
+            down?.OnPointerDown(data);
+            var click = Handler<IPointerClickHandler>(go);
+            data.pointerPress = (click as Component)?.gameObject;
+            Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
+            click?.OnPointerClick(data);
+            if (down == null && click == null) Debug.Log($"[Player] nothing on {go.name} takes a click");
+        }
+
+        internal static void Drag(GameObject go, Vector2 from, Vector2 to, int steps)
+        {
+            var data = new PointerEventData(current) { position = from, pressPosition = from, dragging = true };
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = from, worldPosition = from };
+            Input.Press(from);
+            Input.Hold(true);
+            Handler<IPointerDownHandler>(go)?.OnPointerDown(data);
+            var begin = Handler<IBeginDragHandler>(go);
+            data.pointerDrag = (begin as Component)?.gameObject ?? go;
+            begin?.OnBeginDrag(data);
+            var prev = from;
+            for (int i = 1; i <= steps; i++)
+            {
+                var p = Vector2.Lerp(from, to, (float)i / steps);
+                data.delta = p - prev;
+                data.position = p;
+                Input.mousePosition = p;
+                prev = p;
+                Handler<IDragHandler>(go)?.OnDrag(data);
+            }
+            data.dragging = false;
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = to, worldPosition = to };
+            Handler<IEndDragHandler>(go)?.OnEndDrag(data);
+            Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
+            Input.Hold(false);
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public virtual Material material { get; set; }
+        public RectTransform rectTransform => (RectTransform)transform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        public virtual Texture mainTexture => null;
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
+        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
+        public virtual void SetNativeSize() { }
+        public virtual void SetAllDirty() { }
+        public virtual void SetVerticesDirty() { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum OriginHorizontal { Left, Right }
+        public enum Origin360 { Bottom, Right, Top, Left }
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get => sprite; set => sprite = value; }
+        public Type type { get; set; }
+        public FillMethod fillMethod { get; set; }
+        public int fillOrigin { get; set; }
+        public bool fillClockwise { get; set; } = true;
+        float fill = 1;
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+        public bool preserveAspect { get; set; }
+        public override Texture mainTexture => sprite?.texture;
+        public override void SetNativeSize()
+        {
+            if (sprite != null) rectTransform.sizeDelta = sprite.rect.size;
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
+        public override Texture mainTexture => texture;
+        public override void SetNativeSize()
+        {
+            if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        string value = "";
+        public virtual string text { get => value; set => this.value = value ?? ""; }
+        public int fontSize { get; set; } = 14;
+        public Font font { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public bool resizeTextForBestFit { get; set; }
+        public bool supportRichText { get; set; } = true;
+        public float lineSpacing { get; set; } = 1;
+        public float preferredWidth => value.Length * fontSize * 0.5f;
+        public float preferredHeight => fontSize * 1.2f * (value.Count(c => c == '\n') + 1);
+    }
+
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public class Selectable : UIBehaviour
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public bool interactable { get; set; } = true;
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public Graphic targetGraphic { get; set; }
+        public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
+        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        /// <summary>Interactable, and no parent CanvasGroup turns interaction off.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var g in t.gameObject.GetComponents<CanvasGroup>())
+                {
+                    if (!g.interactable) return false;
+                    if (g.ignoreParentGroups) return true;
+                }
+            return true;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        bool on;
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public ToggleGroup group { get; set; }
+        public Graphic graphic { get; set; }
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (on && group != null) foreach (var t in group.toggles.Where(t => t != this)) t.isOn = false;
+                onValueChanged.Invoke(on);
+            }
+        }
+        public void SetIsOnWithoutNotify(bool value) => on = value;
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable() && !(isOn && group != null && !group.allowSwitchOff)) isOn = !isOn;
+        }
+        protected override void OnEnable() { if (group != null && !group.toggles.Contains(this)) group.toggles.Add(this); }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+        public bool allowSwitchOff { get; set; }
+        public void SetAllTogglesOff() { foreach (var t in toggles) t.isOn = false; }
+        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
+    }
+
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, EmailAddress = 6, Password = 7 }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        string value = "";
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public int characterLimit { get; set; }
+        public ContentType contentType { get; set; }
+        public Graphic placeholder { get; set; }
+        public Text textComponent { get; set; }
+        public bool isFocused { get; private set; }
+        public string text
+        {
+            get => value;
+            set
+            {
+                var v = value ?? "";
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (this.value == v) return;
+                this.value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+        public void ActivateInputField() => isFocused = true;
+        public void DeactivateInputField() { isFocused = false; onEndEdit.Invoke(value); }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public RectTransform content { get; set; }
+        public RectTransform viewport { get; set; }
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+        public bool inertia { get; set; } = true;
+        public MovementType movementType { get; set; } = MovementType.Elastic;
+        public Vector2 velocity { get; set; }
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        Vector2 normalized = new Vector2(0, 1);
+        public Vector2 normalizedPosition
+        {
+            get => normalized;
+            set
+            {
+                normalized = value;
+                if (content != null)
+                {
+                    var view = viewport != null ? viewport.rect.size : ((RectTransform)transform).rect.size;
+                    var extra = content.rect.size - view;
+                    content.anchoredPosition = new Vector2(-Mathf.Max(0, extra.x) * value.x, Mathf.Max(0, extra.y) * (1 - value.y));
+                }
+                onValueChanged.Invoke(value);
+            }
+        }
+        public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
+        public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
+        public void StopMovement() => velocity = Vector2.zero;
+    }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+    }
+
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+        public TextAnchor childAlignment { get; set; }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+        public bool childControlWidth { get; set; }
+        public bool childControlHeight { get; set; }
+        public bool childForceExpandWidth { get; set; }
+        public bool childForceExpandHeight { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
+        public Vector2 spacing { get; set; }
+        public Constraint constraint { get; set; }
+        public int constraintCount { get; set; } = 2;
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public bool ignoreLayout { get; set; }
+        public float minWidth { get; set; } = -1;
+        public float minHeight { get; set; } = -1;
+        public float preferredWidth { get; set; } = -1;
+        public float preferredHeight { get; set; } = -1;
+        public float flexibleWidth { get; set; } = -1;
+        public float flexibleHeight { get; set; } = -1;
+    }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public FitMode horizontalFit { get; set; }
+        public FitMode verticalFit { get; set; }
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ScaleWithScreenSize;
+        public Vector2 referenceResolution { get; set; } = new Vector2(1080, 1920);
+        public float matchWidthOrHeight { get; set; }
+    }
+
+    public class GraphicRaycaster : UIBehaviour { }
+
+    public class Mask : UIBehaviour
+    {
+        public bool showMaskGraphic { get; set; } = true;
+    }
+
+    public class RectMask2D : UIBehaviour { }
+
+    public class Shadow : UIBehaviour
+    {
+        public Color effectColor { get; set; } = Color.black;
+    }
+
+    public class Outline : Shadow { }
+}
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>The inverse of the 2D model's world position: the point local to the rect.</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(screenPoint);
+            return true;
+        }
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = screenPoint;
+            return true;
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
+            rect.rect.Contains((Vector2)rect.InverseTransformPoint(screenPoint));
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
+            RectangleContainsScreenPoint(rect, screenPoint);
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => worldPoint;
+        public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
+        {
+            var rt = (RectTransform)child;
+            var corners = new Vector3[4];
+            rt.GetWorldCorners(corners);
+            var min = root.InverseTransformPoint(corners[0]);
+            var max = root.InverseTransformPoint(corners[2]);
+            return new Bounds((min + max) * 0.5f, max - min);
+        }
+        public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
+    }
+}
