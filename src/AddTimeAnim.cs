@@ -15,7 +15,7 @@ public class AddTimeAnim : MonoBehaviour
     /// Spawns the "+Ns" popup under the parent and plays it at once; onComplete runs after the
     /// popup is destroyed.
     /// </summary>
-    public static AddTimeAnim Show(Transform parent, float extraTime, Action onComplete){
+    public static AddTimeAnim Show(Transform parent, float extraTime, Action onComplete = null){
         var obj = Instantiate(Resources.Load<GameObject>("Prefabs/AddTime"), parent);
         var anim = obj.GetComponent<AddTimeAnim>();
         anim.Play(extraTime, onComplete);

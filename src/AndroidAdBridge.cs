@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Reg;
-using LocalValue;
 using Facebook.Unity;
 using UnityEngine.UI;
-using SelraLix.Core;
 /// <summary>
 /// Android host bridge. Instance is set in every Awake, so the latest one wins. Off Android
 /// adBridgeClass stays null, and every call does nothing or returns false or null.

@@ -32,7 +32,7 @@ public class ApiLevelFeed : BaseAPI
 		// If pageCount is missing, AsInt yields 0.
 		int asInt = jSONNode["data"]["pageCount"].AsInt;
 		JSONNode asArray = jSONNode["data"]["lists"];
-		PhotoFeedModel[] photoFeedModels = PhotoFeedModel.CreateModelList(asArray);
+		var photoFeedModels = PhotoFeedModel.CreateModelList(asArray);
 		return new PhotoFeedModelList
 		{
 			PagesCount = asInt,

@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 public enum GameState
 {
-    Ready,
     Start,
+    Ready,
+    Playing = Ready,
     Pause,
     GameOver
 }

@@ -30,7 +30,7 @@ public class BattleFrameItem : MonoBehaviour
     /// <summary>
     /// A total of 0 or less leaves the item uninitialised, so its widths read as 0.
     /// </summary>
-    public void Init(int total, bool showMark)
+    public void Init(int total, bool showMark = true)
     {
         isInit = total > 0;
         this.total = total;

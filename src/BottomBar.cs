@@ -187,7 +187,7 @@ public class BottomBar : MonoBehaviour
     /// <summary>
     /// Returns null once every slot is filled, so callers must handle null.
     /// </summary>
-    public DifferencesListItem Bingo(Sprite clueSprite, float? delay = null)
+    public DifferencesListItem Bingo(Sprite clueSprite = null, float? delay = null)
     {
         if (bingoCount >= differencesCount)
         {

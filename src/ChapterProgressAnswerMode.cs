@@ -1,5 +1,4 @@
 using UnityEngine;
-using GalleVik;
 
 public class ChapterProgressAnswerMode : ChapterProgressDataBase
 {

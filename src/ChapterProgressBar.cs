@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using GalleVik;
 using System;
 
 public class ChapterProgressBar : MonoBehaviour

@@ -1,4 +1,3 @@
-using GalleVik;
 using UnityEngine;
 
 public abstract class ChapterProgressDataBase

@@ -1,4 +1,3 @@
-using GalleVik;
 
 public class ChapterProgressStarMode : ChapterProgressDataBase
 {

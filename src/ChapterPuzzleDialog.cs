@@ -255,8 +255,8 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         // not they have been analysed.
         if ("ImportantClueDialog".Equals(clue.PuzzleDialog))
         {
-            clues[index].UpdateClueView(colored: true);
-            clueImgList[index].sprite = clue.GetSprite(isAnalysed: true);
+            clues[index].UpdateClueView(true);
+            clueImgList[index].sprite = clue.GetSprite(forceChecked: true);
         }
         else
         {

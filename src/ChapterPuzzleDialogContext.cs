@@ -12,7 +12,7 @@ public class ChapterPuzzleDialogContext : DialogContext
     /// Carries the chapter number plus two callbacks; the dialog invokes both through
     /// null-conditional calls, so either may be null.
     /// </summary>
-    public ChapterPuzzleDialogContext(int chapter, System.Action onClose, System.Action<Clue, int> updateClueView) : base(null)
+    public ChapterPuzzleDialogContext(int chapter, System.Action onClose = null, System.Action<Clue, int> updateClueView = null) : base(null)
     {
         Chapter = chapter;
         OnClose = onClose;

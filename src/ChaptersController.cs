@@ -1,4 +1,3 @@
-using ApplicationModel;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;

@@ -7,7 +7,7 @@ public class ClueFireworksAnim : MonoBehaviour
 	/// <summary>
 	/// Loads and spawns the effect prefab at the start point. The prefab must carry this component.
 	/// </summary>
-	public static void Show(Vector3 from, Vector3 to, Action onComplete)
+	public static void Show(Vector3 from, Vector3 to, Action onComplete = null)
 	{
 		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/ClueFireworks"));
 		gameObject.transform.position = from;

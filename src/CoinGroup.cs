@@ -90,7 +90,7 @@ public class CoinGroup : MonoBehaviour
 		if (string.Equals(mTag, "Play_coins"))
 		{
 			GameEvents.GamePauseEvent.Invoke();
-			DialogUtil.ShowDialogWithContext("ShopDialog", new ShopDialogContext(isCard: true));
+			DialogUtil.ShowDialogWithContext("ShopDialog", new ShopDialogContext(resumeTimer: true));
 		}
 		else
 		{

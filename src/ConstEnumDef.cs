@@ -12,16 +12,8 @@ public enum GameMode
     Battle = 2,
 };
 
-// 游戏状态
-public enum GameState
-{
-    Ready,
-    Pause,
-    GameOver,
-};
-
 // 奖励礼物类型
 public enum GiftType
 {
-    Coin, SpinReward
+    Coin, SpinReward, DoubleVideo = Coin
 }

@@ -262,7 +262,7 @@ public class FlexibleGameController : GameController
                     OnResume();
                     if (isWin)
                     {
-                        Win(delay: 1.2f);
+                        Win(1.2f);
                     }
                 });
             }

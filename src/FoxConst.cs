@@ -39,7 +39,7 @@ public enum GameplayMode
 
 public enum PointDirEnum
 {
-    top =0,
+    up =0,
     down,
     left,
     right

@@ -6,13 +6,14 @@ using UnityEngine.UI;
 public enum ListType
 {
     Photo = 0,
+    PhotoList = Photo,
     Post = 1,
     PlayedHistory = 2,
 };
 
 public enum ParticleMoveType
 {
-    LeftUp, LeftUpSmall, RightUpSmall, Circle
+    LeftUp, LeftUpSmall, RightUpSmall, Circle, LeftBottomUp, LeftBottomMove
 }
 
 public enum MoveDirection
@@ -27,7 +28,7 @@ public enum OpeningClueAnim { Scale, Shake, Scale_Shake, Rotate, Telescope }
 
 public enum MissionType
 {
-    Normal, Battle, Same, Night, Turns, Gray
+    Normal, Battle, Same, Night, Turns, Gray, None = Normal, Null = Normal
 }
 
 public enum ChallengeType

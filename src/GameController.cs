@@ -308,7 +308,7 @@ public class GameController : BaseController
 				clue = clue2;
 				if (!clue2.IsAnswer)
 				{
-					sprite = clue2.GetSprite(original: false);
+					sprite = clue2.GetSprite(forceChecked: false);
 					collectClueTime = Time.realtimeSinceStartup;
 					clue2.SetAnalyse(ClueRecodeManager.IsClueAnalysed(clue2));
 					FirebaseAnalyticsUtil.recordUserBehavior("find_clue_show");
@@ -490,7 +490,7 @@ public class GameController : BaseController
 		else
 		{
 			GameEvents.GamePauseEvent.Invoke();
-			DialogUtil.ShowDialogWithContext("ShopDialog", new ShopDialogContext(isShowHintCoin: true));
+			DialogUtil.ShowDialogWithContext("ShopDialog", new ShopDialogContext(resumeTimer: true));
 		}
 	}
 
@@ -942,7 +942,7 @@ public class GameController : BaseController
 
 	private void OnAddTimeVideoRewarded(float extraTime)
 	{
-		bottomBar.PlayAddTimeAnim(isAddTimeVideo: true, extraTime);
+		bottomBar.PlayAddTimeAnim(addMoreTime: true, extraTime);
 		gameState = GameState.Ready;
 		OnResume();
 	}

@@ -78,7 +78,7 @@ public class HomeController : BaseController
         // The challenge button is shown only when the configured type is not NONE and at least two
         // chapters have been passed.
         ChallengeType type = (ChallengeType)ConfigController.GetChallengeTypeConfig();
-        if (type == ChallengeType.CHALLENGE_BTN_TYPE_NONE || LevelManager.Instance.PassedChapter < 2)
+        if (type == ChallengeType.None || LevelManager.Instance.PassedChapter < 2)
         {
             isChallengeBtnVisible = false;
             challengeButton.gameObject.SetActive(false);

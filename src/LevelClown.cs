@@ -15,7 +15,7 @@ public class LevelClown : MonoBehaviour
     /// outlasting the fade), then slides it; on completion the performer is destroyed after
     /// onComplete runs.
     /// </summary>
-    public Sequence SinisterSmile(SpecialEventPerformer performer, Action onComplete)
+    public Sequence SinisterSmile(SpecialEventPerformer performer, Action onComplete = null)
     {
         Sequence sequence = DOTween.Sequence();
         sequence.Append(clown.DOFade(1, 0.5f))

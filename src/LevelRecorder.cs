@@ -1,5 +1,4 @@
 using System;
-using SelraLix.Core;
 
 /// <summary>
 /// Keeps counts across every picture of a level. gameSession always points at the latest picture.

@@ -30,7 +30,7 @@ public class LoadingPhotoGame
         // Past the end of the feed, only same-user lists fetch another page; other list types
         // return to the main scene.
         currentListType = OnlineGameManager.Instance.GetCurrentListType();
-        if (currentListType == ListType.SameUser)
+        if (currentListType == ListType.Photo)
         {
             FeedOutOfBounds(mono, onCompleted, onError);
         }

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Reg.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
 

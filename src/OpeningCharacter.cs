@@ -30,7 +30,7 @@ public class OpeningCharacter : MonoBehaviour {
 		// Moves off screen by half the screen width plus half its own width. For example, 1080 and
 		// 400 give an offset of 740 from initPosX.
 		movePosX = (Screen.width / 2f) + (rectTransform.rect.width / 2f);
-		if (moveDirection == MoveDirection.Left) {
+		if (moveDirection == MoveDirection.LeftToRight) {
 			movePosX = initPosX - movePosX;
 		} else {
 			movePosX = initPosX + movePosX;

@@ -1,10 +1,8 @@
-using Reg.Modules;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Facebook.Unity;
 using UnityEngine.Events;
-using Reg.Analytics;
 
 public class PhotoBattleWinContext : DialogContext
 {

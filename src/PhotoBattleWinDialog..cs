@@ -3,10 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 
-public class PhotoBattleWinContext : DialogContext
-{
-}
-
 /// <summary>
 /// Win screen of an online match; continue, home, back and share each record their own analytics
 /// event.

@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 
-public enum QuitGameTargetType {
-    GoToList,
-    GoHome
-}
-
 public class QuitGameDialogContext: DialogContext {
     public QuitGameTargetType TargetAction { get; set; }
 }

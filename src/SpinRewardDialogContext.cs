@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameDataEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

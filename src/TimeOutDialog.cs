@@ -1,4 +1,3 @@
-using TimeTravel;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,7 +15,7 @@ public class TimeOutDialogContext : DialogContext
     /// <summary>
     /// PlayDelay stays 0 with this constructor.
     /// </summary>
-    public TimeOutDialogContext(int chapter, bool isStart) : base(null)
+    public TimeOutDialogContext(int chapter, bool isStart = false) : base(null)
     {
         Chapter = chapter;
         IsStart = isStart;

@@ -2,7 +2,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameCore;
 /// <summary>
 /// Level-complete data handed to the win screen; LevelRecorder is not set by the constructor and
 /// starts null.

@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using TorveVel.Ads;
 
 /// <summary>
 /// CollectClues holds the clues gained in this level; only its first entry is checked for the "new"

@@ -173,6 +173,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+        public Vector2 mainTextureOffset { get; set; }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source?.shader; color = source?.color ?? Color.white; }
         public void SetFloat(string name, float value) { }

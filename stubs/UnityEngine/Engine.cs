@@ -188,6 +188,11 @@ namespace UnityEngine
                 c.Stop();
         }
 
+        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
+        {
+            foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner) && c.methodName == methodName).ToList()) c.Stop();
+        }
+
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToList()) c.Stop();
@@ -317,6 +322,7 @@ namespace UnityEngine
                 return;
             }
             var root = Wiring.Build(type.Name, type, "Scenes/" + name, false);
+            AddRoot(root);
             Activate(root);
             SceneManagement.SceneManager.RaiseLoaded();
         }
@@ -329,6 +335,7 @@ namespace UnityEngine
             foreach (var t in types.ToList())
                 for (var b = t.BaseType; b != null; b = b.BaseType)
                     if (b.IsGenericType && !b.ContainsGenericParameters && !types.Contains(b)) types.Add(b);
+            var rerun = new List<Type>();
             foreach (var t in types)
             {
                 var fields = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
@@ -341,10 +348,40 @@ namespace UnityEngine
                 }
                 // A type with read-only statics keeps them (cleared above when collections); running its
                 // initializer again would replace them under code that has already read them.
-                if (fields.Any(f => f.IsInitOnly)) continue;
-                try { t.TypeInitializer?.Invoke(null, null); }
-                catch (Exception e) { Debug.LogError($"reset of {t.Name}: {e.InnerException?.Message ?? e.Message}"); }
+                if (t.TypeInitializer != null && !fields.Any(f => f.IsInitOnly)) rerun.Add(t);
             }
+            var done = new HashSet<Type>();
+            foreach (var t in rerun) RunInitializer(t, rerun, done);
+        }
+
+        /// <summary>
+        /// Runs the type's static initializer body again (reflection's Invoke of a .cctor does nothing once
+        /// the type is initialized), after those of the types whose statics it reads, as the runtime would.
+        /// </summary>
+        static void RunInitializer(Type t, List<Type> rerun, HashSet<Type> done)
+        {
+            if (!done.Add(t)) return;
+            var init = t.TypeInitializer;
+            var il = init.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+            for (int i = 0; i + 4 < il.Length; i++)
+            {
+                if (il[i] != 0x7E && il[i] != 0x7F) continue; // ldsfld, ldsflda
+                try
+                {
+                    var f = t.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+                    if (f.DeclaringType != t && rerun.Contains(f.DeclaringType)) RunInitializer(f.DeclaringType, rerun, done);
+                }
+                catch (ArgumentException) { }
+            }
+            try
+            {
+                var dm = new System.Reflection.Emit.DynamicMethod("reinit_" + t.Name, null, Type.EmptyTypes, t.Module, true);
+                var gen = dm.GetILGenerator();
+                gen.Emit(System.Reflection.Emit.OpCodes.Call, init);
+                gen.Emit(System.Reflection.Emit.OpCodes.Ret);
+                ((Action)dm.CreateDelegate(typeof(Action)))();
+            }
+            catch (Exception e) { Debug.LogError($"reset of {t.Name}: {e.InnerException?.Message ?? e.Message}"); }
         }
 
         static void MarkDestroyed(GameObject go)
@@ -369,6 +406,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
+        internal string methodName;
         internal float until;
         internal int waitFrame;
         internal bool done;

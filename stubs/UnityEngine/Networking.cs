@@ -169,7 +169,7 @@ namespace UnityEngine.Networking
             {
                 if (url.StartsWith("file://"))
                     return (200, File.ReadAllBytes(url.Substring(7)), null);
-                var req = new HttpRequestMessage(new HttpMethod(method), url);
+                var req = new HttpRequestMessage(new System.Net.Http.HttpMethod(method), url);
                 if (uploadHandler?.payload != null)
                 {
                     req.Content = new ByteArrayContent(uploadHandler.payload);

@@ -48,7 +48,7 @@ namespace UnityEngine
                 Engine.Activate(go);
             }
             Engine.LoadSceneNow(scene);
-            Frames(1);
+            Wait(SettleSeconds);
         }
 
         public static void Quit()
@@ -166,7 +166,7 @@ namespace UnityEngine
         {
             var sb = new StringBuilder();
             sb.AppendLine($"Scene {SceneManagement.SceneManager.GetActiveScene().name}");
-            foreach (var root in Engine.SceneObjects().Where(g => g.activeInHierarchy && !persistent.Contains(g.name) && !g.name.StartsWith("[")))
+            foreach (var root in Engine.SceneObjects().Where(g => g.activeInHierarchy && !g.keepOnLoad))
                 Describe(root.transform, 0, sb);
             return sb.ToString();
         }
@@ -188,8 +188,11 @@ namespace UnityEngine
                     case InputField f: line.Append($" [input \"{f.text}\"]"); break;
                     case Text tx when tx.text.Length > 0: line.Append($" \"{tx.text.Replace("\n", "\\n")}\""); break;
                     case Image im when im.type == Image.Type.Filled && im.fillAmount < 1: line.Append($" [fill {im.fillAmount:0.##}]"); break;
+                    case IPointerClickHandler _: line.Append(" [click]"); break;
                 }
             }
+            // A bare object stands for a picture of the prefab that is shown or hidden (an "on" mark, say).
+            if (go.components.Count == 1 && t.childCount == 0) line.Append(" [shown]");
             var sub = new StringBuilder();
             bool any = false;
             foreach (var child in t.children.ToList())

@@ -30,6 +30,12 @@ namespace UnityEngine
         }
     }
 
+    public static class LayerMask
+    {
+        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
+    }
+
     public enum KeyCode { None = 0, Space = 32, Escape = 27 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 

@@ -247,6 +247,7 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public bool interactable { get; set; } = true;
         public Transition transition { get; set; } = Transition.ColorTint;
+        public SpriteState spriteState { get; set; }
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
         public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
@@ -262,6 +263,13 @@ namespace UnityEngine.UI
                 }
             return true;
         }
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
     }
 
     public class Button : Selectable, IPointerClickHandler

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the player, as `dotnet run` does, on a fresh data folder.
+/// </summary>
+public abstract class TestGame : IDisposable
+{
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected TestGame()
+    {
+        Directory.CreateDirectory(DataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+    }
+
+    protected void Start(string scene = "Home") => Player.Start(scene);
+
+    /// <summary>Quit, then a new start on the same data.</summary>
+    protected void Restart(string scene = "Home")
+    {
+        Player.Quit();
+        Player.Start(scene);
+    }
+
+    protected static T Active<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public void Dispose()
+    {
+        Player.Quit();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
