@@ -331,7 +331,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var r in roots) MarkDestroyed(r);
-            var types = typeof(Engine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Debug)).ToList();
+            var types = typeof(Engine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Debug) && t != typeof(Player)).ToList();
             foreach (var t in types.ToList())
                 for (var b = t.BaseType; b != null; b = b.BaseType)
                     if (b.IsGenericType && !b.ContainsGenericParameters && !types.Contains(b)) types.Add(b);

@@ -18,6 +18,8 @@ namespace UnityEngine
         /// <summary>The objects the first scene holds for the whole run, each named after its component.</summary>
         static readonly string[] persistent = { "EventSystem", "TransitionHelper", "AndroidAdBridge", "AppStartBridge", "GiftCodeMonitor", "CountDownCenter" };
         const float SettleSeconds = 1f;
+        /// <summary>Kept through a new start (Engine.Reset leaves the player alone).</summary>
+        static bool started;
 
         public static int Main(string[] args)
         {
@@ -36,7 +38,9 @@ namespace UnityEngine
         /// <summary>A new start: what a new process of the game would begin with, then the scene.</summary>
         public static void Start(string scene = "Home")
         {
-            Engine.Reset();
+            // A process's first start begins with fresh statics; a later one makes them fresh.
+            if (started) Engine.Reset();
+            started = true;
             foreach (var name in persistent)
             {
                 var type = Wiring.FindType(name);
@@ -64,7 +68,7 @@ namespace UnityEngine
 
         public static void Wait(float seconds) => Frames(Mathf.CeilToInt(seconds / Engine.FrameTime));
 
-        /// <summary>Runs one typed command; false when it is not understood.</summary>
+        /// <summary>Runs one typed command; false when it is not understood. Each action is followed by a second of frames.</summary>
         public static bool Execute(string line)
         {
             var parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -91,7 +95,6 @@ namespace UnityEngine
                 Console.WriteLine("Error: " + e.Message);
                 return false;
             }
-            Wait(SettleSeconds);
             return true;
         }
 
@@ -100,7 +103,7 @@ namespace UnityEngine
         public static void Back()
         {
             Input.PressKey(KeyCode.Escape);
-            Frames(1);
+            Wait(SettleSeconds);
         }
 
         /// <summary>A public method on the active component of that type, as a button's persistent onClick calls it.</summary>
@@ -118,8 +121,11 @@ namespace UnityEngine
                 ?? throw new ArgumentException($"no public {methodName} on {target.GetType().Name} taking {args.Length} arguments");
             var ps = method.GetParameters();
             var values = ps.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-            try { return method.Invoke(target, values); }
-            catch (TargetInvocationException e) { Engine.LogException(e.InnerException); return null; }
+            object result = null;
+            try { result = method.Invoke(target, values); }
+            catch (TargetInvocationException e) { Engine.LogException(e.InnerException); }
+            Wait(SettleSeconds);
+            return result;
         }
 
         static IEnumerable<string> BaseNames(Type t) { for (var b = t.BaseType; b != null; b = b.BaseType) yield return b.Name; }
@@ -153,12 +159,14 @@ namespace UnityEngine
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
             EventSystem.Click(go, go.transform.TransformPoint(new Vector3(x, y)));
+            Wait(SettleSeconds);
         }
 
         public static void Drag(string nameOrPath, float x1, float y1, float x2, float y2)
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
             EventSystem.Drag(go, go.transform.TransformPoint(new Vector3(x1, y1)), go.transform.TransformPoint(new Vector3(x2, y2)), 5);
+            Wait(SettleSeconds);
         }
 
         /// <summary>The screen: the scene's active objects and the open dialogs, with their texts.</summary>
