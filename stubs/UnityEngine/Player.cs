@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Kept through a new start (Engine.Reset leaves the player alone).</summary>
         static bool started;
 
+        /// <summary>What game code threw during frames since the start (Unity logs it and goes on).</summary>
+        public static IReadOnlyList<Exception> Errors => Engine.errors;
+
         public static int Main(string[] args)
         {
             Start(args.Length > 0 ? args[0] : "Home");
