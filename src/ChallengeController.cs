@@ -157,6 +157,8 @@ public class ChallengeController : BaseController
         GameEvents.ChallengeTimeOutEvent.AddListener(OnTimeOut);
         GameEvents.ChallengeTimeLeftEvent.AddListener(OnTimeLeft);
         GameEvents.ChallengeReviveEvent.AddListener(OnRevive);
+        GameEvents.GameAddTimeEvent.AddListener(OnAddTime);
+        GameEvents.PlayHintVideoOnEndEvent.AddListener(SetPlayHintVideoOnEnd);
 
         PreLoadAds();
         UserStrategy.retryCountForAd++;
@@ -195,6 +197,19 @@ public class ChallengeController : BaseController
 
     private void PreLoadAds()
     {
+        if (!AppRewardAd.MoreTime.IsLoaded())
+        {
+            AppRewardAd.MoreTime.LoadAd();
+        }
+    }
+
+    /// <summary>
+    /// A hint unlocked by video is paid with the hint video played when the run ends.
+    /// </summary>
+    private void SetPlayHintVideoOnEnd()
+    {
+        shouldPlayHintVideoOnEnd = true;
+        Instantiate(hintTipPrefab, canvas.transform);
     }
 
     private void OnDestroy()
@@ -206,6 +221,8 @@ public class ChallengeController : BaseController
         GameEvents.ChallengeTimeOutEvent.RemoveListener(OnTimeOut);
         GameEvents.ChallengeTimeLeftEvent.RemoveListener(OnTimeLeft);
         GameEvents.ChallengeReviveEvent.RemoveListener(OnRevive);
+        GameEvents.GameAddTimeEvent.RemoveListener(OnAddTime);
+        GameEvents.PlayHintVideoOnEndEvent.RemoveListener(SetPlayHintVideoOnEnd);
     }
 
     protected override bool HandleBackEvent()
@@ -292,6 +309,15 @@ public class ChallengeController : BaseController
     {
         gameState = GameState.Ready;
         challengeTimer.Reset();
+    }
+
+    /// <summary>
+    /// The time-out dialog's extra time: the run goes on with a new puzzle once the time is added.
+    /// </summary>
+    private void OnAddTime(float time)
+    {
+        gameState = GameState.Ready;
+        challengeTimer.AddTime(time, FinishAni);
     }
 
     public void OnHintClick()

@@ -724,6 +724,7 @@ public class GameController : BaseController
 	protected virtual void UpdateUserData()
 	{
 		LevelManager.Instance.Win();
+		WalletManager.Instance.AddCoins(RewardManager.GetLevelFinishCoins());
 	}
 
 	protected virtual void ShowWinDialog(bool isFirstPass, bool isChapterEnd)

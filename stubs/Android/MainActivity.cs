@@ -73,8 +73,33 @@ namespace Android
         public static void recordHearts(int hearts) => Log("record hearts " + hearts);
         public static void recordCurPlayLevel(int level) => Log("record current level " + level);
 
-        // ---- time ----
-        public static void syncTime() => Send("AndroidAdBridge", "OnTimestampSynced", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+        // ---- time: the server clock runs on game time, from the wall clock at the start ----
+        static long startSeconds;
+        static GameObject serverClock;
+
+        /// <summary>Answers the server time, then answers it again every game minute, as game time runs faster than the wall clock.</summary>
+        public static void syncTime()
+        {
+            if (startSeconds == 0) startSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)Time.unscaledTime;
+            SendServerTime();
+            if (serverClock != null) return;
+            serverClock = new GameObject("[ServerClock]", typeof(ServerClock));
+            UnityEngine.Object.DontDestroyOnLoad(serverClock);
+        }
+
+        static void SendServerTime() => Send("AndroidAdBridge", "OnTimestampSynced", (startSeconds + (long)Time.unscaledTime).ToString());
+
+        class ServerClock : MonoBehaviour
+        {
+            float next = 60;
+
+            void Update()
+            {
+                if (Time.unscaledTime < next) return;
+                next += 60;
+                SendServerTime();
+            }
+        }
 
         /// <summary>Writes a JPEG copy beside the picture and hands its path to the photo editor.</summary>
         public static void compressImage(string path)

@@ -285,8 +285,16 @@ namespace UnityEngine
                 mb.started = true;
                 Message(mb, "Start");
             }
+            // One physics step a frame while game time runs: FixedUpdate before Update, as Unity orders them.
+            if (Time.timeScale > 0)
+                foreach (var mb in behaviours.ToList())
+                    if (mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Message(mb, "FixedUpdate");
             foreach (var mb in behaviours.ToList())
                 if (mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Message(mb, "Update");
+            // The canvas's layout pass; here before the coroutines, which resume in this frame (a
+            // WaitForSeconds(0) too), so they read the laid-out places as Unity's do in the next.
+            foreach (var g in behaviours.OfType<UI.GridLayoutGroup>().ToList())
+                if (!g.destroyed && g.enabled && g.gameObject.activeInHierarchy) g.Layout();
             RunInvokes();
             RunCoroutines(false);
             foreach (var mb in behaviours.ToList())

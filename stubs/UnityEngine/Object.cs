@@ -54,7 +54,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).Where(c => c is T && (!(c is Behaviour b) || b.enabled)).Cast<T>().ToArray();
+                .SelectMany(g => g.GetComponentsInChildren<Component>()).Where(c => c is T && (!(c is Behaviour b) || b.enabled)).Cast<T>().ToArray();
     }
 
     public sealed class GameObject : Object

@@ -16,7 +16,7 @@ namespace UnityEngine
     public static class Player
     {
         /// <summary>The objects the first scene holds for the whole run, each named after its component.</summary>
-        static readonly string[] persistent = { "EventSystem", "TransitionHelper", "AndroidAdBridge", "AppStartBridge", "GiftCodeMonitor", "CountDownCenter" };
+        static readonly string[] persistent = { "EventSystem", "TransitionHelper", "AndroidAdBridge", "AppStartBridge", "GiftCodeMonitor", "CountDownCenter", "StoryAssetsManager", "TipController" };
         const float SettleSeconds = 1f;
         /// <summary>Kept through a new start (Engine.Reset leaves the player alone).</summary>
         static bool started;

@@ -345,7 +345,7 @@ namespace UnityEngine.UI
         public void DeactivateInputField() { isFocused = false; onEndEdit.Invoke(value); }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public enum MovementType { Unrestricted, Elastic, Clamped }
@@ -376,6 +376,25 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
         public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
         public void StopMovement() => velocity = Vector2.zero;
+
+        /// <summary>
+        /// A drag moves the content with the pointer along the scrolling axes (kept within the
+        /// content's bounds when Clamped) and tells onValueChanged.
+        /// </summary>
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            var p = content.anchoredPosition + new Vector2(horizontal ? eventData.delta.x : 0, vertical ? eventData.delta.y : 0);
+            if (movementType == MovementType.Clamped)
+            {
+                var extra = content.rect.size - (viewport != null ? viewport.rect.size : ((RectTransform)transform).rect.size);
+                p = new Vector2(Mathf.Clamp(p.x, -Mathf.Max(0, extra.x), 0), Mathf.Clamp(p.y, 0, Mathf.Max(0, extra.y)));
+            }
+            content.anchoredPosition = p;
+            onValueChanged.Invoke(normalized);
+        }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
     public class RectOffset
@@ -410,6 +429,34 @@ namespace UnityEngine.UI
         public Vector2 spacing { get; set; }
         public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
+
+        /// <summary>
+        /// The canvas's layout pass (Engine.Frame, each frame): the active children
+        /// (but those that ignore layout) take cells row by row from the upper left, aligned by
+        /// childAlignment.
+        /// </summary>
+        internal void Layout()
+        {
+            var items = transform.children.Where(c => c.gameObject.active && !c.gameObject.components.OfType<LayoutElement>().Any(e => e.ignoreLayout))
+                .Cast<RectTransform>().ToList();
+            if (items.Count == 0) return;
+            var rect = ((RectTransform)transform).rect;
+            int columns = constraint == Constraint.FixedColumnCount ? constraintCount
+                : constraint == Constraint.FixedRowCount ? Mathf.CeilToInt(items.Count / (float)constraintCount)
+                : Mathf.Max(1, Mathf.FloorToInt((rect.width - padding.left - padding.right + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+            int rows = Mathf.CeilToInt(items.Count / (float)columns);
+            var used = new Vector2(columns * cellSize.x + (columns - 1) * spacing.x + padding.left + padding.right,
+                rows * cellSize.y + (rows - 1) * spacing.y + padding.top + padding.bottom);
+            float left = rect.xMin + padding.left + (rect.width - used.x) * ((int)childAlignment % 3) * 0.5f;
+            float top = rect.yMax - padding.top - (rect.height - used.y) * ((int)childAlignment / 3) * 0.5f;
+            for (int i = 0; i < items.Count; i++)
+            {
+                var item = items[i];
+                item.sizeDelta = cellSize;
+                item.anchoredPosition = new Vector2(left + i % columns * (cellSize.x + spacing.x) + cellSize.x * item.pivot.x,
+                    top - i / columns * (cellSize.y + spacing.y) - cellSize.y * (1 - item.pivot.y));
+            }
+        }
     }
 
     public class LayoutElement : UIBehaviour

@@ -37,7 +37,7 @@ public class ProgressTests : TestGame
     public void ChapterBeyondTheLastIsResetToTheFirstLevel()
     {
         Start();
-        SaveAndRestart(("current_chapter", 9), ("current_lvl", 2));
+        SaveAndRestart(("current_chapter", 5), ("current_lvl", 2));
         Assert.Equal(1, LevelManager.Instance.CurrentChapter);
         Assert.Equal(1, LevelManager.Instance.CurrentLevel);
     }
@@ -57,9 +57,9 @@ public class ProgressTests : TestGame
     public void LevelPastTheLastChapterIsLeftAsItIs()
     {
         Start();
-        SaveAndRestart(("current_chapter", 2), ("current_lvl", 7));
-        Assert.Equal(2, LevelManager.Instance.CurrentChapter);
-        Assert.Equal(7, LevelManager.Instance.CurrentLevel);
+        SaveAndRestart(("current_chapter", 4), ("current_lvl", 9));
+        Assert.Equal(4, LevelManager.Instance.CurrentChapter);
+        Assert.Equal(9, LevelManager.Instance.CurrentLevel);
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public abstract class TestGame : IDisposable
     protected TestGame()
     {
         Directory.CreateDirectory(DataDir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
     }
 
     protected void Start(string scene = "Home") => Player.Start(scene);
@@ -27,12 +27,23 @@ public abstract class TestGame : IDisposable
         Player.Start(scene);
     }
 
+    readonly System.Collections.Generic.List<string> settings = new System.Collections.Generic.List<string>();
+
+    /// <summary>A setting (environment variable) for the next start, cleared after the test.</summary>
+    protected void Environment(string name, string value)
+    {
+        System.Environment.SetEnvironmentVariable(name, value);
+        settings.Add(name);
+    }
+
     protected static T Active<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     public void Dispose()
     {
         Player.Quit();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        Debug.Out = Console.Out;
+        foreach (var name in settings) System.Environment.SetEnvironmentVariable(name, null);
+        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
     }
 }
