@@ -333,6 +333,7 @@ public abstract class BasePhotoList : MonoBehaviour
 	{
 		cellContainer.Element.SetFeedModel(levelCellInfo);
 		cellContainer.Element.SetCellClickListener(OnCellClicked);
+		cellContainer.Element.SetOnlineBattleClickListener(OnOnlineBattleClicked);
 		cellContainer.Element.SetIsHot(false);
 	}
 

@@ -70,6 +70,7 @@ public class BattlePerformer : MonoBehaviour
 
     public void RobotAction(OnlineBatterRobot robot)
     {
+        robots[robot.Order].SetPos(GetMoveWidth(robot));
     }
 
     private float GetMoveWidth(OnlineBatterRobot robot)

@@ -139,8 +139,6 @@ public class PhotoEditorGameArea : MonoBehaviour
     /// </summary>
     public void OnCompress(string path)
     {
-        // The count is never reset here, so a Save retry on the same instance goes past 2 and
-        // uploads nothing.
         compressedCount+=1;
         Debug.Log("compressedCount:" + compressedCount + " - :"+path);
         if (compressedCount == 1)
@@ -149,15 +147,19 @@ public class PhotoEditorGameArea : MonoBehaviour
             picPath2 = path;
         if (compressedCount == 2)
         {
+            // A retry (Save again) counts its two pictures and takes the marks afresh.
+            compressedCount = 0;
             var answers = upAnswerBuild.getAnswers();
             var answers1 = downAnswerBuild.getAnswers();
             // Pairs up and down answers by index, assuming both sides have the same count; extra
             // down answers are ignored.
+            var items = new System.Collections.Generic.List<LevelItemPos>();
             for (int i = 0; i < answers.Count; i++)
             {
-                levelGen.AddItem(answers[i].rect.anchoredPosition, answers1[i].rect.anchoredPosition);
+                items.Add(levelGen.AddItem(answers[i].rect.anchoredPosition, answers1[i].rect.anchoredPosition));
             }
             var params_obj = levelGen.GetUploadConfig();
+            items.ForEach(item => levelGen.RemoveItem(item));
             var api = new ApiUploadLevel(gameObject, params_obj);
             api.AddPics(picPath1,picPath2);
 

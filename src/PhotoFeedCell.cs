@@ -30,6 +30,8 @@ public class PhotoFeedCell : MonoBehaviour
 
 	private Action<PhotoFeedModel> onClickAction;
 
+	private Action<PhotoFeedModel> onOnlineBattleAction;
+
 	public void SetFeedModel(PhotoFeedModel model)
 	{
 		// Skips rebuilding, and reloading the images, when the same model is set again.
@@ -76,6 +78,16 @@ public class PhotoFeedCell : MonoBehaviour
 		}
 	}
 
+	public void SetOnlineBattleClickListener(Action<PhotoFeedModel> onOnlineBattleClicked)
+	{
+		onOnlineBattleAction = onOnlineBattleClicked;
+	}
+
+	public void OnOnlineBattleClick()
+	{
+		onOnlineBattleAction?.Invoke(feedModel);
+	}
+
 	public void OnShareClick()
 	{
 		PlatformUtils.ShareLevel(feedModel.LevelID);
@@ -86,7 +98,6 @@ public class PhotoFeedCell : MonoBehaviour
 		Liking();
         // Shows the count plus one straight away. The stored model keeps the old count.
         likeText.text = $"{feedModel.LikeCount + 1} LIKES";
-        UserFav.Instance.SaveLikesAndUpload(feedModel.LevelID, gameObject);
     }
 
     public void Liking()

@@ -45,7 +45,7 @@ public class PuzzlePerformer : SpecialEventPerformer
     {
         Init(areaContainer);
 
-        mainTween.Join(levelClown.SinisterSmile(this));
+        levelClown.SinisterSmile(this);
         var duration = 1.75f;
 
         mainTween = DOTween.Sequence();

@@ -36,6 +36,7 @@ public class SceneNavigator
         if (feedModels == null || feedModels.Count == 0)
         {
             GotoBattleMain();
+            return;
         }
 
         // The scene change is appended after the caller's callback, so it runs only when loading

@@ -207,6 +207,8 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { LogException(e); co.Stop(); return; }
+                // Its own step may have stopped it (its object deactivated or destroyed).
+                if (co.done) return;
                 if (!moved)
                 {
                     co.stack.Pop();

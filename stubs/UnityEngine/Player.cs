@@ -89,7 +89,7 @@ namespace UnityEngine
                     case "click":
                         Click(rest[0], rest.Length > 2 ? F(rest[1]) : 0, rest.Length > 2 ? F(rest[2]) : 0);
                         break;
-                    case "drag": Drag(rest[0], F(rest[1]), F(rest[2]), F(rest[3]), F(rest[4])); break;
+                    case "drag": Drag(rest[0], F(rest[1]), F(rest[2]), F(rest[3]), F(rest[4]), rest.Skip(5).Select(F).ToArray()); break;
                     default: Console.WriteLine("Unknown command: " + parts[0]); return false;
                 }
             }
@@ -109,14 +109,20 @@ namespace UnityEngine
             Wait(SettleSeconds);
         }
 
-        /// <summary>A public method on the active component of that type, as a button's persistent onClick calls it.</summary>
+        /// <summary>
+        /// A public method on the active component of that type, as a button's persistent onClick calls it;
+        /// `path/Type.Method` as the button at that name or path would: the component on it or the nearest of its parents.
+        /// </summary>
         public static object Call(string typeAndMethod, params string[] args)
         {
             int dot = typeAndMethod.LastIndexOf('.');
             if (dot < 0) throw new ArgumentException("call takes Type.Method");
             string typeName = typeAndMethod.Substring(0, dot), methodName = typeAndMethod.Substring(dot + 1);
-            var target = Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponentsInChildren<MonoBehaviour>())
+            int slash = typeName.LastIndexOf('/');
+            var on = slash < 0 ? null : Find(typeName.Substring(0, slash)) ?? throw new ArgumentException($"no active object '{typeName.Substring(0, slash)}'");
+            typeName = typeName.Substring(slash + 1);
+            var target = (on != null ? Up(on.transform).Reverse().SelectMany(t => t.gameObject.GetComponents<MonoBehaviour>())
+                : Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponentsInChildren<MonoBehaviour>()))
                 .LastOrDefault(c => c.GetType().Name == typeName || BaseNames(c.GetType()).Contains(typeName))
                 ?? throw new ArgumentException($"no active {typeName}");
             var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -130,6 +136,8 @@ namespace UnityEngine
             Wait(SettleSeconds);
             return result;
         }
+
+        static IEnumerable<Transform> Up(Transform t) { for (; t != null; t = t.parent) yield return t; }
 
         static IEnumerable<string> BaseNames(Type t) { for (var b = t.BaseType; b != null; b = b.BaseType) yield return b.Name; }
 
@@ -165,10 +173,13 @@ namespace UnityEngine
             Wait(SettleSeconds);
         }
 
-        public static void Drag(string nameOrPath, float x1, float y1, float x2, float y2)
+        /// <summary>A drag on the object from one local point to another, and on through any further x, y pairs.</summary>
+        public static void Drag(string nameOrPath, float x1, float y1, float x2, float y2, params float[] more)
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
-            EventSystem.Drag(go, go.transform.TransformPoint(new Vector3(x1, y1)), go.transform.TransformPoint(new Vector3(x2, y2)), 5);
+            var local = new[] { x1, y1, x2, y2 }.Concat(more).ToArray();
+            var points = Enumerable.Range(0, local.Length / 2).Select(i => (Vector2)go.transform.TransformPoint(new Vector3(local[2 * i], local[2 * i + 1]))).ToList();
+            EventSystem.Drag(go, points, 5);
             Wait(SettleSeconds);
         }
 

@@ -19,7 +19,17 @@ namespace UnityEngine.Events
         {
             foreach (var l in Listeners.ToList()) l.DynamicInvoke(args);
         }
-        public int GetPersistentEventCount() => 0;
+        /// <summary>
+        /// The calls a prefab holds (a value file's "@path/Type.Method"): a public method of a
+        /// component, run before the listeners added in code; RemoveAllListeners keeps them.
+        /// </summary>
+        internal readonly List<(Object target, string method)> persistent = new List<(Object, string)>();
+        protected void InvokePersistent()
+        {
+            foreach (var (target, method) in persistent.ToList())
+                if (target) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method))();
+        }
+        public int GetPersistentEventCount() => persistent.Count;
     }
 
     [Serializable]
@@ -29,7 +39,7 @@ namespace UnityEngine.Events
         protected override List<Delegate> Listeners => listeners;
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void Invoke() { foreach (UnityAction l in listeners.ToList()) l(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction l in listeners.ToList()) l(); }
     }
 
     [Serializable]
@@ -127,6 +137,8 @@ namespace UnityEngine.EventSystems
         /// <summary>A tap on the object at a screen point: down, up, click, as the input module sends them.</summary>
         internal static void Click(GameObject go, Vector2 screen)
         {
+            // An object that takes no tap itself (a container) passes it to what is drawn under the point inside it.
+            if (Handler<IPointerDownHandler>(go) == null && Handler<IPointerClickHandler>(go) == null && Raycast(screen, go.transform) is GameObject under) go = under;
             var data = new PointerEventData(current) { position = screen, pressPosition = screen };
             data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = screen, worldPosition = screen };
             Input.Press(screen);
@@ -139,8 +151,13 @@ namespace UnityEngine.EventSystems
             if (down == null && click == null) Debug.Log($"[Player] nothing on {go.name} takes a click");
         }
 
-        internal static void Drag(GameObject go, Vector2 from, Vector2 to, int steps)
+        /// <summary>
+        /// A drag pressed on the object, through the points in turn (steps moves each leg); as the
+        /// pointer moves, the current raycast is what lies under it.
+        /// </summary>
+        internal static void Drag(GameObject go, IList<Vector2> points, int steps)
         {
+            var from = points[0];
             var data = new PointerEventData(current) { position = from, pressPosition = from, dragging = true };
             data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = from, worldPosition = from };
             Input.Press(from);
@@ -150,20 +167,39 @@ namespace UnityEngine.EventSystems
             data.pointerDrag = (begin as Component)?.gameObject ?? go;
             begin?.OnBeginDrag(data);
             var prev = from;
-            for (int i = 1; i <= steps; i++)
-            {
-                var p = Vector2.Lerp(from, to, (float)i / steps);
-                data.delta = p - prev;
-                data.position = p;
-                Input.mousePosition = p;
-                prev = p;
-                Handler<IDragHandler>(go)?.OnDrag(data);
-            }
+            for (int leg = 1; leg < points.Count; leg++)
+                for (int i = 1; i <= steps; i++)
+                {
+                    var p = Vector2.Lerp(points[leg - 1], points[leg], (float)i / steps);
+                    data.delta = p - prev;
+                    data.position = p;
+                    data.pointerCurrentRaycast = new RaycastResult { gameObject = Raycast(p), screenPosition = p, worldPosition = p };
+                    Input.mousePosition = p;
+                    prev = p;
+                    Handler<IDragHandler>(go)?.OnDrag(data);
+                }
             data.dragging = false;
-            data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = to, worldPosition = to };
             Handler<IEndDragHandler>(go)?.OnEndDrag(data);
             Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
             Input.Hold(false);
+        }
+
+        /// <summary>
+        /// The graphic raycaster: the topmost active raycast-target graphic under the screen point
+        /// (later roots and later children are drawn over earlier ones), or null; within: only in that object.
+        /// </summary>
+        internal static GameObject Raycast(Vector2 screen, Transform within = null)
+        {
+            GameObject hit = null;
+            void Visit(Transform t)
+            {
+                if (!t.gameObject.activeInHierarchy) return;
+                if (t.gameObject.components.OfType<UI.Graphic>().Any(g => g.raycastTarget && g.isActiveAndEnabled)
+                    && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, screen)) hit = t.gameObject;
+                foreach (var c in t.children.ToList()) Visit(c);
+            }
+            foreach (var root in within != null ? new[] { within } : Engine.SceneObjects().Select(r => r.transform)) Visit(root);
+            return hit;
         }
     }
 }
