@@ -104,14 +104,12 @@ public class ShopTests : TestGame
     public void FloatingOfferCountsDownOpensTheGuideAndBuyingThereFailsUnpaid()
     {
         Start();
+        // TestHelper's rule opens the guide window on display level 20 (chapter 4, level 8).
+        LevelManager.Instance.SetCurrentLevel(4, 8);
         Player.Call("HomeController.OnPlayButtonClicked");
-        Player.Wait(15);
-        // What GameController.TryShowIapGuide does once TestHelper.ShouldShowIAPGuide allows it
-        // (display level 20, or 50 and more): the window opens and the floating offer is told.
-        var offer = TestHelper.GetIAPGuidePayableUnit();
-        IapStrategy.RecordIAPGuideEndTime(offer.LimitTime);
-        Reg.EventDispatcher.DispatchEventWith("show_float_iap_guide", offer.Off);
-        Player.Wait(1);
+        Player.Wait(4);
+        Assert.NotNull(Active<IapGuideDialog>());
+        Player.Click("IapGuideDialog/closeButton");
         Assert.Matches("specialOfferEntry \\(FloatIAPGuideButton\\)\n    btn \\[button\\]\n    timeText \"(03:00:00|02:59:5\\d)\"", Player.Show());
         Player.Wait(120);
         Assert.Matches("timeText \"02:5[78]:\\d\\d\"", Player.Show());
