@@ -14,8 +14,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE,
     }
 
     public interface IResult
@@ -27,7 +25,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
@@ -46,7 +43,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public bool Cancelled { get; set; }
         public string RawResult { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -70,7 +66,7 @@ namespace Facebook.Unity
         {
             AccessToken.CurrentAccessToken = new AccessToken { UserId = LocalUserId, TokenString = "local-" + LocalUserId };
             Debug.Log("[Facebook] logged in " + LocalUserId);
-            var result = new Result { AccessToken = AccessToken.CurrentAccessToken, RawResult = "{\"user_id\":\"" + LocalUserId + "\"}" };
+            var result = new Result { RawResult = "{\"user_id\":\"" + LocalUserId + "\"}" };
             Engine.Post(() => callback?.Invoke(result));
         }
 

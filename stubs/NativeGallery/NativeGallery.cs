@@ -9,9 +9,7 @@ public static class NativeGallery
 {
     public enum Permission
     {
-        Denied = 0,
         Granted = 1,
-        ShouldAsk = 2,
     }
 
     public static Permission GetImageFromGallery(Action<string> callback, string title, string mime, int maxSize)
@@ -39,9 +37,7 @@ public static class NativeCamera
 {
     public enum Permission
     {
-        Denied = 0,
         Granted = 1,
-        ShouldAsk = 2,
     }
 
     public static Permission TakePicture(Action<string> callback, int maxSize)

@@ -12,7 +12,6 @@ namespace UnityEngine
         readonly Type javaSide;
         readonly object instance;
 
-        public AndroidJavaObject(string className, params object[] args) : this(className, false, args) { }
         protected AndroidJavaObject(string className, bool isClass, object[] args)
         {
             javaSide = FindClass(className) ?? throw new AndroidJavaException($"java.lang.ClassNotFoundException: {className}");
@@ -48,15 +47,8 @@ namespace UnityEngine
             return r == null ? default : (T)ConvertTo(r, typeof(T));
         }
 
-        public void Call(string methodName, params object[] args) => Invoke(instance, methodName, args);
-        public T Call<T>(string methodName, params object[] args) => Result<T>(Invoke(instance, methodName, args));
         public void CallStatic(string methodName, params object[] args) => Invoke(null, methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Result<T>(Invoke(null, methodName, args));
-        public T GetStatic<T>(string fieldName)
-        {
-            var member = (MemberInfo)javaSide.GetField(fieldName, BindingFlags.Public | BindingFlags.Static) ?? javaSide.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static);
-            return Result<T>(member is FieldInfo f ? f.GetValue(null) : ((PropertyInfo)member)?.GetValue(null));
-        }
         public void Dispose() { }
 
         /// <summary>What the Java side's UnitySendMessage does: the method on the active object of that name, on a later frame.</summary>

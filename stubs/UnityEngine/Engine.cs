@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the frame loop and the life cycle of
-// behaviours, coroutines, invokes, destruction and scene loading (DESIGN rules 2, 3, 4, 9).
+// behaviours, coroutines, destruction and scene loading (DESIGN rules 2, 3, 4, 9).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,15 +14,12 @@ namespace UnityEngine
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly List<Action> nextFrame = new List<Action>();
         static string pendingScene;
         internal static bool quitRequested;
         /// <summary>Exceptions thrown by game code during frames, as Unity logs and goes on.</summary>
         internal static readonly List<Exception> errors = new List<Exception>();
-
-        class InvokeEntry { public MonoBehaviour owner; public string method; public float at, repeat; }
 
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
@@ -159,7 +156,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopCoroutines(mb);
-                CancelInvoke(mb, null);
                 Disable(mb);
                 if (mb.awoken) Message(mb, "OnDestroy");
                 behaviours.Remove(mb);
@@ -251,25 +247,6 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        // ---- invokes ----
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-
-        static void RunInvokes()
-        {
-            foreach (var i in invokes.Where(i => Time.time >= i.at).ToList())
-            {
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
-                if (i.owner == null) { invokes.Remove(i); continue; }
-                if (!i.owner.gameObject.activeInHierarchy) continue;
-                CallMessage(i.owner, i.method, null);
-            }
-        }
-
         // ---- the frame ----
         internal static void Frame()
         {
@@ -297,7 +274,6 @@ namespace UnityEngine
             // WaitForSeconds(0) too), so they read the laid-out places as Unity's do in the next.
             foreach (var g in behaviours.OfType<UI.GridLayoutGroup>().ToList())
                 if (!g.destroyed && g.enabled && g.gameObject.activeInHierarchy) g.Layout();
-            RunInvokes();
             RunCoroutines(false);
             foreach (var mb in behaviours.ToList())
                 if (mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Message(mb, "LateUpdate");
@@ -455,25 +431,9 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

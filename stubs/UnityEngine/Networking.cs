@@ -54,7 +54,6 @@ namespace UnityEngine.Networking
     public class DownloadHandlerTexture : DownloadHandler
     {
         public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
         public Texture2D texture
         {
             get
@@ -70,7 +69,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] payload;
         public string contentType { get; set; }
-        public byte[] data => payload;
     }
 
     public class UploadHandlerRaw : UploadHandler
@@ -85,12 +83,11 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { Success = 1, ConnectionError, ProtocolError }
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
         static readonly HttpClient client = new HttpClient();
 
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
@@ -102,25 +99,15 @@ namespace UnityEngine.Networking
         public Result result { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1 : 0;
-        public float uploadProgress => isDone ? 1 : 0;
         internal HttpContent content;
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
         }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, "DELETE", new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Post(string uri, string postData) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null)
-            {
-                content = new StringContent(postData ?? "", Encoding.UTF8, "application/x-www-form-urlencoded")
-            };
         public static UnityWebRequest Post(string uri, WWWForm form) =>
             new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null) { content = form.Content() };
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections)
@@ -138,11 +125,6 @@ namespace UnityEngine.Networking
             }
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null) { content = form };
         }
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            new UnityWebRequest(uri, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData ?? "")));
-
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public string GetResponseHeader(string name) => null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -177,12 +159,6 @@ namespace UnityEngine.Networking
                         req.Content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse(uploadHandler.contentType);
                 }
                 else if (content != null) req.Content = content;
-                foreach (var h in headers)
-                    if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-                    {
-                        req.Content.Headers.Remove(h.Key);
-                        req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    }
                 using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 30));
                 using var resp = await client.SendAsync(req, cts.Token);
                 var body = await resp.Content.ReadAsByteArrayAsync();
@@ -195,14 +171,12 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
     }
 }
 
@@ -212,9 +186,6 @@ namespace UnityEngine
     {
         readonly List<(string name, byte[] data, string file, string type)> fields = new List<(string, byte[], string, string)>();
         public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
-            fields.Add((fieldName, contents, fileName ?? "file.dat", mimeType));
         internal HttpContent Content()
         {
             if (fields.All(f => f.file == null))
@@ -236,10 +207,7 @@ namespace UnityEngine
             request.SendWebRequest();
         }
         public override bool keepWaiting => !request.isDone;
-        public bool isDone => request.isDone;
-        public string error => request.error;
         public byte[] bytes => request.downloadHandler.data;
-        public string text => request.downloadHandler.text;
         public Texture2D texture
         {
             get

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         internal static void Advance()
         {
@@ -36,15 +34,12 @@ namespace UnityEngine
         public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
     }
 
-    public enum KeyCode { None = 0, Space = 32, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Space = 32, Escape = 27 }
 
     public struct Touch
     {
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -63,18 +58,12 @@ namespace UnityEngine
         internal static void EndFrame() { keysDown.Clear(); mouseDown = false; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static string identifier => "com.example.findthedifferences";
-        public static string version => "1.0.0";
-        public static int targetFrameRate { get; set; } = 30;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath
         {
             get
@@ -93,36 +82,21 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Handheld
     {
         public static void Vibrate() => Debug.Log("[Handheld] Vibrate");
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         /// <summary>Where Debug.Log writes: stdout, as the player echoes (tests may redirect it).</summary>
         public static TextWriter Out { get; set; } = Console.Out;
-        public static bool isDebugBuild => false;
         public static void Log(object message) => Out.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Out.WriteLine("Warning: " + message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Out.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Out.WriteLine("Exception: " + e);
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     /// <summary>DESIGN rule 5: a file in persistentDataPath.</summary>
@@ -143,22 +117,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Forgets what was read, so the next access reads the file again (a new start).</summary>
-        internal static void Reload() => values = null;
-
         static void Set(string key, object v) => Values[key] = JsonSerializer.SerializeToElement(v);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (v.TryGetInt32(out var i) ? i : (int)v.GetDouble()) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             if (values == null) return;
@@ -170,7 +137,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 
     /// <summary>DESIGN rule 6: text and art from src/Resources (copied beside the binary), prefabs built.</summary>
@@ -244,21 +210,17 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct().OrderBy(n => n, StringComparer.Ordinal)
                 .Select(n => Load<T>(path + "/" + n)).Where(o => o != null).ToArray();
         }
-
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object asset) { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; }
         internal Scene(string name) { this.name = name; }
-        public bool IsValid() => name != null;
         public GameObject[] GetRootGameObjects() => Engine.SceneObjects().Where(g => !g.keepOnLoad).ToArray();
     }
 
@@ -269,15 +231,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
         /// <summary>Loads on the frame's end, as Unity loads a scene on the next frame.</summary>
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.RequestScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            Engine.RequestScene(sceneName);
-            var op = new AsyncOperation();
-            sceneLoaded += Done;
-            void Done(Scene s, LoadSceneMode m) { sceneLoaded -= Done; op.Complete(); }
-            return op;
-        }
         internal static void RaiseLoaded() => sceneLoaded?.Invoke(active, LoadSceneMode.Single);
     }
 }

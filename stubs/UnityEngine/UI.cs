@@ -9,16 +9,11 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
         public void RemoveAllListeners() => Listeners.Clear();
         protected abstract List<Delegate> Listeners { get; }
-        protected void InvokeAll(params object[] args)
-        {
-            foreach (var l in Listeners.ToList()) l.DynamicInvoke(args);
-        }
         /// <summary>
         /// The calls a prefab holds (a value file's "@path/Type.Method"): a public method of a
         /// component, run before the listeners added in code; RemoveAllListeners keeps them.
@@ -29,7 +24,6 @@ namespace UnityEngine.Events
             foreach (var (target, method) in persistent.ToList())
                 if (target) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method))();
         }
-        public int GetPersistentEventCount() => persistent.Count;
     }
 
     [Serializable]
@@ -51,16 +45,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in listeners.ToList()) l(arg0); }
     }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        readonly List<Delegate> listeners = new List<Delegate>();
-        protected override List<Delegate> Listeners => listeners;
-        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> l in listeners.ToList()) l(arg0, arg1); }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -69,8 +53,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -85,10 +67,7 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class BaseEventData
-    {
-        public GameObject selectedObject { get; set; }
-    }
+    public class BaseEventData { }
 
     public struct RaycastResult
     {
@@ -99,16 +78,13 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left }
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
-        public Camera pressEventCamera => Camera.main;
-        public Camera enterEventCamera => Camera.main;
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public GameObject pointerPress { get; set; }
@@ -118,10 +94,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
 
         /// <summary>The first handler of the event's kind, from the object up through its parents.</summary>
         internal static T Handler<T>(GameObject go) where T : class
@@ -214,36 +186,19 @@ namespace UnityEngine.UI
         public bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
-        public virtual Texture mainTexture => null;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum Origin360 { Bottom, Right, Top, Left }
+        public enum Type { Filled = 3 }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
         float fill = 1;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
         public bool preserveAspect { get; set; }
-        public override Texture mainTexture => sprite?.texture;
         public override void SetNativeSize()
         {
             if (sprite != null) rectTransform.sizeDelta = sprite.rect.size;
@@ -253,8 +208,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture => texture;
         public override void SetNativeSize()
         {
             if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
@@ -265,28 +218,16 @@ namespace UnityEngine.UI
     {
         string value = "";
         public virtual string text { get => value; set => this.value = value ?? ""; }
-        public int fontSize { get; set; } = 14;
-        public Font font { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool resizeTextForBestFit { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public float lineSpacing { get; set; } = 1;
-        public float preferredWidth => value.Length * fontSize * 0.5f;
-        public float preferredHeight => fontSize * 1.2f * (value.Count(c => c == '\n') + 1);
     }
-
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint, SpriteSwap }
         public bool interactable { get; set; } = true;
         public Transition transition { get; set; } = Transition.ColorTint;
         public SpriteState spriteState { get; set; }
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
         /// <summary>Interactable, and no parent CanvasGroup turns interaction off.</summary>
         public virtual bool IsInteractable()
         {
@@ -303,9 +244,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -324,7 +263,6 @@ namespace UnityEngine.UI
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
-        public Graphic graphic { get; set; }
         public bool isOn
         {
             get => on;
@@ -336,7 +274,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(on);
             }
         }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
         public void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable() && !(isOn && group != null && !group.allowSwitchOff)) isOn = !isOn;
@@ -348,23 +285,14 @@ namespace UnityEngine.UI
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
         public bool allowSwitchOff { get; set; }
-        public void SetAllTogglesOff() { foreach (var t in toggles) t.isOn = false; }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
     }
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, EmailAddress = 6, Password = 7 }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         string value = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
-        public Graphic placeholder { get; set; }
-        public Text textComponent { get; set; }
-        public bool isFocused { get; private set; }
         public string text
         {
             get => value;
@@ -377,21 +305,17 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() { isFocused = false; onEndEdit.Invoke(value); }
     }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Elastic = 1, Clamped }
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        public bool inertia { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         Vector2 normalized = new Vector2(0, 1);
         public Vector2 normalizedPosition
@@ -409,9 +333,7 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
         public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
-        public void StopMovement() => velocity = Vector2.zero;
 
         /// <summary>
         /// A drag moves the content with the pointer along the scrolling axes (kept within the
@@ -437,7 +359,6 @@ namespace UnityEngine.UI
     {
         public int left, right, top, bottom;
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -449,10 +370,6 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-        public bool childControlWidth { get; set; }
-        public bool childControlHeight { get; set; }
-        public bool childForceExpandWidth { get; set; }
-        public bool childForceExpandHeight { get; set; }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -460,7 +377,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { FixedColumnCount = 1, FixedRowCount }
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
         public Constraint constraint { get; set; }
@@ -498,30 +415,11 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1;
-        public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1;
-        public float flexibleHeight { get; set; } = -1;
-    }
-
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ScaleWithScreenSize = 1 }
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ScaleWithScreenSize;
         public Vector2 referenceResolution { get; set; } = new Vector2(1080, 1920);
         public float matchWidthOrHeight { get; set; }
@@ -529,19 +427,7 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : UIBehaviour { }
 
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic { get; set; } = true;
-    }
-
-    public class RectMask2D : UIBehaviour { }
-
-    public class Shadow : UIBehaviour
-    {
-        public Color effectColor { get; set; } = Color.black;
-    }
-
-    public class Outline : Shadow { }
+    public class Mask : UIBehaviour { }
 }
 
 namespace UnityEngine
@@ -556,16 +442,8 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(screenPoint);
             return true;
         }
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = screenPoint;
-            return true;
-        }
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
             rect.rect.Contains((Vector2)rect.InverseTransformPoint(screenPoint));
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
-            RectangleContainsScreenPoint(rect, screenPoint);
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => worldPoint;
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
             var rt = (RectTransform)child;
@@ -575,6 +453,5 @@ namespace UnityEngine
             var max = root.InverseTransformPoint(corners[2]);
             return new Bounds((min + max) * 0.5f, max - min);
         }
-        public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
     }
 }
