@@ -12,16 +12,8 @@ using Xunit;
 /// The photo editor with a signed-in user and the game server stand-in: opening it, picking the two
 /// pictures, marking the differences, sending the level; the crop, the upload config, the marker limit.
 /// </summary>
-public class EditorTests : TestGame, IDisposable
+public class EditorTests : ServerTestGame
 {
-    readonly ServerFixture server = new ServerFixture();
-
-    void IDisposable.Dispose()
-    {
-        Dispose();
-        server.Dispose();
-    }
-
     static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     /// <summary>A picture file of one colour, as the gallery would hold it.</summary>

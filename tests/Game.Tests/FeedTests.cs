@@ -7,16 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>BattleMain's popular feed against the game server stand-in, run in-process.</summary>
-public class FeedTests : TestGame, IDisposable
+public class FeedTests : ServerTestGame
 {
-    readonly ServerFixture server = new ServerFixture();
-
-    void IDisposable.Dispose()
-    {
-        Dispose();
-        server.Dispose();
-    }
-
     static string[] Ids(BasePhotoList list) => list.feedModels.Select(m => m.LevelID).ToArray();
 
     [Fact]

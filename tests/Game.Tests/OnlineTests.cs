@@ -12,16 +12,8 @@ using Xunit;
 /// photo battles from the feed, likes, sign-in and the profile bar, the online battle, the daily
 /// challenge and the seek level.
 /// </summary>
-public class OnlineTests : TestGame, IDisposable
+public class OnlineTests : ServerTestGame
 {
-    readonly ServerFixture server = new ServerFixture();
-
-    void IDisposable.Dispose()
-    {
-        Dispose();
-        server.Dispose();
-    }
-
     void OpenFeed()
     {
         Start();

@@ -31,3 +31,15 @@ public sealed class ServerFixture : IDisposable
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 }
+
+/// <summary>A test of the game with the server stand-in running beside it.</summary>
+public abstract class ServerTestGame : TestGame
+{
+    protected readonly ServerFixture server = new ServerFixture();
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server.Dispose();
+    }
+}

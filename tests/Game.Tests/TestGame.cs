@@ -38,7 +38,7 @@ public abstract class TestGame : IDisposable
 
     protected static T Active<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Player.Quit();
         Debug.Out = Console.Out;
