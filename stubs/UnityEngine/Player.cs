@@ -148,17 +148,21 @@ namespace UnityEngine
             return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The active object of that name, or path a/b/c; the newest root (top dialog) first.</summary>
+        /// <summary>
+        /// The active object of that name, or path a/b/c; the newest root (top dialog) first, then in
+        /// the order `show` lists them. `name#2` (or `a/b#2`): the second of those that match.
+        /// </summary>
         public static GameObject Find(string nameOrPath)
         {
-            var parts = nameOrPath.Split('/');
+            int hash = nameOrPath.LastIndexOf('#'), skip = hash < 0 ? 0 : int.Parse(nameOrPath.Substring(hash + 1)) - 1;
+            var parts = (hash < 0 ? nameOrPath : nameOrPath.Substring(0, hash)).Split('/');
             foreach (var root in Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy))
                 foreach (var t in root.GetComponentsInChildren<Transform>())
                 {
                     var p = t;
                     int i = parts.Length - 1;
                     while (i >= 0 && p != null && Plain(p.name) == Plain(parts[i])) { p = p.parent; i--; }
-                    if (i < 0) return t.gameObject;
+                    if (i < 0 && skip-- == 0) return t.gameObject;
                 }
             return null;
         }

@@ -15,14 +15,21 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => Listeners.Clear();
         protected abstract List<Delegate> Listeners { get; }
         /// <summary>
-        /// The calls a prefab holds (a value file's "@path/Type.Method"): a public method of a
-        /// component, run before the listeners added in code; RemoveAllListeners keeps them.
+        /// The calls a prefab holds (a value file's "@path/Type.Method", or "@path/Type.Method arg"
+        /// with the call's one argument): a public method of a component, run before the listeners
+        /// added in code; RemoveAllListeners keeps them.
         /// </summary>
         internal readonly List<(Object target, string method)> persistent = new List<(Object, string)>();
         protected void InvokePersistent()
         {
             foreach (var (target, method) in persistent.ToList())
-                if (target) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method))();
+            {
+                if (!target) continue;
+                var call = method.Split(' ', 2);
+                if (call.Length == 1) { ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method))(); continue; }
+                var m = target.GetType().GetMethods().First(x => x.Name == call[0] && x.GetParameters().Length == 1);
+                m.Invoke(target, new[] { Convert.ChangeType(call[1], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) });
+            }
         }
     }
 
