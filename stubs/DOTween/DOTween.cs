@@ -68,6 +68,17 @@ namespace DG.Tweening
                 DoKill();
                 return;
             }
+            // Safe mode too: a tween whose getter or setter throws (made on a null target) is killed with a warning.
+            try { GotoUnsafe(pos); }
+            catch (Exception e) when (!(this is Sequence))
+            {
+                UnityEngine.Debug.LogWarning("DOTween: a tween's target threw and the tween was killed: " + e.Message);
+                DoKill();
+            }
+        }
+
+        void GotoUnsafe(float pos)
+        {
             if (!started)
             {
                 started = true;

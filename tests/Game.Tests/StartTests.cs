@@ -20,13 +20,13 @@ public class StartTests : TestGame
     public void SoundAndMusicTurnedOffStayOffAfterRestart()
     {
         Start();
-        Player.Call("HomeController.OnSettingsClicked");
+        Player.Click("settingsButton");
         Assert.Contains("soundOn [shown]", Player.Show());
         Player.Click("btnSound");
         Player.Click("btnMusic");
 
         Restart();
-        Player.Call("HomeController.OnSettingsClicked");
+        Player.Click("settingsButton");
         var screen = Player.Show();
         Assert.Contains("SettingDialog(Clone)", screen);
         Assert.Contains("soundOff [shown]", screen);
@@ -50,7 +50,7 @@ public class StartTests : TestGame
     public void BackClosesAnOpenDialogBeforeReachingHome()
     {
         Start();
-        Player.Call("HomeController.OnSettingsClicked");
+        Player.Click("settingsButton");
         Player.Back();
         Assert.Null(Active<SettingDialog>());
         Assert.Null(Active<QuitDialog>());

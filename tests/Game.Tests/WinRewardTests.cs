@@ -21,9 +21,9 @@ public class WinRewardTests : TestGame
             var selected = Object.FindObjectsOfType<SpinRewardItem>().Where(i => i.transform.Find("selectImg").gameObject.activeSelf).ToList();
             if (selected.Count != 1) continue;
             var cell = selected[0].transform;
-            string Shown(string part) => cell.Find(part).gameObject.activeSelf ? cell.Find(part).GetComponent<UnityEngine.UI.Text>()?.text ?? "" : null;
+            string Shown(string part) => cell.Find(part).gameObject.activeInHierarchy ? cell.Find(part).GetComponent<UnityEngine.UI.Text>()?.text ?? "" : null;
             prize = Shown("itemText") is string coins ? (int.Parse(coins.TrimStart('+')), 0, false)
-                : Shown("heartInfinity") != null ? (0, 0, true) : (0, int.Parse(Shown("heartNum")), false);
+                : Shown("heart/heartInfinity") != null ? (0, 0, true) : Shown("heart/heartNum") is string hearts ? (0, int.Parse(hearts), false) : prize;
         }
         return prize;
     }
