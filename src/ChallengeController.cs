@@ -181,6 +181,7 @@ public class ChallengeController : BaseController
 
         challengeInitItems = Resources.Load<ChallengeInitItems>("Challenge/Challenge");
         challengeInitItems = Instantiate(challengeInitItems, levelContainer);
+        isHintOnGoing = false;
         // Uses the difficultyScale field, not the scale parameter; both hold the same value at
         // every call site shown.
         challengeInitItems.SetDifficulty(difficultyScale);
@@ -322,7 +323,7 @@ public class ChallengeController : BaseController
 
     public void OnHintClick()
     {
-        // Both early returns also skip the hint dialog, so repeated taps while a hint runs, or
+        // Both early returns also skip the hint dialog, so repeated taps on a hinted grid, or
         // outside Ready, do nothing.
         if (GameState.Ready != gameState)
         {
@@ -422,6 +423,7 @@ public class ChallengeController : BaseController
 
     private void ShowHint(bool consumedCoins) {
         isHintOnGoing = true;
+        challengeInitItems.ShowHint();
     }
 
     private void LogHint(AnswerPosition answerPosition, bool isConsumedCoins)

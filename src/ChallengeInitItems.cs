@@ -227,6 +227,15 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         });
     }
 
+    /// <summary>
+    /// Rings the odd item with the story's area hint; it goes with the answer mark and this grid.
+    /// </summary>
+    public void ShowHint()
+    {
+        var hint = Instantiate(Resources.Load<AreaHintAnim>("Prefabs/Effects/AreaHint"), answer);
+        hint.GetComponent<RectTransform>().sizeDelta = answerImage.rectTransform.sizeDelta;
+    }
+
     private Vector2 GetOptionSize(Vector2 size)
     {
         // Fits the longer side to 300 keeping aspect, e.g. 200×100 → 300×150; sides within 0.1

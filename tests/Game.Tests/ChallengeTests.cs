@@ -37,6 +37,14 @@ public class ChallengeTests : TestGame
     /// <summary>The odd item: the grid's answer mark sits on it.</summary>
     static void TapOdd() => Player.Click("answer");
 
+    /// <summary>The hint's ring sits on the grid's odd item.</summary>
+    static void AssertHintOnOdd()
+    {
+        var items = Items;
+        var odd = Assert.Single(items, i => i.sprite != items[0].sprite);
+        Assert.Equal(odd.transform.position, Active<AreaHintAnim>().transform.position);
+    }
+
     /// <summary>The first item, in the top row, where the odd one never is; the odd one then flashes for 3 s.</summary>
     static void TapOther()
     {
@@ -255,6 +263,14 @@ public class ChallengeTests : TestGame
         Player.Call("UnlockHintDialog.OnCoinClicked");
         Assert.Equal(100, WalletManager.Instance.Coins);
         Assert.False(Shown("UnlockHintDialog"));
+        AssertHintOnOdd();
+        // The next grid's hint shows at once, already paid for.
+        TapOdd();
+        Player.Wait(1);
+        Player.Call("ChallengeController.OnHintClick");
+        Assert.False(Shown("UnlockHintDialog"));
+        Assert.Equal(100, WalletManager.Instance.Coins);
+        AssertHintOnOdd();
         WalletManager.Instance.ConsumeCoins(50);
         Player.Call("ChallengeController.OnPauseClick");
         Player.Click("btnHome");
