@@ -150,21 +150,20 @@ namespace UnityEngine
 
         /// <summary>
         /// The active object of that name, or path a/b/c; the newest root (top dialog) first, then in
-        /// the order `show` lists them. `name#2` (or `a/b#2`): the second of those that match.
+        /// the order `show` lists them. A part `name#2` takes the second of those that match so far.
         /// </summary>
         public static GameObject Find(string nameOrPath)
         {
-            int hash = nameOrPath.LastIndexOf('#'), skip = hash < 0 ? 0 : int.Parse(nameOrPath.Substring(hash + 1)) - 1;
-            var parts = (hash < 0 ? nameOrPath : nameOrPath.Substring(0, hash)).Split('/');
-            foreach (var root in Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy))
-                foreach (var t in root.GetComponentsInChildren<Transform>())
-                {
-                    var p = t;
-                    int i = parts.Length - 1;
-                    while (i >= 0 && p != null && Plain(p.name) == Plain(parts[i])) { p = p.parent; i--; }
-                    if (i < 0 && skip-- == 0) return t.gameObject;
-                }
-            return null;
+            IEnumerable<Transform> found = null;
+            foreach (var part in nameOrPath.Split('/'))
+            {
+                int hash = part.LastIndexOf('#');
+                var name = Plain(hash < 0 ? part : part.Substring(0, hash));
+                found = (found == null ? Engine.SceneObjects().Reverse().Where(g => g.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>())
+                    : found.SelectMany(t => t.children.Where(c => c.gameObject.activeInHierarchy))).Where(t => Plain(t.name) == name).ToList();
+                if (hash >= 0) found = found.Skip(int.Parse(part.Substring(hash + 1)) - 1).Take(1).ToList();
+            }
+            return found.FirstOrDefault()?.gameObject;
         }
 
         static string Plain(string name) => name.Replace("(Clone)", "");
