@@ -31,21 +31,21 @@ public class EditorTests : ServerTestGame
     {
         Start();
         Player.Call("HomeController.OnPhotoBattleClick");
-        Player.Call("FeedsTopBar.OnCreateBtnClick");
+        Player.Click("createBtn");
     }
 
-    void Pick(string side, string photo, string source = "OnGalleryBtnClick")
+    void Pick(string side, string photo, string button = "galleryBtn")
     {
         Environment("GALLERY_IMAGE", photo);
         Player.Click(side + "ContainerButton");
-        Player.Call("PicSelectDialog." + source);
+        Player.Click(button);
         Player.Click("nextBtn");
     }
 
     void OpenWithPictures()
     {
         SignIn();
-        Player.Call("FeedsTopBar.OnCreateBtnClick");
+        Player.Click("createBtn");
         Pick("up", Photo("red.png", new Color32(250, 0, 0, 255)));
         Pick("down", Photo("blue.png", new Color32(0, 0, 250, 255)));
     }
@@ -80,7 +80,7 @@ public class EditorTests : ServerTestGame
     {
         SignIn();
         Assert.Equal(("BattleMain", "Local Player"), (Scene, LoginHelper.GetLoginUserInfo().Name));
-        Player.Call("FeedsTopBar.OnCreateBtnClick");
+        Player.Click("createBtn");
         Assert.Equal("PhotoEditor", Scene);
 
         Restart();
@@ -95,17 +95,17 @@ public class EditorTests : ServerTestGame
     public void APickedPictureIsShownFittedThenPutInTheEditorAndACancelledPickChangesNothing()
     {
         SignIn();
-        Player.Call("FeedsTopBar.OnCreateBtnClick");
+        Player.Click("createBtn");
         Player.Click("upContainerButton");
-        Player.Call("PicSelectDialog.OnGalleryBtnClick");
+        Player.Click("galleryBtn");
         Assert.Null(Active<CutPicDialog>());
         Assert.NotNull(Active<PicSelectDialog>());
-        Player.Call("PicSelectDialog.OnCloseClick");
+        Player.Click("closeBtn");
 
         // An 800x600 photo is fitted to the crop's 1024 width; in the editor it takes the area's width.
         Environment("GALLERY_IMAGE", Photo("red.png", new Color32(250, 0, 0, 255)));
         Player.Click("upContainerButton");
-        Player.Call("PicSelectDialog.OnGalleryBtnClick");
+        Player.Click("galleryBtn");
         Assert.Equal(new Vector2(1024, 768), Active<CutPicDialog>().GetComponentInChildren<RawImage>().rectTransform.sizeDelta);
         Player.Click("nextBtn");
         var up = Player.Find("upPictureArea").GetComponent<RawImage>();
@@ -113,7 +113,7 @@ public class EditorTests : ServerTestGame
         Assert.Null(Player.Find("upContainerButton"));
         Assert.Contains("STEP 1", Player.Show());
 
-        Pick("down", Photo("blue.png", new Color32(0, 0, 250, 255), 640, 480), "OnCamBtnClick");
+        Pick("down", Photo("blue.png", new Color32(0, 0, 250, 255), 640, 480), "camBtn");
         Assert.Equal(640, Player.Find("downPictureArea").GetComponent<RawImage>().texture.width);
         Assert.Contains("sendBtn [button]\n  stepNum \"STEP 2\"\n  stepInfo \"MARK THE DIFFERENCES\"", Player.Show());
         Assert.Empty(Player.Errors);
@@ -160,7 +160,7 @@ public class EditorTests : ServerTestGame
         Player.Wait(2);
         Assert.Equal((null, true), (Result.LevelId, Result.ErrorMsg.Length > 0));
         Environment("GAME_SERVER_URL", server.Url);
-        Player.Call("UploadResultDialog.OnRetryClick");
+        Player.Click("btnRetry");
         Player.Wait(2);
         var id = Result.LevelId;
         Assert.Equal("13", id);
@@ -175,15 +175,15 @@ public class EditorTests : ServerTestGame
 
         var log = new StringWriter();
         Debug.Out = log;
-        Player.Call("UploadResultDialog.OnShareClick");
+        Player.Click("btnShare");
         Assert.Contains("share: 13", log.ToString());
         Assert.Equal("BattleMain", Scene);
 
-        Player.Call("FeedsTopBar.OnUserInfoBtnClick");
+        Player.Click("userInfoBtn");
         Player.Click("myLevelBtn");
         var posts = Active<UserPostsList>();
         Assert.Equal(new[] { "13" }, posts.feedModels.Select(m => m.LevelID));
-        posts.GetComponentInChildren<PhotoFeedCell>().OnClick();
+        Player.Click("previewImage");
         Player.Wait(2);
         Assert.Equal("PhotoBattle", Scene);
         var area = Player.Find("upContainer").GetComponentsInChildren<PhotoPictureArea>().Last();

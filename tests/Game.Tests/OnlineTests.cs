@@ -23,11 +23,11 @@ public class OnlineTests : ServerTestGame
     /// <summary>The feed's first cell: the most played level, 2 (120 plays, 30 likes in the seed).</summary>
     static PhotoFeedCell FirstCell => Player.Find("photoLevelList/scrollRect/content").GetComponentInChildren<PhotoFeedCell>();
 
-    /// <summary>A tap on a cell's button, as its persistent onClick calls the cell.</summary>
-    static void Press(Action handler)
+    /// <summary>A tap on a button of the first cell.</summary>
+    static void Press(string button)
     {
-        handler();
-        Player.Wait(2);
+        Player.Click(button);
+        Player.Wait(1);
     }
 
     static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
@@ -69,15 +69,15 @@ public class OnlineTests : ServerTestGame
         Environment("GAME_SERVER_URL", server.Url);
         Restart();
         Player.Call("HomeController.OnPhotoBattleClick");
-        Press(FirstCell.OnClick);
+        Press("previewImage");
         Assert.NotNull(Active<SearchFailureDialog>());
         Player.Click("closeBtn");
         Assert.Equal(("BattleMain", null), (Scene, Active<SearchFailureDialog>()));
 
-        Player.Call("BattleMainController.OnChallengeClick");
+        Player.Click("challengeBtn");
         Assert.NotNull(Active<SearchFailureDialog>());
         Player.Click("closeBtn");
-        Player.Call("PhotoLevelList.OnRefreshClick");
+        Player.Click("refreshBtn");
         Assert.Contains("retryBtn [button]", Player.Show());
         Assert.Empty(Active<PhotoLevelList>().feedModels);
     }
@@ -86,7 +86,7 @@ public class OnlineTests : ServerTestGame
     public void AFeedCellPlaysItsLevelAndAWinOffersShareNextAndHome()
     {
         OpenFeed();
-        Press(FirstCell.OnClick);
+        Press("previewImage");
         Assert.Equal("PhotoBattle", Scene);
         Assert.NotNull(Area("up").rawImage.texture);
         Assert.NotNull(Area("down").rawImage.texture);
@@ -122,7 +122,7 @@ public class OnlineTests : ServerTestGame
     public void TimeOutOffersRetryOfTheSameLevelOrBackToTheFeed()
     {
         OpenFeed();
-        Press(FirstCell.OnClick);
+        Press("previewImage");
         Tap("up", Unfound()[0]);
         Player.Wait(150);
         Assert.NotNull(Active<PhotoBattleFailDialog>());
@@ -140,27 +140,27 @@ public class OnlineTests : ServerTestGame
     public void HintIsFreeThenCostsCoinsThenOpensTheShopAndPauseStopsTheClock()
     {
         OpenFeed();
-        Press(FirstCell.OnClick);
-        Player.Call("PhotoBattleController.OnHintClick");
+        Press("previewImage");
+        Player.Click("hintButton");
         Assert.Equal((0, 200), (UserStrategy.GetFreeHint(), WalletManager.Instance.Coins));
         Assert.NotNull(Active<AreaHintAnim>());
-        Player.Call("PhotoBattleController.OnHintClick");
+        Player.Click("hintButton");
         Player.Wait(3);
-        Player.Call("PhotoBattleController.OnHintClick");
+        Player.Click("hintButton");
         Player.Wait(3);
         Assert.Equal(0, WalletManager.Instance.Coins);
-        Player.Call("PhotoBattleController.OnHintClick");
+        Player.Click("hintButton");
         Assert.NotNull(Active<ShopDialog>());
 
         Player.Back();
-        Player.Call("PhotoBattleController.OnBackClick");
+        Player.Click("backBtn");
         Assert.NotNull(Active<PauseDialog>());
         var left = Bar.GetTimeLeft();
         Player.Wait(5);
         Assert.Equal(left, Bar.GetTimeLeft());
         Player.Click("btnContinue");
         Assert.True(Bar.GetTimeLeft() < left);
-        Player.Call("PhotoBattleController.OnBackClick");
+        Player.Click("backBtn");
         Player.Click("btnLevelList");
         Assert.Equal("BattleMain", Scene);
     }
@@ -169,7 +169,7 @@ public class OnlineTests : ServerTestGame
     public void ALikeIsSentOnceShownAndKept()
     {
         OpenFeed();
-        Press(FirstCell.OnLikeClick);
+        Press("likeBtn");
         Assert.Equal("31 LIKES", FirstCell.likeText.text);
         Assert.Equal(31, (int)Level("2")["likeCount"]);
         Assert.False(FirstCell.likeImage.transform.parent.GetComponent<UnityEngine.UI.Button>().enabled);
@@ -187,7 +187,7 @@ public class OnlineTests : ServerTestGame
     {
         OpenFeed();
         // The create path asks for sign-in: Facebook's, then the game server's, which adds the user.
-        Player.Call("FeedsTopBar.OnCreateBtnClick");
+        Player.Click("createBtn");
         var user = LoginHelper.GetLoginUserInfo();
         Assert.Equal(("4", "Local Player", AuthType.Facebook), (user.Id, user.Name, user.AuthType));
         Assert.Equal("BattleMain", Scene);
@@ -198,11 +198,11 @@ public class OnlineTests : ServerTestGame
         var upload = new ApiUploadLevel(Active<BattleMainController>().gameObject, SimpleJSON.JSONNode.Parse("[{\"pos\": [[-376, 176], [-376, 176]]}]").AsArray);
         upload.AddPics(pictures[0], pictures[1]);
         upload.Request();
-        Press(FirstCell.OnClick);
-        Player.Call("PhotoBattleController.OnBackClick");
+        Press("previewImage");
+        Player.Click("backBtn");
         Player.Click("btnLevelList");
 
-        Player.Call("FeedsTopBar.OnUserInfoBtnClick");
+        Player.Click("userInfoBtn");
         Assert.Contains("userName \"Local Player\"", Player.Show());
         Player.Click("myLevelBtn");
         Assert.Equal(new[] { "13" }, Ids(Active<UserPostsList>()));
@@ -210,7 +210,7 @@ public class OnlineTests : ServerTestGame
         Assert.Null(Active<UserPostsList>());
         Assert.Equal(new[] { "2" }, Ids(Active<UserPlayHistoryList>()));
 
-        Player.Call("UserInfoTopBar.OnLogoutClick");
+        Player.Click("logoutBtn");
         Player.Wait(1);
         Assert.Null(LoginHelper.GetLoginUserInfo());
         Assert.False(Facebook.Unity.FB.IsLoggedIn);
@@ -223,7 +223,7 @@ public class OnlineTests : ServerTestGame
     public void TheOnlineButtonPlaysThreeLevelsAgainstTheRobotsAndAWinOpensTheWinDialog()
     {
         OpenFeed();
-        Press(FirstCell.OnOnlineBattleClick);
+        Press("onlineBattleBtn");
         Assert.Equal("OnlineBattle", Scene);
         var levels = SceneNavigator.feedModelGroup.Select(m => m.LevelID).ToList();
         Assert.Equal(3, levels.Distinct().Count());
@@ -250,7 +250,7 @@ public class OnlineTests : ServerTestGame
     public void InTheOnlineBattleATimeOutMovesOnAndOnTheLastLevelLoses()
     {
         OpenFeed();
-        Press(FirstCell.OnOnlineBattleClick);
+        Press("onlineBattleBtn");
         Player.Wait(62);
         Assert.Null(Active<PhotoBattleFailDialog>());
         Assert.InRange(Bar.GetTimeLeft(), 55, 60);
@@ -262,7 +262,7 @@ public class OnlineTests : ServerTestGame
     public void TheChallengeButtonPlaysTheDailyLevelsInARowInPhotoBattle()
     {
         OpenFeed();
-        Player.Call("BattleMainController.OnChallengeClick");
+        Player.Click("challengeBtn");
         Player.Wait(2);
         Assert.Equal(("PhotoBattle", OnlineType.ChallengeLevel), (Scene, OnlineGameManager.Instance.GetOnlineType()));
         FindAll();
