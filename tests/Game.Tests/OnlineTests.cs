@@ -281,7 +281,7 @@ public class OnlineTests : ServerTestGame
     public void SeekPlaysTheLevelOfTheIdTypedAndAnUnknownIdGivesTheFailureDialog()
     {
         Start();
-        Player.Call("HomeController.OnSeekClick");
+        Player.Click("seekButton");
         Player.Find("inputField").GetComponent<UnityEngine.UI.InputField>().text = "7";
         Player.Click("enterBtn");
         Player.Wait(2);
@@ -289,7 +289,7 @@ public class OnlineTests : ServerTestGame
         Assert.Equal(("7", 4), (UserFav.Instance.GetPlayHistory(20).Single(), Unfound().Length));
 
         Restart();
-        Player.Call("HomeController.OnSeekClick");
+        Player.Click("seekButton");
         Player.Find("inputField").GetComponent<UnityEngine.UI.InputField>().text = "99";
         Player.Click("enterBtn");
         Assert.NotNull(Active<SearchFailureDialog>());
