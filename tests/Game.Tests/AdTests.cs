@@ -70,7 +70,7 @@ public class AdTests : TestGame
         Assert.True(dialog.adButton.videoImage.gameObject.activeSelf);
         Assert.False(dialog.adButton.loading.gameObject.activeSelf);
 
-        Player.Call("EnergyDialog.OnVideoAdClicked");
+        Player.Click("videoButton");
         Player.Wait(1);
         Assert.Equal(1, WalletManager.Instance.Hearts);
         Assert.StartsWith("Scene Game", Player.Show());
@@ -82,9 +82,9 @@ public class AdTests : TestGame
     {
         Play();
         Player.Call("GameController.OnGetCoinsClick");
-        Player.Call("GetCoinsDialog.OnWatchClicked");
+        Player.Click("watchButton");
         Assert.Contains("coinText \"+100\"", Player.Show());
-        Player.Call("RewardDialog.Close");
+        Player.Click("claimButton");
         Player.Wait(2);
         Assert.Equal(300, WalletManager.Instance.Coins);
         Assert.Null(Active<RewardDialog>());
@@ -135,7 +135,7 @@ public class AdTests : TestGame
         // The first difference found loads the interstitial for the end of the level.
         TapADifference();
         Player.Call("GameController.OnTimeout");
-        Player.Call("TimeOutDialog.OnCloseClick");
+        Player.Click("closeButton");
         Debug.Out = log;
         Active<LoseEnergyDialog>().OnRetryClick();
         Assert.NotNull(Active<LoadingDialog>());
@@ -209,7 +209,7 @@ public class AdTests : TestGame
         var dialog = Active<InHouseAdDialog>();
         Assert.Equal(4, dialog.largeImg.sprite.texture.width);
         Assert.Contains("[Android] event iha show 42_7", log.ToString());
-        Player.Call("InHouseAdDialog.OnPlayBtnClick");
+        Player.Click("playBtn");
         Assert.Contains("[Android] open in market market://details?id=com.example.other", log.ToString());
         Player.Wait(1);
         Assert.Null(Active<InHouseAdDialog>());
@@ -225,7 +225,7 @@ public class AdTests : TestGame
         Assert.Contains("title \"Other Game\"", Player.Show());
         Assert.Equal(0.01f, ad.transform.localScale.x, 3);
         Assert.Contains("[Android] event ig_float_ads show 42_7", log.ToString());
-        Player.Call("FloatVideoAd.OnAdClick");
+        Player.Click("callToAction");
         Assert.Contains("[Android] open in market market://details?id=com.example.other", log.ToString());
     }
 

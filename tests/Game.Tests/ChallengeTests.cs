@@ -157,19 +157,19 @@ public class ChallengeTests : TestGame
         Challenge(1);
         Player.Wait(25);
         Assert.True(Shown("ChallengeTimeOutDialog"));
-        Player.Call("ChallengeTimeOutDialog.OnWatchAdClicked");
+        Player.Click("videoButton");
         Assert.False(Shown("ChallengeTimeOutDialog"));
         Player.Wait(2);
         Assert.Equal(60, TimeLeft);
         int left = TimeLeft;
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.OnAddTime");
+        Player.Click("consumeCoinButton");
         Assert.Equal(0, WalletManager.Instance.Coins);
         Assert.False(Shown("ChallengeTimeOutDialog"));
         Player.Wait(2);
         Assert.Equal(left + 60, TimeLeft);
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.OnAddTime");
+        Player.Click("consumeCoinButton");
         Assert.True(Shown("ShopDialog"));
         Assert.True(Shown("ChallengeTimeOutDialog"));
     }
@@ -179,7 +179,7 @@ public class ChallengeTests : TestGame
     {
         Challenge(1);
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.OnReviveButtonClick");
+        Player.Click("reviveBtn");
         Player.Wait(1);
         Assert.False(Shown("ChallengeTimeOutDialog"));
         Assert.Equal(20, TimeLeft);
@@ -213,7 +213,7 @@ public class ChallengeTests : TestGame
         Assert.Equal(4, WalletManager.Instance.Hearts);
         // The next day counts anew.
         PlayerPrefs.SetString("challenge_reward_time", DateTime.Now.AddDays(-1).ToString());
-        Player.Call("ChallengeTimeOutDialog.OnRetryClick");
+        Player.Click("retryButton");
         ReachTheMark();
         Player.Click("rewardBtn");
         Player.Wait(2);
@@ -228,17 +228,17 @@ public class ChallengeTests : TestGame
         TapOdd();
         Player.Wait(1);
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.OnRetryClick");
+        Player.Click("retryButton");
         Assert.Contains("ScoreText \"SCORE: 0\"", Screen);
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.GoToFailDialog");
+        Player.Click("giveUpButton");
         Assert.True(Shown("FailureDialog"));
         Assert.Equal(4, WalletManager.Instance.Hearts);
-        Player.Call("FailureDialog.OnTryAgain");
+        Player.Click("btn1");
         Assert.StartsWith("Scene Challenge", Screen);
         Assert.False(Shown("FailureDialog"));
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.OnHomeClick");
+        Player.Click("homeButton");
         Assert.StartsWith("Scene Home", Screen);
     }
 
@@ -246,7 +246,7 @@ public class ChallengeTests : TestGame
     public void PauseStopsTheClockAndContinueResumesIt()
     {
         Challenge(1);
-        Player.Call("ChallengeController.OnPauseClick");
+        Player.Click("pauseButton");
         int left = TimeLeft;
         Player.Wait(5);
         Assert.Equal(left, TimeLeft);
@@ -259,8 +259,8 @@ public class ChallengeTests : TestGame
     public void TheHintTakesAHundredCoinsOrOpensTheShopWhenShort()
     {
         Challenge(1);
-        Player.Call("ChallengeController.OnHintClick");
-        Player.Call("UnlockHintDialog.OnCoinClicked");
+        Player.Click("hintButton");
+        Player.Click("coinButton");
         Assert.Equal(100, WalletManager.Instance.Coins);
         Assert.False(Shown("UnlockHintDialog"));
         AssertHintOnOdd();
@@ -272,11 +272,11 @@ public class ChallengeTests : TestGame
         Assert.Equal(100, WalletManager.Instance.Coins);
         AssertHintOnOdd();
         WalletManager.Instance.ConsumeCoins(50);
-        Player.Call("ChallengeController.OnPauseClick");
+        Player.Click("pauseButton");
         Player.Click("btnHome");
         Player.Call("HomeController.OnChallengeClick");
-        Player.Call("ChallengeController.OnHintClick");
-        Player.Call("UnlockHintDialog.OnCoinClicked");
+        Player.Click("hintButton");
+        Player.Click("coinButton");
         Assert.True(Shown("ShopDialog"));
         Assert.True(Shown("UnlockHintDialog"));
         Assert.Equal(50, WalletManager.Instance.Coins);
@@ -288,13 +288,13 @@ public class ChallengeTests : TestGame
         Challenge(1);
         bool watched = false;
         Reg.EventDispatcher.AddEventListener<AppEvent<string>>("hintVideoRewarded", e => watched = true);
-        Player.Call("ChallengeController.OnHintClick");
-        Player.Call("UnlockHintDialog.OnVideoAdClicked");
+        Player.Click("hintButton");
+        Player.Click("videoButton");
         Assert.False(Shown("UnlockHintDialog"));
         Assert.Equal(200, WalletManager.Instance.Coins);
         Assert.False(watched);
         TapOther();
-        Player.Call("ChallengeTimeOutDialog.GoToFailDialog");
+        Player.Click("giveUpButton");
         Assert.True(watched);
     }
 }

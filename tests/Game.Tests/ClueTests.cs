@@ -118,7 +118,7 @@ public class ClueTests : TestGame
         Assert.Equal(1, answer);
         Assert.True(puzzle.nextCanvasGroup.gameObject.activeSelf);
         // Next goes on as the win dialog's Next does at a chapter end: to the chapters.
-        Player.Call("ChapterPuzzleDialog.OnNextLevelClicked");
+        Player.Click("nextCanvasGroupBtn");
         Assert.StartsWith("Scene Chapters", Player.Show());
 
         Restart();
@@ -139,11 +139,11 @@ public class ClueTests : TestGame
         Player.Wait(1);
         Assert.Contains("title \"CHAPTER 1\"", Player.Show());
         Assert.Contains("question \"Who was there last night?\"", Player.Show());
-        Player.Call("FindAnswerDialog.OnViewClicked");
+        Player.Click("viewButton");
         Assert.Equal("MazePuzzleDialog(Clone)", Active<ChapterPuzzleDialog>().name);
         Assert.True(Player.Find("option1/answer").activeSelf);
         Assert.True(ClueRecodeManager.IsShowAnswer(1));
-        Player.Call("ChapterPuzzleDialog.OnCloseClicked");
+        Player.Click("closeBtn");
         Assert.Null(Active<ChapterPuzzleDialog>());
         Assert.Empty(Player.Errors);
     }
@@ -209,18 +209,18 @@ public class ClueTests : TestGame
     [InlineData("BalanceDialog", "drag weight50 0 0 125 400; drag weight150 0 0 -625 400", "drag weight150 0 0 -625 400; drag weight80 0 0 -125 400")]
     [InlineData("BookrackDialog", "books", "books by taps; drag Book1 0 0 200 0")]
     [InlineData("ChooseSocketDialog", "click socket2", "click socket1; click socket3")]
-    [InlineData("GearLockerDialog", "drag gearA 100 0 0 100; drag gearB 100 0 71 -71; call chest/GearLockerDialog.OnCollectClick",
-        "drag gearA 100 0 0 100; drag gearB 100 0 71 71; call chest/GearLockerDialog.OnCollectClick")]
+    [InlineData("GearLockerDialog", "drag gearA 100 0 0 100; drag gearB 100 0 71 -71; click chest",
+        "drag gearA 100 0 0 100; drag gearB 100 0 71 71; click chest")]
     [InlineData("GestureCodeDialog", "drag content -200 200 -200 0 0 0 200 0 200 -200 0 -200", "drag content -200 200 -200 0 200 0 200 -200")]
-    [InlineData("HiddenBoxDialog", "click tile1; click tile2; 2*click tile3; call openBtn/HiddenBoxDialog.OnOpenClick",
-        "2*click tile1; click tile2; 2*click tile3; call openBtn/HiddenBoxDialog.OnOpenClick")]
-    [InlineData("LoginEmailDialog", "call LoginEmailDialog.OnSelectClick; keys 01012000; call LoginEmailDialog.OnLoginClickEvent",
-        "call LoginEmailDialog.OnSelectClick; keys 20000101; call LoginEmailDialog.OnLoginClickEvent")]
+    [InlineData("HiddenBoxDialog", "click tile1; click tile2; 2*click tile3; click openBtn",
+        "2*click tile1; click tile2; 2*click tile3; click openBtn")]
+    [InlineData("LoginEmailDialog", "click inputField; keys 01012000; click loginButton",
+        "click inputField; keys 20000101; click loginButton")]
     [InlineData("MatchLockDialog", "click lock1; click lock6; click lock2; click lock4; click lock3; click lock5",
         "click lock1; click lock6; click lock2; click lock3; click lock4; click lock5")]
-    [InlineData("WardrobeCodeDialog", "4*call digit2/WardrobeCodeOptions.OnBottomClickButton; 3*call digit3/WardrobeCodeOptions.OnTopClickButton; call digit4/WardrobeCodeOptions.OnTopClickButton; call door/WardrobeCodeDialog.OnClickPaper",
-        "6*call digit2/WardrobeCodeOptions.OnTopClickButton; 3*call digit3/WardrobeCodeOptions.OnTopClickButton; call door/WardrobeCodeDialog.OnClickPaper")]
-    [InlineData("WaterPipeDialog", "pipes; call box/WaterPipeDialog.OnCollectClothes", "click source; call box/WaterPipeDialog.OnCollectClothes")]
+    [InlineData("WardrobeCodeDialog", "4*click digit2/bottom; 3*click digit3/top; click digit4/top; click door",
+        "6*click digit2/top; 3*click digit3/top; click door")]
+    [InlineData("WaterPipeDialog", "pipes; click box", "click source; click box")]
     public void EachMiniGameIsSolvedByItsRightMovesAndNotByAWrongOne(string dialog, string right, string wrong)
     {
         Start();
@@ -243,10 +243,10 @@ public class ClueTests : TestGame
     }
 
     [Theory]
-    [InlineData(1, "call MazeGame.OnPlayClick; drag maze 0 0 0 -100; wait 4; drag maze 0 0 100 0; wait 4; drag maze 0 0 0 -100; wait 2; drag maze 0 0 100 0; wait 3",
-        "call MazeGame.OnPlayClick; drag maze 0 0 100 0; wait 7")]
+    [InlineData(1, "click playBtn; drag maze 0 0 0 -100; wait 4; drag maze 0 0 100 0; wait 4; drag maze 0 0 0 -100; wait 2; drag maze 0 0 100 0; wait 3",
+        "click playBtn; drag maze 0 0 100 0; wait 7")]
     [InlineData(2, "keys 8420", "keys 8421")]
-    [InlineData(3, "call ChapterPuzzlePhone.OnSliderDownEvent; keys 2028460861", "call ChapterPuzzlePhone.OnSliderDownEvent; keys 2028460862")]
+    [InlineData(3, "click sliderDown; keys 2028460861", "click sliderDown; keys 2028460862")]
     [InlineData(4, "drag piece1 0 0 -400 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300", "drag piece1 0 0 0 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300")]
     public void EachChapterPuzzleSavesItsAnswerWhenSolvedAndNotOnAWrongTry(int chapter, string right, string wrong)
     {

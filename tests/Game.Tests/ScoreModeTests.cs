@@ -93,7 +93,7 @@ public class ScoreModeTests : TestGame
         Assert.Contains("totalAnswerTxt \"1\"", Player.Show());
         Assert.Equal(600 / 9f, Width("chapterProgressBar/progressBar/progressImg"), 1);
         Assert.Equal(9, Hearts);
-        Player.Call("DoneGameGuide.OnClickEvent");
+        Player.Click("doneGameGuide");
         Player.Wait(2);
         Assert.Equal((8, 2), (Hearts, LevelManager.Instance.CurrentLevel));
         Assert.Contains("Level_002(Clone) (PictureArea)", Player.Show());
@@ -118,7 +118,7 @@ public class ScoreModeTests : TestGame
         Assert.Null(Active<GameFailDialog>());
         Miss();
         Assert.NotNull(Active<GameFailDialog>());
-        Player.Call("GameFailDialog.OnRetryClickEvent");
+        Player.Click("retryBtn");
         Player.Wait(15);
         Assert.Equal(8, Hearts);
         Assert.Null(Active<GameFailDialog>());
@@ -127,7 +127,7 @@ public class ScoreModeTests : TestGame
         Miss();
         Miss();
         Miss();
-        Player.Call("GameFailDialog.OnCloseEvent");
+        Player.Click("closeButton");
         Assert.StartsWith("Scene Levels", Player.Show());
         Assert.Equal(8, Hearts);
         Assert.Empty(Player.Errors);
@@ -143,7 +143,7 @@ public class ScoreModeTests : TestGame
         Done(3);
         Player.Call("FlexibleWinDialog.OnNextClick");
         Player.Wait(4);
-        Player.Call("DoneGameGuide.OnClickEvent");
+        Player.Click("doneGameGuide");
         Player.Wait(4);
         Done(1);
         Player.Call("FlexibleWinDialog.OnNextClick");
@@ -155,7 +155,7 @@ public class ScoreModeTests : TestGame
         Assert.NotNull(Active<NoReachStandardDialog>());
         Assert.Contains("totalAnswerTxt \"7\"", Player.Show());
         Assert.Equal(0, LevelManager.Instance.PassedChapter);
-        Player.Call("NoReachStandardDialog.OnCloseClick");
+        Player.Click("closeButton");
         Assert.StartsWith("Scene Levels", Player.Show());
 
         // Three stars on level 2 again: 9 of 9, the chapter passes and the next one opens.
@@ -167,7 +167,7 @@ public class ScoreModeTests : TestGame
         Assert.NotNull(Active<UnlockChapterDialog>());
         Assert.Contains("chapterText \"The Second Case\"", Player.Show());
         Assert.Equal(1, LevelManager.Instance.PassedChapter);
-        Player.Call("UnlockChapterDialog.GoPlayClickEvent");
+        Player.Click("playButton");
         Player.Wait(1);
         Assert.StartsWith("Scene Chapters", Player.Show());
         var cells = Object.FindObjectsOfType<ChapterCell>();
@@ -187,7 +187,7 @@ public class ScoreModeTests : TestGame
         WalletManager.Instance.ConsumeHeart();
         Player.Call("EnergyGroup.OnClick");
         Assert.Contains("priceTxt \"FREE\"", Player.Show());
-        Live(0).OnBuyClick();
+        Player.Click("liveItems0");
         Player.Wait(3);
         // Score mode keeps hearts bought past the cap of ten.
         Assert.Equal(14, Hearts);
@@ -197,7 +197,7 @@ public class ScoreModeTests : TestGame
         WalletManager.Instance.ConsumeHeart();
         Player.Call("EnergyGroup.OnClick");
         Assert.Null(Live(0));
-        Live(1).OnBuyClick();
+        Player.Click("liveItems1");
         Assert.NotNull(Active<ShopDialog>());
         Assert.Equal(13, Hearts);
         WalletManager.Instance.AddCoins(100);

@@ -36,18 +36,18 @@ public class ShopTests : TestGame
         var shop = OpenShop();
         Android.Billing.PayForTests = true;
 
-        shop.OnShopItemClicked(1);
+        Player.Click("price1");
         Player.Wait(3);
         Assert.Equal(200 + 3000, Coins);
         Assert.True(IapStrategy.GetIsPurchased());
 
-        Player.Call("ShopDialog.OnBeginerBundleClicked");
+        Player.Click("beginerCell");
         Player.Wait(3);
         Assert.Equal(3200 + 3000, Coins);
         Assert.Equal(1 + 20, UserStrategy.GetFreeHint());
 
         Assert.True(shop.removeAdCell.gameObject.activeSelf);
-        Player.Call("ShopDialog.OnRemoveAdClicked");
+        Player.Click("freeAdCell");
         Assert.True(PlatformUtils.IsAdFreeUser());
         Assert.False(shop.removeAdCell.gameObject.activeSelf);
 
@@ -55,7 +55,7 @@ public class ShopTests : TestGame
         Assert.True(WalletManager.Instance.HeartsInfinite);
         Assert.True(PlatformUtils.IsSuperiorBundleUnlocked());
         Assert.Contains("coinText \"+300\"", Player.Show());
-        Player.Call("RewardDialog.Close");
+        Player.Click("claimButton");
         Player.Wait(2);
         Assert.Equal(6200 + 300, Coins);
         Assert.Empty(Player.Errors);
@@ -70,7 +70,7 @@ public class ShopTests : TestGame
         Assert.False(shop.adButton.loading.gameObject.activeSelf);
         Assert.Contains("videoCoinText \"+ 100\"", Player.Show());
 
-        Player.Call("ShopDialog.OnVideoAdClicked");
+        Player.Click("adButton");
         Player.Wait(2);
         // A new player's hints cost coins, so RewardManager pays 100 for the video (200 otherwise).
         Assert.Equal(300, Coins);
@@ -84,13 +84,13 @@ public class ShopTests : TestGame
         Start();
         Android.Billing.PayForTests = true;
         Player.Call("CoinGroup.OnClick");
-        Player.Call("ShopDialog.OnRemoveAdClicked");
+        Player.Click("freeAdCell");
         Player.Back();
 
         SceneNavigator.GoHome();
         Player.Wait(2);
         Assert.Contains("coinText \"+300\"", Player.Show());
-        Player.Call("RewardDialog.Close");
+        Player.Click("claimButton");
         Player.Wait(2);
         Assert.Equal(500, Coins);
 

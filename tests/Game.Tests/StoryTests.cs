@@ -118,7 +118,7 @@ public class StoryTests : TestGame
         Player.Wait(140);
         Assert.NotNull(Active<TimeOutDialog>());
         WalletManager.Instance.ConsumeCoins(1);
-        Player.Call("TimeOutDialog.OnAddTime");
+        Player.Click("consumeCoinButton");
         Assert.NotNull(Active<ShopDialog>());
         WalletManager.Instance.AddCoins(1);
         Player.Call("TimeOutDialog.OnAddTime");
@@ -132,7 +132,7 @@ public class StoryTests : TestGame
     {
         Play();
         Player.Wait(140);
-        Player.Call("TimeOutDialog.OnWatchAdClicked");
+        Player.Click("videoButton");
         Player.Wait(2);
         Assert.Null(Active<TimeOutDialog>());
         Assert.InRange(Bar.GetTimeLeft(), 50, 60);
@@ -144,19 +144,19 @@ public class StoryTests : TestGame
     {
         Play();
         Player.Wait(140);
-        Player.Call("TimeOutDialog.OnCloseClick");
+        Player.Click("closeButton");
         Player.Wait(1);
         Assert.NotNull(Active<LoseEnergyDialog>());
         Assert.Equal(4, WalletManager.Instance.Hearts);
-        Player.Call("LoseEnergyDialog.OnRetryClick");
+        Player.Click("retryBtn");
         Assert.StartsWith("Scene Game", Player.Show());
         Assert.Null(Active<LoseEnergyDialog>());
         Assert.Contains("foundCount \"(0/3)\"", Player.Show());
 
         Player.Wait(140);
-        Player.Call("TimeOutDialog.OnCloseClick");
+        Player.Click("closeButton");
         Player.Wait(1);
-        Player.Call("LoseEnergyDialog.OnCloseClicked");
+        Player.Click("LoseEnergyDialog/closeButton");
         Assert.StartsWith("Scene Home", Player.Show());
         Assert.Equal(3, WalletManager.Instance.Hearts);
     }
@@ -216,7 +216,7 @@ public class StoryTests : TestGame
         Player.Call("GameController.OnPauseClick");
         Player.Click("btnLevelList");
         Assert.NotNull(Active<QuitGameDialog>());
-        Player.Call("QuitGameDialog.OnQuitGameClick");
+        Player.Click("quitButton");
         Assert.StartsWith("Scene Levels", Player.Show());
         Assert.Equal(4, WalletManager.Instance.Hearts);
     }
@@ -228,17 +228,17 @@ public class StoryTests : TestGame
         Player.Call("GameController.OnPauseClick");
         var log = new System.IO.StringWriter();
         Debug.Out = log;
-        Player.Call("PauseDialog.OnUrlClicked");
-        Player.Call("PauseDialog.OnCcClicked");
+        Player.Click("urlButton");
+        Player.Click("ccButton");
         Assert.Contains("OpenURL https://example.org/photo/1", log.ToString());
         Assert.Contains("OpenURL https://creativecommons.org/licenses/by/2.0/", log.ToString());
 
         Player.Click("btnFeedback");
-        Player.Call("PreferDialog.OnLikeClick");
+        Player.Click("likeButton");
         Assert.Null(Active<PreferDialog>());
         Player.Call("GameController.OnPauseClick");
         Player.Click("btnFeedback");
-        Player.Call("PreferDialog.OnDislikeClick");
+        Player.Click("dislikeButton");
         Assert.NotNull(Active<FeedbackDialog>());
         Assert.Empty(Player.Errors);
     }
@@ -288,15 +288,15 @@ public class StoryTests : TestGame
         Player.Call("HomeController.OnPlayButtonClicked");
         Assert.StartsWith("Scene Home", Player.Show());
         Assert.NotNull(Active<EnergyDialog>());
-        Player.Call("EnergyDialog.OnRefillClicked");
+        Player.Click("coinButton");
         Assert.Equal((5, 200), (WalletManager.Instance.Hearts, WalletManager.Instance.Coins));
 
         // Then 200 coins a missing heart (the shop when short), or one heart for a Relive video.
-        Player.Call("EnergyDialog.OnCloseClicked");
+        Player.Click("closeButton");
         WalletManager.Instance.ConsumeHeart();
         EnergyDialog.ShowDialog();
         Player.Wait(1);
-        Player.Call("EnergyDialog.OnRefillClicked");
+        Player.Click("coinButton");
         Assert.Equal((5, 0), (WalletManager.Instance.Hearts, WalletManager.Instance.Coins));
         for (int i = 0; i < 5; i++) WalletManager.Instance.ConsumeHeart();
         Player.Call("EnergyDialog.OnRefillClicked");
