@@ -31,8 +31,8 @@ public class LaunchTests : TestGame
         var screen = Player.Show();
         Assert.Contains("titleText \"REWARD\"", screen);
         Assert.Contains("rewardText \"500\"", screen);
-        Assert.Contains("rewardButton [shown]", screen);
-        Player.Call("GiftCodeRewardDialog.Close");
+        Assert.Contains("rewardButton [button]", screen);
+        Player.Click("rewardButton");
         Player.Wait(2);
         Assert.Equal(700, WalletManager.Instance.Coins);
         Assert.Null(Active<GiftCodeRewardDialog>());
