@@ -7,7 +7,11 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         static Camera main_;
-        /// <summary>The one camera: screen points and world points coincide in the 2D model.</summary>
+        /// <summary>
+        /// The one camera, orthographic at the origin. The game's canvases render through it, so a
+        /// screen canvas spans its view: a canvas unit (a screen pixel) is 2 * orthographicSize /
+        /// Screen.height world units, and the screen's centre is the world's origin.
+        /// </summary>
         public static Camera main
         {
             get
@@ -21,7 +25,11 @@ namespace UnityEngine
             }
         }
         public float orthographicSize { get; set; } = 9.6f;
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+        internal float UnitsPerPixel => 2 * orthographicSize / Screen.height;
+        public Vector3 ScreenToWorldPoint(Vector3 position) =>
+            new Vector3((position.x - Screen.width / 2f) * UnitsPerPixel, (position.y - Screen.height / 2f) * UnitsPerPixel, position.z);
+        public Vector3 WorldToScreenPoint(Vector3 position) =>
+            new Vector3(position.x / UnitsPerPixel + Screen.width / 2f, position.y / UnitsPerPixel + Screen.height / 2f, position.z);
     }
 
     public class Canvas : Behaviour

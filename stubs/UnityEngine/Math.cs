@@ -88,7 +88,12 @@ namespace UnityEngine
         // Only rotation about the axes as Euler angles is modelled; nothing is rotated by it.
         Vector3 euler;
         public static Quaternion identity => new Quaternion();
-        public Vector3 eulerAngles { get => euler; set => euler = value; }
+        /// <summary>Read back within 0..360, as Unity gives them.</summary>
+        public Vector3 eulerAngles
+        {
+            get => new Vector3(Mathf.Repeat(euler.x, 360) % 360, Mathf.Repeat(euler.y, 360) % 360, Mathf.Repeat(euler.z, 360) % 360);
+            set => euler = value;
+        }
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { euler = new Vector3(x, y, z) };
         public static Quaternion Euler(Vector3 e) => new Quaternion { euler = e };
         public static Quaternion operator *(Quaternion a, Quaternion b) => Euler(a.euler + b.euler);

@@ -211,13 +211,19 @@ namespace UnityEngine
         {
             if (p == parentTransform) return;
             var world = position;
+            var worldScale = lossyScale;
             bool wasActive = go.activeInHierarchy;
             if (parentTransform != null) parentTransform.children.Remove(this);
             else Engine.RemoveRoot(go);
             parentTransform = p;
             if (p != null) p.children.Add(this);
             else if (!go.isAsset) Engine.AddRoot(go);
-            if (worldPositionStays) position = world;
+            if (worldPositionStays)
+            {
+                position = world;
+                var s = p == null ? Vector3.one : p.lossyScale;
+                scale = new Vector3(s.x == 0 ? 0 : worldScale.x / s.x, s.y == 0 ? 0 : worldScale.y / s.y, s.z == 0 ? 0 : worldScale.z / s.z);
+            }
             bool nowActive = go.activeInHierarchy;
             if (!wasActive && nowActive) Engine.Activate(go);
             else if (wasActive && !nowActive) Engine.Deactivate(go);

@@ -172,7 +172,7 @@ namespace UnityEngine
         public static void Click(string nameOrPath, float x = 0, float y = 0)
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
-            EventSystem.Click(go, go.transform.TransformPoint(new Vector3(x, y)));
+            EventSystem.Click(go, Camera.main.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(x, y))));
             Wait(SettleSeconds);
         }
 
@@ -181,7 +181,7 @@ namespace UnityEngine
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
             var local = new[] { x1, y1, x2, y2 }.Concat(more).ToArray();
-            var points = Enumerable.Range(0, local.Length / 2).Select(i => (Vector2)go.transform.TransformPoint(new Vector3(local[2 * i], local[2 * i + 1]))).ToList();
+            var points = Enumerable.Range(0, local.Length / 2).Select(i => (Vector2)Camera.main.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(local[2 * i], local[2 * i + 1])))).ToList();
             EventSystem.Drag(go, points, 5);
             Wait(SettleSeconds);
         }

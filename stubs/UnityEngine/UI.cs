@@ -119,7 +119,7 @@ namespace UnityEngine.EventSystems
             // An object that takes no tap itself (a container) passes it to what is drawn under the point inside it.
             if (Handler<IPointerDownHandler>(go) == null && Handler<IPointerClickHandler>(go) == null && Raycast(screen, go.transform) is GameObject under) go = under;
             var data = new PointerEventData(current) { position = screen, pressPosition = screen };
-            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = screen, worldPosition = screen };
+            data.pointerCurrentRaycast = data.pointerPressRaycast = Hit(go, screen);
             Input.Press(screen);
             var down = Handler<IPointerDownHandler>(go);
             down?.OnPointerDown(data);
@@ -138,7 +138,7 @@ namespace UnityEngine.EventSystems
         {
             var from = points[0];
             var data = new PointerEventData(current) { position = from, pressPosition = from, dragging = true };
-            data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = from, worldPosition = from };
+            data.pointerCurrentRaycast = Hit(go, from);
             Input.Press(from);
             Input.Hold(true);
             Handler<IPointerDownHandler>(go)?.OnPointerDown(data);
@@ -152,7 +152,7 @@ namespace UnityEngine.EventSystems
                     var p = Vector2.Lerp(points[leg - 1], points[leg], (float)i / steps);
                     data.delta = p - prev;
                     data.position = p;
-                    data.pointerCurrentRaycast = new RaycastResult { gameObject = Raycast(p), screenPosition = p, worldPosition = p };
+                    data.pointerCurrentRaycast = Hit(Raycast(p), p);
                     Input.mousePosition = p;
                     prev = p;
                     Handler<IDragHandler>(go)?.OnDrag(data);
@@ -162,6 +162,9 @@ namespace UnityEngine.EventSystems
             Handler<IPointerUpHandler>(go)?.OnPointerUp(data);
             Input.Hold(false);
         }
+
+        static RaycastResult Hit(GameObject go, Vector2 screen) =>
+            new RaycastResult { gameObject = go, screenPosition = screen, worldPosition = Camera.main.ScreenToWorldPoint(screen) };
 
         /// <summary>
         /// The graphic raycaster: the topmost active raycast-target graphic under the screen point
@@ -174,7 +177,7 @@ namespace UnityEngine.EventSystems
             {
                 if (!t.gameObject.activeInHierarchy) return;
                 if (t.gameObject.components.OfType<UI.Graphic>().Any(g => g.raycastTarget && g.isActiveAndEnabled)
-                    && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, screen)) hit = t.gameObject;
+                    && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, screen, Camera.main)) hit = t.gameObject;
                 foreach (var c in t.children.ToList()) Visit(c);
             }
             foreach (var root in within != null ? new[] { within } : Engine.SceneObjects().Select(r => r.transform)) Visit(root);
@@ -443,14 +446,14 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        /// <summary>The inverse of the 2D model's world position: the point local to the rect.</summary>
+        /// <summary>The point local to the rect: the screen point through the camera (none: the screen point as the world's).</summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            localPoint = rect.InverseTransformPoint(screenPoint);
+            localPoint = rect.InverseTransformPoint(cam != null ? cam.ScreenToWorldPoint(screenPoint) : (Vector3)screenPoint);
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
-            rect.rect.Contains((Vector2)rect.InverseTransformPoint(screenPoint));
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
             var rt = (RectTransform)child;

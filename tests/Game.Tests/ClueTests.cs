@@ -186,7 +186,7 @@ public class ClueTests : TestGame
             var at = rack.GetChild(i);
             if (at == book) continue;
             if (byTaps) { Player.Click(book.name); Player.Click(at.name); }
-            else Player.Drag(book.name, 0, 0, at.position.x - book.position.x, at.position.y - book.position.y);
+            else { var to = book.InverseTransformPoint(at.position); Player.Drag(book.name, 0, 0, to.x, to.y); }
             dragged = true;
         }
         if (!byTaps && !dragged) Player.Drag("Book1", 0, 0, 0, 500);
@@ -247,7 +247,8 @@ public class ClueTests : TestGame
         "click playBtn; drag maze 0 0 100 0; wait 7")]
     [InlineData(2, "keys 8420", "keys 8421")]
     [InlineData(3, "click sliderDown; keys 2028460861", "click sliderDown; keys 2028460862")]
-    [InlineData(4, "drag piece1 0 0 -400 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300", "drag piece1 0 0 0 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300")]
+    // A note chip (DragChipCell) moves by the pointer's screen pixels taken as world units (100 canvas units each).
+    [InlineData(4, "drag piece1 0 0 -4 3; drag piece2 0 0 2 3; drag piece3 0 0 2 3", "drag piece1 0 0 0 3; drag piece2 0 0 2 3; drag piece3 0 0 2 3")]
     public void EachChapterPuzzleSavesItsAnswerWhenSolvedAndNotOnAWrongTry(int chapter, string right, string wrong)
     {
         Start();

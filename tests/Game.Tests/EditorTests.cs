@@ -52,7 +52,8 @@ public class EditorTests : ServerTestGame
 
     static AnswerBuild Build(string side) => Player.Find(side + "AnswerBuild").GetComponent<AnswerBuild>();
 
-    static Vector2[] Marks(string side) => Build(side).answers.Select(a => a.rect.anchoredPosition).ToArray();
+    static Vector2[] Marks(string side) => Build(side).answers.Select(a => a.rect.anchoredPosition)
+        .Select(p => new Vector2(Mathf.Round(p.x), Mathf.Round(p.y))).ToArray();
 
     static int[] Numbers(string side) =>
         Player.Find(side + "Container").GetComponentsInChildren<AnswerEditor>().Select(m => int.Parse(m.GetComponentInChildren<Text>().text)).ToArray();

@@ -133,8 +133,8 @@ public class MissionTests : TestGame
         Assert.Null(Active<BlockMode>());
         Tap("up", -125, 180);
         Assert.NotNull(Active<BlockMode>());
-        // The throw's flight lasts a tenth of its length in seconds.
-        Player.Wait(60);
+        // The throw's flight lasts a tenth of its length (in world units) in seconds.
+        Player.Wait(3);
         Assert.Null(Active<BlockMode>());
         Assert.Same(Player.Find("gameArea").transform, Active<BlockItem>().transform.parent);
         Player.Click("blockItem");
