@@ -172,7 +172,7 @@ namespace UnityEngine
         public static void Click(string nameOrPath, float x = 0, float y = 0)
         {
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
-            EventSystem.Click(go, Camera.main.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(x, y))));
+            if (!UnderDialog(go)) EventSystem.Click(go, Camera.main.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(x, y))));
             Wait(SettleSeconds);
         }
 
@@ -182,8 +182,21 @@ namespace UnityEngine
             var go = Find(nameOrPath) ?? throw new ArgumentException($"no active object '{nameOrPath}'");
             var local = new[] { x1, y1, x2, y2 }.Concat(more).ToArray();
             var points = Enumerable.Range(0, local.Length / 2).Select(i => (Vector2)Camera.main.WorldToScreenPoint(go.transform.TransformPoint(new Vector3(local[2 * i], local[2 * i + 1])))).ToList();
-            EventSystem.Drag(go, points, 5);
+            if (!UnderDialog(go)) EventSystem.Drag(go, points, 5);
             Wait(SettleSeconds);
+        }
+
+        /// <summary>
+        /// Whether the object lies outside the topmost open dialog (a root carrying a Dialog, as
+        /// DialogUtil makes them), whose full-screen background takes the pointer there.
+        /// </summary>
+        static bool UnderDialog(GameObject go)
+        {
+            var dialog = Wiring.FindType("Dialog");
+            var top = Engine.SceneObjects().LastOrDefault(r => r.activeInHierarchy && r.components.Any(c => !c.destroyed && dialog?.IsInstanceOfType(c) == true));
+            if (top == null || go.transform.root == top.transform) return false;
+            Debug.Log($"[Player] {go.name} is under {Plain(top.name)}, whose background takes the pointer");
+            return true;
         }
 
         /// <summary>The screen: the scene's active objects and the open dialogs, with their texts.</summary>

@@ -327,40 +327,74 @@ namespace UnityEngine.UI
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        Vector2 normalized = new Vector2(0, 1);
-        public Vector2 normalizedPosition
-        {
-            get => normalized;
-            set
-            {
-                normalized = value;
-                if (content != null)
-                {
-                    var view = viewport != null ? viewport.rect.size : ((RectTransform)transform).rect.size;
-                    var extra = content.rect.size - view;
-                    content.anchoredPosition = new Vector2(-Mathf.Max(0, extra.x) * value.x, Mathf.Max(0, extra.y) * (1 - value.y));
-                }
-                onValueChanged.Invoke(value);
-            }
-        }
-        public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
+        Vector2 prevPosition;
 
         /// <summary>
-        /// A drag moves the content with the pointer along the scrolling axes (kept within the
-        /// content's bounds when Clamped) and tells onValueChanged.
+        /// How far the content reaches past the view on each axis, its top left on the view's at
+        /// (0, 0): its rect, grown to the children laid out in it, as the prefab's size fitter sizes it.
+        /// </summary>
+        Vector2 Overflow()
+        {
+            var view = viewport != null ? viewport.rect.size : ((RectTransform)transform).rect.size;
+            var r = content.rect;
+            float right = r.xMax, bottom = r.yMin;
+            foreach (RectTransform c in content.children.Where(c => c.gameObject.activeSelf))
+            {
+                right = Mathf.Max(right, c.anchoredPosition.x + c.rect.xMax * c.localScale.x);
+                bottom = Mathf.Min(bottom, c.anchoredPosition.y + c.rect.yMin * c.localScale.y);
+            }
+            return new Vector2(Mathf.Max(0, right - r.xMin - view.x), Mathf.Max(0, r.yMax - bottom - view.y));
+        }
+
+        /// <summary>The nearest position that keeps the content over the view, along the scrolling axes.</summary>
+        Vector2 InRange(Vector2 p)
+        {
+            var over = Overflow();
+            return new Vector2(horizontal ? Mathf.Clamp(p.x, -over.x, 0) : p.x, vertical ? Mathf.Clamp(p.y, 0, over.y) : p.y);
+        }
+
+        public Vector2 normalizedPosition
+        {
+            get
+            {
+                if (content == null) return new Vector2(0, 1);
+                var over = Overflow();
+                var p = content.anchoredPosition;
+                return new Vector2(over.x > 0 ? -p.x / over.x : 0, over.y > 0 ? 1 - p.y / over.y : 1);
+            }
+            set
+            {
+                if (content == null) return;
+                var over = Overflow();
+                content.anchoredPosition = new Vector2(-over.x * value.x, over.y * (1 - value.y));
+            }
+        }
+        public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition = new Vector2(value, normalizedPosition.y); }
+
+        /// <summary>
+        /// As Unity's each frame: content that code (or a drag) left out of range goes back into
+        /// it (at once here), and a move since the last frame is told to onValueChanged.
+        /// </summary>
+        protected virtual void LateUpdate()
+        {
+            if (content == null) return;
+            content.anchoredPosition = InRange(content.anchoredPosition);
+            if (content.anchoredPosition == prevPosition) return;
+            prevPosition = content.anchoredPosition;
+            onValueChanged.Invoke(normalizedPosition);
+        }
+
+        /// <summary>
+        /// A drag moves the content with the pointer along the scrolling axes (kept in range when
+        /// Clamped) and tells onValueChanged.
         /// </summary>
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (content == null) return;
             var p = content.anchoredPosition + new Vector2(horizontal ? eventData.delta.x : 0, vertical ? eventData.delta.y : 0);
-            if (movementType == MovementType.Clamped)
-            {
-                var extra = content.rect.size - (viewport != null ? viewport.rect.size : ((RectTransform)transform).rect.size);
-                p = new Vector2(Mathf.Clamp(p.x, -Mathf.Max(0, extra.x), 0), Mathf.Clamp(p.y, 0, Mathf.Max(0, extra.y)));
-            }
-            content.anchoredPosition = p;
-            onValueChanged.Invoke(normalized);
+            content.anchoredPosition = prevPosition = movementType == MovementType.Clamped ? InRange(p) : p;
+            onValueChanged.Invoke(normalizedPosition);
         }
         public virtual void OnEndDrag(PointerEventData eventData) { }
     }

@@ -113,6 +113,8 @@ public class ShopTests : TestGame
         Assert.Matches("specialOfferEntry \\(FloatIAPGuideButton\\)\n    btn \\[button\\]\n    timeText \"(03:00:00|02:59:5\\d)\"", Player.Show());
         Player.Wait(120);
         Assert.Matches("timeText \"02:5[78]:\\d\\d\"", Player.Show());
+        // The level's clock has run out meanwhile: an ad's more time takes its dialog away.
+        Player.Call("TimeOutDialog.OnWatchAdClicked");
 
         Player.Click("specialOfferEntry/btn");
         var screen = Player.Show();
