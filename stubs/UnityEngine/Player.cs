@@ -204,7 +204,9 @@ namespace UnityEngine
         {
             var sb = new StringBuilder();
             sb.AppendLine($"Scene {SceneManagement.SceneManager.GetActiveScene().name}");
-            foreach (var root in Engine.SceneObjects().Where(g => g.activeInHierarchy && !g.keepOnLoad))
+            // A persistent object is on the screen while it shows a text (TipController's tip).
+            foreach (var root in Engine.SceneObjects().Where(g => g.activeInHierarchy
+                && (!g.keepOnLoad || g.GetComponentsInChildren<Text>().Any(tx => tx.enabled && tx.text.Length > 0))))
                 Describe(root.transform, 0, sb);
             return sb.ToString();
         }
@@ -226,6 +228,7 @@ namespace UnityEngine
                     case InputField f: line.Append($" [input \"{f.text}\"]"); break;
                     case Text tx when tx.text.Length > 0: line.Append($" \"{tx.text.Replace("\n", "\\n")}\""); break;
                     case Image im when im.type == Image.Type.Filled && im.fillAmount < 1: line.Append($" [fill {im.fillAmount:0.##}]"); break;
+                    case RawImage ri when Mathf.Abs(Mathf.Abs(ri.transform.localScale.x) - 1) > 0.005f: line.Append($" [zoom {Mathf.Abs(ri.transform.localScale.x):0.##}]"); break;
                     case IPointerClickHandler _: line.Append(" [click]"); break;
                 }
             }
@@ -235,6 +238,11 @@ namespace UnityEngine
             bool any = false;
             foreach (var child in t.children.ToList())
                 if (child.gameObject.activeInHierarchy) any |= Describe(child, depth + 1, sub);
+            // A picture that nothing else here tells of (a mark, a lit star, a highlight): shown or
+            // off (disabled or clear), with its sprite's name when it has one.
+            var image = go.components.OfType<Image>().FirstOrDefault();
+            if (line.Length == 0 && !any && image != null)
+                line.Append(image.enabled && image.color.a > 0 ? " [shown" : " [off").Append(image.sprite != null ? ", " + image.sprite.name : "").Append(']');
             if (line.Length == 0 && !any && depth > 0) return false;
             sb.Append(new string(' ', depth * 2)).Append(go.name).Append(line).AppendLine();
             sb.Append(sub);

@@ -12,7 +12,7 @@ public class StartTests : TestGame
         Assert.StartsWith("Scene Home", screen);
         Assert.Contains("playButton [button]", screen);
         Assert.Contains("settingsButton [button]", screen);
-        Assert.Contains("coinGroupButton (CoinGroup) [button]\n    text \"200\"", screen);
+        Assert.Contains("coinGroupButton (CoinGroup) [button]\n    image [shown]\n    text \"200\"", screen);
         Assert.Contains("energyCount \"5\"", screen);
     }
 
