@@ -188,13 +188,15 @@ namespace UnityEngine
 
         /// <summary>
         /// Whether the object lies outside the topmost open dialog (a root carrying a Dialog, as
-        /// DialogUtil makes them), whose full-screen background takes the pointer there.
+        /// DialogUtil makes them), whose full-screen background takes the pointer there; but for
+        /// one whose own canvas is sorted onto the dialogs' layer, drawn over them.
         /// </summary>
         static bool UnderDialog(GameObject go)
         {
             var dialog = Wiring.FindType("Dialog");
             var top = Engine.SceneObjects().LastOrDefault(r => r.activeInHierarchy && r.components.Any(c => !c.destroyed && dialog?.IsInstanceOfType(c) == true));
             if (top == null || go.transform.root == top.transform) return false;
+            if (go.GetComponentInParent<Canvas>() is Canvas own && own.overrideSorting && own.sortingLayerName == "Dialog") return false;
             Debug.Log($"[Player] {go.name} is under {Plain(top.name)}, whose background takes the pointer");
             return true;
         }

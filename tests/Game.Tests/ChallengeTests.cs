@@ -45,10 +45,13 @@ public class ChallengeTests : TestGame
         Assert.Equal(odd.transform.position, Active<AreaHintAnim>().transform.position);
     }
 
-    /// <summary>The first item, in the top row, where the odd one never is; the odd one then flashes for 3 s.</summary>
+    /// <summary>The item farthest from the odd one, out of its tap's reach; the odd one then flashes for 3 s.</summary>
     static void TapOther()
     {
-        Player.Click("content/ChallengeItem");
+        var content = Player.Find("content").transform;
+        var odd = Player.Find("answer").transform.position;
+        var far = content.InverseTransformPoint(Items.OrderByDescending(i => (i.transform.position - odd).magnitude).First().transform.position);
+        Player.Click("content", far.x, far.y);
         Player.Wait(3);
     }
 
