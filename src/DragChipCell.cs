@@ -30,12 +30,13 @@ public class DragChipCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     public void OnBeginDrag(PointerEventData eventData)
     {
         // Keeps the grab point under the finger, so the chip does not jump to it.
-        dragOffset = transform.position - (Vector3)eventData.position;
+        dragOffset = transform.position - Camera.main.ScreenToWorldPoint(eventData.position);
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        transform.position = (Vector3)eventData.position + dragOffset;
+        // The canvas renders through the camera, so the pointer's screen point goes to the world through it.
+        transform.position = Camera.main.ScreenToWorldPoint(eventData.position) + dragOffset;
     }
 
     public void OnEndDrag(PointerEventData eventData)

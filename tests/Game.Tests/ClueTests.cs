@@ -247,8 +247,7 @@ public class ClueTests : TestGame
         "click playBtn; drag maze 0 0 100 0; wait 7")]
     [InlineData(2, "keys 8420", "keys 8421")]
     [InlineData(3, "click sliderDown; keys 2028460861", "click sliderDown; keys 2028460862")]
-    // A note chip (DragChipCell) moves by the pointer's screen pixels taken as world units (100 canvas units each).
-    [InlineData(4, "drag piece1 0 0 -4 3; drag piece2 0 0 2 3; drag piece3 0 0 2 3", "drag piece1 0 0 0 3; drag piece2 0 0 2 3; drag piece3 0 0 2 3")]
+    [InlineData(4, "drag piece1 0 0 -400 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300", "drag piece1 0 0 0 300; drag piece2 0 0 200 300; drag piece3 0 0 200 300")]
     public void EachChapterPuzzleSavesItsAnswerWhenSolvedAndNotOnAWrongTry(int chapter, string right, string wrong)
     {
         Start();
