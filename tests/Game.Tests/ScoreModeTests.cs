@@ -173,7 +173,7 @@ public class ScoreModeTests : TestGame
         var cells = Object.FindObjectsOfType<ChapterCell>();
         Assert.Equal(new[] { "9/9", "0/9" }, cells.Take(2).Select(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "proTxt").text));
         Assert.Equal((true, false), (cells[0].transform.Find("classGroup").gameObject.activeSelf, cells[1].transform.Find("classGroup").gameObject.activeSelf));
-        Assert.Equal("class_s", cells[0].transform.Find("classImg").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal("class_s", cells[0].transform.Find("classGroup/classImg").GetComponent<UnityEngine.UI.Image>().sprite.name);
         Assert.Empty(Player.Errors);
         Assert.DoesNotContain("Exception", log.ToString());
     }

@@ -291,9 +291,16 @@ public class StoryTests : TestGame
         Player.Click("coinButton");
         Assert.Equal((5, 200), (WalletManager.Instance.Hearts, WalletManager.Instance.Coins));
 
-        // Then 200 coins a missing heart (the shop when short), or one heart for a Relive video.
+        // Then 200 coins a missing heart (the shop when short), or one heart for a Relive video;
+        // with 1-4 hearts the dialog shows no refill.
         Player.Click("closeButton");
         WalletManager.Instance.ConsumeHeart();
+        EnergyDialog.ShowDialog();
+        Player.Wait(1);
+        Assert.DoesNotContain("coinButton", Player.Show());
+        Player.Click("closeButton");
+        WalletManager.Instance.AddCoins(800);
+        for (int i = 0; i < 4; i++) WalletManager.Instance.ConsumeHeart();
         EnergyDialog.ShowDialog();
         Player.Wait(1);
         Player.Click("coinButton");
