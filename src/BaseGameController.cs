@@ -221,6 +221,9 @@ public class BaseGameController : BaseController
     #region Events
     public void OnPause()
     {
+        // A finished round is not paused, so a later resume cannot bring it back either.
+        if (gameState == GameState.GameOver)
+            return;
         gameState = GameState.Pause;
         bottomBar.Pause();
 

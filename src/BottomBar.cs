@@ -76,7 +76,7 @@ public class BottomBar : MonoBehaviour
         isOver = false;
         countDownTimer = 2f;
         isPause = false;
-        isShowMoreTime = true;
+        isShowMoreTime = false;
     }
 
     void Awake() {
@@ -473,8 +473,8 @@ public class BottomBar : MonoBehaviour
     }
     public void ShowMoreTimeVideoButton()
     {
-        // Returns early while isShowMoreTime is true or hearts are infinite. The button is shown
-        // only if a rewarded ad is loaded.
+        // Runs once per timer run (initConfig clears the flag) and not while hearts are infinite.
+        // The button is shown only if a rewarded ad is loaded.
         if(isShowMoreTime || WalletManager.Instance.IsHeartsInfinite()) return;
         isShowMoreTime = true;
         if(AppRewardAd.MoreTime.IsLoadedWhenShow())

@@ -139,6 +139,8 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
         {
             AppRewardAd.Hint.ShowAd();
         }
+        // Closed first, so that only the failure dialog answers its own more-time video.
+        Close();
         DialogUtil.ShowDialogWithContext("FailureDialog", new FailureDialogContext
         {
             StoryId = chapterInfo.StoryId,

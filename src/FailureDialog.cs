@@ -195,11 +195,17 @@ public class FailureDialog : Dialog<FailureDialogContext>
     private void RegEvents()
     {
         GameEvents.EnergyChangeEvent.AddListener(OnEnergyChange);
+        Reg.EventDispatcher.AddEventListener<AppEvent<string>>("moreTimeVideoRewarded", OnVideoReward);
+        Reg.EventDispatcher.AddEventListener<AppEvent>("moreTimeVideoLoaded", OnVideoLoaded);
+        Reg.EventDispatcher.AddEventListener<AppEvent>("moreTimeVideoClosed", OnVideoClosed);
     }
 
     private void UnRegEvents()
     {
         GameEvents.EnergyChangeEvent.RemoveListener(OnEnergyChange);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("moreTimeVideoRewarded", OnVideoReward);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("moreTimeVideoLoaded", OnVideoLoaded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("moreTimeVideoClosed", OnVideoClosed);
     }
 
     private void OnVideoReward(AppEvent<string> evt)

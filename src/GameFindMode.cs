@@ -108,11 +108,12 @@ public class GameFindMode : GameBaseMode {
         return new NewModeAnswerPosition(guideFinger.transform.position, order);
     }
 
-    public void HideHint() {
+    public override void HideHint() {
         pictureArea.HideHintMagnifier();
     }
 
-    public void BlockClick(bool isBlock) {
+    public override void BlockClick(bool isBlock) {
+        base.BlockClick(isBlock);
         pictureArea.BlockClick(isBlock);
     }
 }

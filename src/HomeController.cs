@@ -238,9 +238,10 @@ public class HomeController : BaseController
 
     public void OnAnimEnd()
     {
-        // This activates every button, including challenge, but the challenge button only fades in
-        // when isChallengeBtnVisible is true.
+        // This activates every button, then puts the challenge button back as ChallengeLogic left
+        // it; it only fades in when isChallengeBtnVisible is true.
         AnimObjsVisible(true);
+        challengeButton.gameObject.SetActive(isChallengeBtnVisible);
         var seq = DOTween.Sequence();
         seq.Append(CustomUtil.DoGroupFade(playButton.gameObject, 1, 0.5f));
         seq.Join(CustomUtil.DoGroupFade(onlineButton.gameObject, 1, 0.5f));

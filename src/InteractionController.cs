@@ -74,7 +74,7 @@ public class InteractionController : MonoBehaviour
         var canvas = gameObject.AddComponent<Canvas>();
         gameObject.AddComponent<GraphicRaycaster>();
         canvas.overrideSorting = true;
-        canvas.sortingLayerID = LayerMask.NameToLayer("Dialog");
+        canvas.sortingLayerName = "Dialog";
         canvas.sortingOrder = 1;
     }
 

@@ -321,10 +321,9 @@ public class LevelManager
     
     public bool TryUnlockNextChapter(int chapter)
     {
-        // The check uses the chapter argument, but the value stored is CurrentChapter.
         if(PassedChapter < chapter)
         {
-            PassedChapter = CurrentChapter;
+            PassedChapter = chapter;
             PassedLevel = 0;
             PlayerPrefs.SetInt("passed_lvl", PassedLevel);
             PlayerPrefs.SetInt("passed_chapter", PassedChapter);

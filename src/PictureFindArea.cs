@@ -153,7 +153,7 @@ using UnityEngine.UI;
 
 	    public void OnPointerClick(PointerEventData eventData) {
 	        // Drags, pinches and presses that moved more than 20 pixels are not treated as taps.
-	        if (isDragging && blocksClick || isPinching || eventData.dragging) return;
+	        if (isDragging || blocksClick || isPinching || eventData.dragging) return;
 	        
 	        if ((eventData.position - eventData.pressPosition).magnitude > 20) return;
 	        Vector2 localPos;

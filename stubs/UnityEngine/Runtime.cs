@@ -28,12 +28,6 @@ namespace UnityEngine
         }
     }
 
-    public static class LayerMask
-    {
-        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
-    }
-
     public enum KeyCode { Space = 32, Escape = 27 }
 
     public struct Touch

@@ -82,6 +82,9 @@ public class ChallengeTests : TestGame
     {
         Home(0);
         Assert.False(Shown("challengeButton"));
+        // Nor does the end of Home's opening animation bring it back.
+        Player.Call("HomeController.OnAnimEnd");
+        Assert.False(Shown("challengeButton"));
         Home(1, chapters: 1);
         Assert.False(Shown("challengeButton"));
     }
@@ -175,6 +178,20 @@ public class ChallengeTests : TestGame
         Player.Click("consumeCoinButton");
         Assert.True(Shown("ShopDialog"));
         Assert.True(Shown("ChallengeTimeOutDialog"));
+    }
+
+    [Fact]
+    public void GivingUpsMoreTimeVideoGivesTheHeartBackAndSixtySeconds()
+    {
+        Challenge(1);
+        Player.Wait(25);
+        Player.Click("giveUpButton");
+        Assert.Equal(4, WalletManager.Instance.Hearts);
+        Player.Click("addTimeButton");
+        Player.Wait(2);
+        Assert.False(Shown("FailureDialog"));
+        Assert.False(Shown("ChallengeTimeOutDialog"));
+        Assert.Equal((5, 60), (WalletManager.Instance.Hearts, TimeLeft));
     }
 
     [Fact]

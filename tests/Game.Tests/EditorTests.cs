@@ -138,9 +138,14 @@ public class EditorTests : ServerTestGame
         Assert.Equal(new[] { 2, 2 }, Numbers("up").Concat(Numbers("down")));
 
         // A removed marker's number is given again first; a sixth marker is refused.
-        foreach (var x in new[] { -400, -300, 0, 300, 400 }) Player.Click("upAnswerBuild", x, 0);
+        foreach (var x in new[] { -400, -300, 0, 300 }) Player.Click("upAnswerBuild", x, 0);
+        Player.Click("upContainer/AnswerEditor");
+        Player.Click("upAnswerBuild", 400, 0);
         Assert.Equal(new[] { 2, 1, 3, 4, 5 }, Numbers("down"));
         Assert.NotNull(Active<UpperLimitDialog>());
+        // The marker's panel sorts over the dialogs: its close button still takes a tap.
+        Player.Click("close_btn");
+        Assert.Equal(new[] { 1, 3, 4, 5 }, Numbers("down"));
         Player.Click("okBtn");
         Assert.Null(Active<UpperLimitDialog>());
         Assert.Empty(Player.Errors);

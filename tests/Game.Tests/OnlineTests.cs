@@ -259,6 +259,19 @@ public class OnlineTests : ServerTestGame
     }
 
     [Fact]
+    public void APauseAndContinueJustAfterAWinLeaveTheClockStopped()
+    {
+        OpenFeed();
+        Press("previewImage");
+        foreach (var at in Unfound()) Tap("up", at);
+        Player.Back();
+        Player.Call("PauseDialog.OnClosedClicked");
+        Player.Wait(Bar.GetTimeLeft() + 1);
+        Assert.NotNull(Active<PhotoBattleWinDialog>());
+        Assert.Null(Active<PhotoBattleFailDialog>());
+    }
+
+    [Fact]
     public void TheChallengeButtonPlaysTheDailyLevelsInARowInPhotoBattle()
     {
         OpenFeed();

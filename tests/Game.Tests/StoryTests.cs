@@ -140,6 +140,19 @@ public class StoryTests : TestGame
     }
 
     [Fact]
+    public void UnderFiftyOneSecondsLeftTheMoreTimeButtonShowsAndAddsAMinute()
+    {
+        Play();
+        Player.Wait(60);
+        Assert.Null(Player.Find("moreTime"));
+        Player.Wait(12);
+        var left = Bar.GetTimeLeft();
+        Assert.InRange(left, 40, 51);
+        Player.Click("moreTime");
+        Assert.Equal(left - 1 + BottomBar.ADD_TIME_IN_GAME, Bar.GetTimeLeft(), 1);
+    }
+
+    [Fact]
     public void GivingUpSpendsAHeartAndRetryPlaysTheLevelAgain()
     {
         Play();
