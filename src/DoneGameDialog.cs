@@ -278,13 +278,18 @@ public class DoneGameDialog : Dialog<DoneGameDialogContext>
         isShowRewardBtn = GiftManager.Instance.IsShowRewardButton(LevelManager.Instance.GetDisplayLevel() - 1);
         adRewardCoinText.text = string.Format("+{0}", RewardManager.GetLevelFinishVideoRewardCoins());
 
-        // These listeners are removed only on the spin reward path.
+        // These listeners are removed in OnDestroy, or earlier on the spin reward path.
         Reg.EventDispatcher.AddEventListener<AppEvent<string>>("doubleVideoRewarded", OnVideoReward);
         Reg.EventDispatcher.AddEventListener<AppEvent>("doubleVideoLoaded", OnVideoLoaded);
         Reg.EventDispatcher.AddEventListener<AppEvent>("doubleVideoClosed", OnVideoClosed);
 
         FirebaseAnalyticsUtil.recordUserBehavior("Finish_show", LevelManager.Instance.GetDisplayLevel() - 1);
         ShowAdsIfNeeded();
+    }
+
+    void OnDestroy()
+    {
+        UnRegisterAdCallBack();
     }
 
     private void UnRegisterAdCallBack()

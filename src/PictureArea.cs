@@ -224,9 +224,6 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         worldMousePos = worldMousePos - starDragOffset;
         worldMousePos.z = 0;
 
-        // Mirrors x so a flipped picture follows the finger in the right direction.
-        worldMousePos.x = worldMousePos.x * this.sourceScale.x;
-
         rawImage.rectTransform.position = worldMousePos;
 
         LimitToBoundary();
@@ -301,7 +298,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
 
     /// <summary>
     /// Changes the pivot while moving localPosition back by the same amount, so the picture stays
-    /// put on screen. The offset is scaled by sourceScale to allow for mirroring.
+    /// put on screen. The offset is scaled by the rect's local scale, the zoom times sourceScale.
     /// </summary>
     static void SetPivot(RectTransform rectTransform, Vector2 pivot, Vector2 sourceScale)
     {
@@ -313,8 +310,8 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         Vector2 size = rectTransform.rect.size;
         Vector2 deltaPivot = rectTransform.pivot - pivot;
         Vector3 deltaPosition = new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
-        deltaPosition.x = deltaPosition.x * sourceScale.x;
-        deltaPosition.y = deltaPosition.y * sourceScale.y;
+        deltaPosition.x = deltaPosition.x * rectTransform.localScale.x;
+        deltaPosition.y = deltaPosition.y * rectTransform.localScale.y;
         rectTransform.pivot = pivot;
         rectTransform.localPosition -= deltaPosition;
     }

@@ -45,7 +45,7 @@ public class PuzzleMode : MonoBehaviour
         var num1 = (float)picture.width / cutSize.x;
         var num2 = (float)picture.height / cutSize.y;
         var itemList = new List<PuzzleItem>();
-        foreach (var pair in ScaleTextureCutOut(picture, cutSize, Mathf.CeilToInt(num1), Mathf.CeilToInt(num2)))
+        foreach (var pair in ScaleTextureCutOut(picture, cutSize, Mathf.FloorToInt(num1), Mathf.FloorToInt(num2)))
         {
             var piece = Instantiate(holderPrefab, holderArea);
             var puzzle = Instantiate(itemPrefab, itemArea);

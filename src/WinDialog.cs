@@ -81,6 +81,7 @@ public class WinDialog : Dialog<WinDialogContext>
         startFlashShadowX = flashShadow.transform.localPosition.x;
 
         chapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter);
+        lastChapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter - 1);
         ShowClue();
 
 
@@ -399,7 +400,6 @@ public class WinDialog : Dialog<WinDialogContext>
 
     public void OnAnswerBtnClicked()
     {
-        // This uses lastChapterInfo, which nothing in this class assigns.
         ChapterPuzzleDialogContext context = new ChapterPuzzleDialogContext(dialogContext.Chapter - 1, null, null);
         DialogUtil.ShowDialogWithContext(lastChapterInfo.PuzzleDialog, context);
     }

@@ -88,6 +88,7 @@ public class WinDialogNew : Dialog<WinDialogNewContext>
         levelTitle.text = string.Format("LEVEL {0}", dialogContext.Level);
         startFlashShadowX = flashShadow.transform.localPosition.x;
         chapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter);
+        lastChapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter - 1);
         ShowEndingCharacter();
         ShowClue();
 

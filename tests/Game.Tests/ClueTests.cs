@@ -148,6 +148,16 @@ public class ClueTests : TestGame
         Assert.Empty(Player.Errors);
     }
 
+    [Fact]
+    public void TheWinDialogsAnswerButtonOpensTheLastChaptersPuzzle()
+    {
+        Start();
+        WinLevel(2, 1);
+        Player.Call("WinDialog.OnAnswerBtnClicked");
+        Assert.Equal("MazePuzzleDialog(Clone)", Active<ChapterPuzzleDialog>().name);
+        Assert.Empty(Player.Errors);
+    }
+
     /// <summary>
     /// Typed commands, `;` between them; `N*command` repeats one; `keys 846` taps those keys of the mini keyboard;
     /// `books` drags each book to the place it belongs (`books by taps` taps it there); `pipes` taps each pipe until it fits.
