@@ -62,8 +62,8 @@ public abstract class BasePhotoList : MonoBehaviour
 		{
 			feedModels = data.feedModels;
 			enterIndex = data.enterIndex;
-			// A restored list counts as fully loaded up to its saved page count.
-			loadedPage = data.totalPages;
+			// A restored list goes on paging from the page it had loaded.
+			loadedPage = data.loadedPage;
 			totalPages = data.totalPages;
 			if(feedModels != null && feedModels.Count > 0 && enterIndex < feedModels.Count)
 			{
@@ -221,6 +221,10 @@ public abstract class BasePhotoList : MonoBehaviour
 		isFilled = false;
 		loadedPage = 0;
 		totalPages = 0;
+		for (int i = minCellIndex; i < maxCellIndex; i++)
+		{
+			RecycleCell(i);
+		}
 		minCellIndex = 0;
 		maxCellIndex = 0;
 		scrollRect.content.DOAnchorPos(Vector2.zero, 0.5f, false);
@@ -253,7 +257,7 @@ public abstract class BasePhotoList : MonoBehaviour
 		enterIndex = feedModels.IndexOf(feedModel);
 		Singleton<OnlineGameManager>.Instance.LevelResClear();
 		Singleton<OnlineGameManager>.Instance.SetOnlineType(OnlineType.CommonLevle);
-		SceneNavigator.GotoOnlineBattle(feedModels, feedModel, 3, this, delegate
+		SceneNavigator.GotoOnlineBattle(feedModels, feedModel, Mathf.Min(3, feedModels.Count), this, delegate
 		{
 			Singleton<OnlineGameManager>.Instance.SetListData(listModelType, this);
 		}, delegate
@@ -293,7 +297,7 @@ public abstract class BasePhotoList : MonoBehaviour
 			}
 			RecycleCell(i);
 		}
-		for (int num3 = num2; num3 >= minCellIndex; num3++)
+		for (int num3 = Mathf.Max(num2, minCellIndex); num3 < maxCellIndex; num3++)
 		{
 			if (num3 >= maxCellIndex)
 			{

@@ -135,21 +135,28 @@ public class LoadingPhotoGame
 
     private void OnFeedsError(string error)
     {
+        onError?.Invoke();
+        LevelTransitionDialog.EndLoading(true);
         SearchFailureDialog.ShowDialog();
     }
 
     /// <summary>
     /// New feed entries are added to the manager even when empty, but play starts only when at
-    /// least one entry arrived.
+    /// least one entry arrived; else it returns to the main scene.
     /// </summary>
     private void OnFeedsSuccess(string success)
     {
         photoFeedModelList = ApiLevelFeed.ParseResponse(success);
         var photoFeedModels = photoFeedModelList.PhotoFeedModels;
         OnlineGameManager.Instance.AddFeedModels(currentListType, photoFeedModels);
+        OnlineGameManager.Instance.GetListData(currentListType).loadedPage++;
         if (photoFeedModels != null && photoFeedModels.Count > 0)
         {
             SceneNavigator.GotoPhotoBattle(photoFeedModels, photoFeedModels[0], mono, null, onError);
+        }
+        else
+        {
+            SceneNavigator.GotoBattleMain();
         }
     }
 

@@ -77,12 +77,12 @@ public class SceneNavigator
         feedModelGroup = new List<PhotoFeedModel>() { feedModel };
         // count must not exceed the number of distinct models available, counting the given
         // feedModel; otherwise this loop never exits.
-        do
+        while (feedModelGroup.Count < count)
         {
             var storyIndex = UnityEngine.Random.Range(0, feedModels.Count);
             if (!feedModelGroup.Contains(feedModels[storyIndex]))
                 feedModelGroup.Add(feedModels[storyIndex]);
-        } while (feedModelGroup.Count < count);
+        }
 
         var levelIds = new List<string>();
         foreach (var item in feedModelGroup)

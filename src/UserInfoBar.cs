@@ -102,11 +102,12 @@ public class UserInfoBar : MonoBehaviour
     }
 
     /// <summary>
-    /// Does not go through StateIconReset, so listType is not set and a later click on either tab
-    /// is treated as a change.
+    /// Does not go through StateIconReset, but sets listType, so a later click on the same tab is
+    /// no change and retry reloads that tab's list.
     /// </summary>
     public void InitPage(ListType type)
     {
+        listType = type;
         switch (type)
         {
             case ListType.Post:

@@ -40,6 +40,26 @@ public class FeedTests : ServerTestGame
     }
 
     [Fact]
+    public void BackFromALevelTheFeedKeepsItsPageAndLoadsTheNextAndRefreshReusesItsCells()
+    {
+        Start();
+        Player.Call("HomeController.OnPhotoBattleClick");
+        Player.Click("previewImage");
+        Player.Click("backBtn");
+        Player.Click("btnLevelList");
+        var feed = Active<PhotoLevelList>();
+        Assert.Equal((10, 1, 2), (feed.feedModels.Count, feed.loadedPage, feed.totalPages));
+        Player.Drag("scrollRect", 0, -600, 0, 800);
+        Assert.Equal(new[] { "9", "6" }, Ids(feed).Skip(10));
+
+        var content = Player.Find("photoLevelList/scrollRect/content");
+        Player.Drag("scrollRect", 0, 800, 0, -1400);
+        var shown = content.GetComponentsInChildren<PhotoFeedCell>().ToHashSet();
+        Player.Click("refreshBtn");
+        Assert.Equal(shown, content.GetComponentsInChildren<PhotoFeedCell>().ToHashSet());
+    }
+
+    [Fact]
     public void AFeedPageComesFromTheCacheUntilItExpires()
     {
         Start();

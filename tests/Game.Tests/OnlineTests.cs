@@ -50,6 +50,17 @@ public class OnlineTests : ServerTestGame
 
     static BottomBar Bar => Active<BottomBar>();
 
+    /// <summary>Wins the level in play and taps the win page's next, n times.</summary>
+    static void WinAndNext(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            FindAll();
+            Player.Click("nextBtn");
+            Player.Wait(2);
+        }
+    }
+
     static string[] Ids(BasePhotoList list) => list.feedModels.Select(m => m.LevelID).ToArray();
 
     /// <summary>Where a marker of the battle bar is along it.</summary>
@@ -116,6 +127,31 @@ public class OnlineTests : ServerTestGame
         Assert.Equal("BattleMain", Scene);
         Assert.Equal(new[] { "2", "7" }, UserFav.Instance.GetPlayHistory(20));
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void NextPastTheFeedsLastCellPlaysItsNextPageThenReturnsToTheFeedWithBothPages()
+    {
+        OpenFeed();
+        Press("previewImage");
+        WinAndNext(10);
+        Assert.Equal(("PhotoBattle", "9"), (Scene, SceneNavigator.feedModel.LevelID));
+        WinAndNext(2);
+        Assert.Equal("BattleMain", Scene);
+        Player.Drag("scrollRect", 0, -600, 0, 800);
+        Assert.Equal(new[] { "9", "6" }, Ids(Active<PhotoLevelList>()).Skip(10));
+    }
+
+    [Fact]
+    public void WhenTheNextPageFailsTheLoadingClosesUnderTheFailureDialog()
+    {
+        OpenFeed();
+        Press("previewImage");
+        WinAndNext(9);
+        server.Dispose();
+        WinAndNext(1);
+        Assert.NotNull(Active<SearchFailureDialog>());
+        Assert.Null(Active<LevelTransitionDialog>());
     }
 
     [Fact]
@@ -209,6 +245,13 @@ public class OnlineTests : ServerTestGame
         Player.Click("playedBtn");
         Assert.Null(Active<UserPostsList>());
         Assert.Equal(new[] { "2" }, Ids(Active<UserPlayHistoryList>()));
+        // The online battle of the only level posted plays it alone; back, the posts tab is open.
+        Player.Click("myLevelBtn");
+        Press("onlineBattleBtn");
+        Assert.Equal(("OnlineBattle", 1), (Scene, SceneNavigator.feedModelGroup.Count));
+        Player.Click("backBtn");
+        Player.Click("btnLevelList");
+        Assert.NotNull(Active<UserPostsList>());
 
         Player.Click("logoutBtn");
         Player.Wait(1);
