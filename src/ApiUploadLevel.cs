@@ -47,8 +47,8 @@ public class ApiUploadLevel : BaseAPI
 		int currentServerUnixTimeStamp = TimeUtil.GetCurrentServerUnixTimeStamp();
 		// Upload users post under a randomly picked id. Everyone else posts as themselves.
 		httpClientBuilder.MultiPartBody(new MultipartFormDataSection("userId", LoginHelper.isUploadUser ? XiaoBian() : GetUserId()));
-		// The content type comes from the file extension, so only jpe, jpeg, jpg and png are
-		// accepted.
+		// The content type comes from the file extension: jpe, jpeg, jpg and png have one, others
+		// go with none.
 		httpClientBuilder.MultiPartBody(new MultipartFormFileSection("file1", File.ReadAllBytes(pic1Path), new FileInfo(pic1Path).Name, ContentTypeUtil.GetFileContentType(pic1Path)));
 		httpClientBuilder.MultiPartBody(new MultipartFormFileSection("file2", File.ReadAllBytes(pic2Path), new FileInfo(pic2Path).Name, ContentTypeUtil.GetFileContentType(pic2Path)));
 		httpClientBuilder.MultiPartBody(new MultipartFormDataSection("ext", levelConfig.ToString()));

@@ -95,8 +95,8 @@ public class BaseAPI
     }
 
     /// <summary>
-    /// SimpleCache names each file by its key in Base64, which may hold a '/' and grows with the
-    /// URL, so the key is the URL's MD5 in hex: Base64 of hex digits never holds a '/'.
+    /// SimpleCache names each file by its key in Base64, which grows with the URL, so the key is
+    /// the URL's MD5 in hex.
     /// </summary>
     private static string CacheKey(string url)
     {

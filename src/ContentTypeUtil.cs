@@ -28,7 +28,8 @@ public class ContentTypeUtil
 			return "";
 		}
 		string key = fileInfo.Extension.Split('.')[1];
-		// Lowercasing makes the lookup case-insensitive. Keys are stored in lowercase.
-		return MimeTypes[key.ToLower()];
+		// Lowercasing makes the lookup case-insensitive. Keys are stored in lowercase; an extension
+		// not among them gives "".
+		return MimeTypes.TryGetValue(key.ToLower(), out string type) ? type : "";
 	}
 }

@@ -48,6 +48,7 @@ public class DownloadManager
 
     public void OnDownloadCompleted(object sender, AsyncCompletedEventArgs e)
     {
+        (sender as WebClient)?.Dispose();
         // On error the callback is never invoked.
         if (e != null && e.Error != null) return;
         File.Move(localFile + TMP, localFile);
@@ -57,9 +58,9 @@ public class DownloadManager
     public static string GetLocalFile(string url)
     {
         string extension = Path.GetExtension(url);
-        // Base64 of the URL makes a unique name per URL; the URL's extension is kept so players
-        // can recognise the file type.
-        string base64 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url));
+        // Base64 of the URL makes a unique name per URL, its '/' as '_' so the name stays in the
+        // folder; the URL's extension is kept so players can recognise the file type.
+        string base64 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(url)).Replace('/', '_');
 
         return Application.persistentDataPath + "/" + PREFIX + base64 + extension;
     }

@@ -49,13 +49,14 @@ public class LoadAssetManager : Singleton<LoadAssetManager>
         else
         {
             var texture = DownloadHandlerTexture.GetContent(uwr);
-            onCompleted?.Invoke();
             config.Textures[index % config.Textures.Length] = texture;
+            onCompleted?.Invoke();
             // Two overlapping requests for one URL can both finish. Only the first texture is
             // cached.
             if (!picAssetDictionary.ContainsKey(url))
                 picAssetDictionary.Add(url, texture);
         }
+        uwr.Dispose();
     }
 
     public void LoadPicAsset(RawImage rawImage, string path, MonoBehaviour mono, System.Action<RawImage> callback = null)

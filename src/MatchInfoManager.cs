@@ -74,5 +74,6 @@ public class MatchInfoManager : Singleton<MatchInfoManager>
                 ComparerPhoto.Add(competitor, sprite);
             callback?.Invoke();
         }
+        uwr.Dispose();
     }
 }

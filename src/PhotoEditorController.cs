@@ -59,6 +59,7 @@ public class PhotoEditorController : BaseController
         // into a destroyed screen.
         PhotoEditorController.setStepInfo = null;
         GameEvents.AnswerBuildEvent.RemoveListener(new UnityAction<Vector2>(this.ShowSendBtn));
+        GameEvents.AnswerRemoveEvent.RemoveListener(new UnityAction<int>(this.RemoveAnswer));
     }
 
     public void OnSendClick()

@@ -112,7 +112,8 @@ public class PhotoEditorGameArea : MonoBehaviour
             PlatformUtils.CompressImage(path);
         }, path =>
         {
-            PlatformUtils.CompressImage(path);
+            // The down picture is compressed once the up one comes back (OnCompress).
+            picPath2 = path;
         });
     }
 
@@ -135,14 +136,18 @@ public class PhotoEditorGameArea : MonoBehaviour
 
 
     /// <summary>
-    /// Compressed paths are taken in arrival order, so the first may come from either picture.
+    /// A compressed path tells not which picture it came from, so the two are compressed in turn:
+    /// the first is the up picture's, the second the down one's.
     /// </summary>
     public void OnCompress(string path)
     {
         compressedCount+=1;
         Debug.Log("compressedCount:" + compressedCount + " - :"+path);
         if (compressedCount == 1)
+        {
             picPath1 = path;
+            PlatformUtils.CompressImage(picPath2);
+        }
         else if (compressedCount == 2)
             picPath2 = path;
         if (compressedCount == 2)

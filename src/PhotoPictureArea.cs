@@ -14,8 +14,7 @@ public class PhotoPictureArea : PictureArea
 	}
         
 	/// <summary>
-	/// Wide pictures fill the area exactly, since canvasSize.y / (canvasSize.y / canvasSize.x)
-	/// equals canvasSize.x; others take the area width with their own aspect ratio.
+	/// Wide pictures take the area height, others the area width, each with its own aspect ratio.
 	/// </summary>
 	private void SetProportion(RawImage rawImage)
 	{
@@ -24,7 +23,7 @@ public class PhotoPictureArea : PictureArea
 		var rectTransform = rawImage.GetComponent<RectTransform>();
 		if(rectTransform.sizeDelta.x > rectTransform.sizeDelta.y)
 		{
-			rectTransform.sizeDelta = new Vector2(canvasSize.y / (canvasSize.y / canvasSize.x), canvasSize.y);
+			rectTransform.sizeDelta = new Vector2(canvasSize.y / (rectTransform.sizeDelta.y / rectTransform.sizeDelta.x), canvasSize.y);
 		}
 		else 
 		{

@@ -91,10 +91,7 @@ public class PicSelectDialog : Dialog<PicSelectDialogContext> {
         Debug.Log("Permission result: " + permission);
     }
 
-    /// <summary>
-    /// The default maxSize here is 1, not -1 as in TakePicture.
-    /// </summary>
-    private void PickImage(int maxSize = 1) {
+    private void PickImage(int maxSize = -1) {
         NativeGallery.Permission permission = NativeGallery.GetImageFromGallery((path) => {
             Debug.Log("Image path: " + path);
             // A null path means the pick was cancelled, and the dialog stays open.

@@ -65,6 +65,7 @@ public class ResDownloadManager {
 
     public void OnDownloadCompleted(object sender, AsyncCompletedEventArgs e)
     {
+        (sender as WebClient)?.Dispose();
         // The file is moved into place only on success. On error the .tmp file stays and the
         // completion callback never fires.
         if (e == null || e.Error == null)

@@ -73,11 +73,12 @@ public class SimpleCache
 	}
 
 	/// <summary>
-	/// The file name is the key in Base64: "ab" becomes "YWI=".
+	/// The file name is the key in Base64, its '/' as '_' so the file stays in the folder: "ab"
+	/// becomes "YWI=".
 	/// </summary>
 	public static string GetCacheFileName(string key)
 	{
-		return Convert.ToBase64String(Encoding.UTF8.GetBytes(key));
+		return Convert.ToBase64String(Encoding.UTF8.GetBytes(key)).Replace('/', '_');
 	}
 
 	/// <summary>

@@ -72,7 +72,7 @@ public class SyncPictureAnswer
     /// </summary>
     private void StartUpLoad()
     {
-        if (fileNames.Count > 1)
+        if (fileNames.Count > 0)
         {
             var fileName = fileNames.Pop();
             var configBytes = File.ReadAllBytes(uploadConfigPath + "/" + fileName);

@@ -30,9 +30,9 @@ public class AdTests : TestGame
     string image;
 
     /// <summary>One offer for an app that is not installed, its picture a file the test writes.</summary>
-    void Offers()
+    void Offers(string name = "offer.png")
     {
-        image = Path.Combine(DataDir, "offer.png");
+        image = Path.Combine(DataDir, name);
         File.WriteAllBytes(image, new Texture2D(4, 4).EncodeToPNG());
         var path = Path.Combine(DataDir, "offers.json");
         File.WriteAllText(path, "{\"offers\":[{\"id\":7,\"appId\":42,\"pkg\":\"com.example.other\",\"title\":\"Other Game\",\"callToAction\":\"Play Now\","
@@ -219,7 +219,8 @@ public class AdTests : TestGame
     [Fact]
     public void FloatVideoAdOfALevelShowsOnTheWinDialogAndOpensTheStore()
     {
-        Offers();
+        // Its URL's Base64 holds a '/' (as "¿¿" makes it wherever it falls).
+        Offers("oferta¿¿.png");
         WinLevel(4, 3);
         var ad = Active<FloatVideoAd>();
         Assert.Contains("title \"Other Game\"", Player.Show());

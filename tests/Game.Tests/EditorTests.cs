@@ -193,6 +193,8 @@ public class EditorTests : ServerTestGame
         Player.Wait(2);
         Assert.Equal("PhotoBattle", Scene);
         var area = Player.Find("upContainer").GetComponentsInChildren<PhotoPictureArea>().Last();
+        // The 1024x700 picture takes the area's height (700) at its own aspect.
+        Assert.Equal(new Vector2(1024, 700), area.rawImage.rectTransform.sizeDelta);
         var answers = (PictureAnswer[])typeof(PictureArea).GetField("answers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
         Assert.Equal(new[] { new Vector2(100, 50), new Vector2(-200, -100) }, answers.Select(a => a.Position));
         Assert.Empty(Player.Errors);
