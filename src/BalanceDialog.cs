@@ -113,7 +113,7 @@ public class BalanceDialog : CMiniGameDialog, IDragHandler, IEndDragHandler, IBe
         // Angle is the weight gap divided by ratio, in whole degrees: 150 gives (150-200)/10 = -5,
         // and 200 gives 0 (level). Integer division truncates toward zero, so 195 also gives 0.
         BalanceAnimation((totalWeight - targetWeight) / ratio, CheckFinish);
-        
+        operationCell = null;
     }
 
     /// <summary>
@@ -149,9 +149,9 @@ public class BalanceDialog : CMiniGameDialog, IDragHandler, IEndDragHandler, IBe
         // Duration is 0.1 s per degree moved: from -20 to 0 takes 2 s.
         var time = Mathf.Abs(rotation - angle) * 0.1f;
         rotation = angle;
-        // Completing the previous sequence fires its pending CheckFinish before the new tween
-        // replaces it.
-        finishTween?.Complete();
+        // Killing the previous sequence drops its pending CheckFinish; the new tween's check reads
+        // the new weight.
+        finishTween?.Kill();
         finishTween = DOTween.Sequence();
         finishTween.Append(pole.transform.DORotate(Vector3.forward * angle, time));
         finishTween.OnComplete(() =>

@@ -68,6 +68,7 @@ public class BookrackDialog : CMiniGameDialog,IPointerDownHandler,IDragHandler,I
             {
                 ChangePos(targetBook);
                 ReleaseBook();
+                CheckFinish();
             }
         }
     }
@@ -98,6 +99,7 @@ public class BookrackDialog : CMiniGameDialog,IPointerDownHandler,IDragHandler,I
 
     public void OnEndDrag(PointerEventData eventData)
     {
+        layout.enabled = true;
         if(operationBook == null)return;
         var targetBook = GetBookRect(eventData);
         if (targetBook != null)
@@ -112,7 +114,6 @@ public class BookrackDialog : CMiniGameDialog,IPointerDownHandler,IDragHandler,I
             t.SetSiblingIndex(sourceIdx);
             t.position = sourcePos;
         }
-        layout.enabled = true;
         ReleaseBook();
         CheckFinish();
     }

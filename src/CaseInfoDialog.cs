@@ -138,10 +138,8 @@ public class CaseInfoDialog : Dialog<CaseInfoDialogContext>
                 }
             }
             // 不够则补齐，动态修改线索上下尺寸大小
-            if (cluesIndex < cluesImages.Length - 1)
+            if (cluesIndex < cluesImages.Length)
             {
-                // Because of the condition above, filling only happens when at least two slots are
-                // empty; with exactly one empty slot it keeps its previous sprite and size.
                 for (int i = cluesIndex; i < cluesImages.Length; i++)
                 {
                     // clueEmptySprites needs at least two entries: index 0 for the start view,

@@ -130,9 +130,7 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
                 ChapterPuzzleOption[] array = optionBtns;
                 for (int j = 0; j < array.Length; j++)
                 {
-                    // This sets enabled on the ChapterPuzzleOption component, not on its
-                    // optionBtn.
-                    array[j].enabled = false;
+                    array[j].optionBtn.enabled = false;
                 }
                 tempOption.ShowMark();
                 ShowResult(dialogContext.Chapter, answer);

@@ -24,6 +24,7 @@ public class ChapterPuzzleOption : MonoBehaviour
     public void ShowMark()
     {
         mark.gameObject.SetActive(true);
+        mark.DOFillAmount(1f, 0.5f);
         frame.gameObject.SetActive(false);
         answer.gameObject.SetActive(false);
     }

@@ -68,7 +68,9 @@ public class DragChooseGame : MonoBehaviour,IDragHandler,IEndDragHandler
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (operationOption != null)
+        // A drop counts only while the drag image shows, from a press on an option to its drop;
+        // operationOption stays set after it for the answer's later effects.
+        if (operationOption != null && optionItem.gameObject.activeSelf)
         {
             var t = optionItem.rectTransform;
             var pos = t.anchoredPosition;

@@ -19,11 +19,10 @@ public class GearItem : MonoBehaviour, IPointerDownHandler {
   private Camera mainCamera;
 
   /// <summary>
-  /// Matched when the gear's z angle is within 5 degrees of the target's. The angle is tried both
-  /// as 360 minus it and as itself, so a gear at 358 matches a target at 2.
+  /// Matched when the gear's z angle is within 5 degrees of the target's, across 0, so a gear at
+  /// 358 matches a target at 2.
   /// </summary>
-  public bool IsMatched => Mathf.Abs(Mathf.Abs(gear.transform.eulerAngles.z - 360) - target.eulerAngles.z) < 5f ||
-                           Mathf.Abs(Mathf.Abs(gear.transform.eulerAngles.z - 0) - target.eulerAngles.z) < 5f;
+  public bool IsMatched => Mathf.Abs(Mathf.DeltaAngle(gear.transform.eulerAngles.z, target.eulerAngles.z)) < 5f;
 
   public void Init(Action<GearItem> beginDrag, Camera mainCamera) {
     this.beginDrag = beginDrag;

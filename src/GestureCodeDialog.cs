@@ -69,6 +69,7 @@ public class GestureCodeDialog : CMiniGameDialog, IBeginDragHandler, IDragHandle
   protected override void ReadyPlay(){
     base.ReadyPlay();
     LoadGestureCodes();
+    InitTip();
     mainCamera = Camera.main;
     hintNodes = new List<GestureNode>();
   }
@@ -187,6 +188,7 @@ public class GestureCodeDialog : CMiniGameDialog, IBeginDragHandler, IDragHandle
     operationStep?.Release();
     operationStep = null;
     lastConnectPoints = null;
+    lastConnectObj = null;
   }
 
   protected override void GameFinish(){

@@ -27,7 +27,7 @@ public class HiddenBoxCell : MonoBehaviour, IPointerClickHandler {
     this.clickEvent = clickEvent;
     // The starting angle is read from the transform, so the scene layout sets the puzzle's initial
     // state.
-    rotation = (int)transform.eulerAngles.z;
+    rotation = Mathf.RoundToInt(transform.eulerAngles.z) % 360;
   }
 
   public void OnPointerClick(PointerEventData eventData){

@@ -38,6 +38,7 @@ public class TwentyFourPointChar : MonoBehaviour
     public void PreLoad()
     {
         lineImg.gameObject.SetActive(true);
+        tween?.Kill();
         tween = TweenUtil.DoFlare(lineImg.transform, 0.8f);
 
     }

@@ -35,7 +35,7 @@ public class WaterPipeMap : MonoBehaviour
                 Allocation(x);
             }
         });
-
+        CheckFinish();
     }
 
     private void Allocation(WaterPipeCell cell)
@@ -81,7 +81,10 @@ public class WaterPipeMap : MonoBehaviour
         // animation runs later.
         bool lastMatch = cell.IsMatch;
         cell.Rotate();
-        Allocation(cell, lastMatch);
+        if (!cell.isUseless)
+        {
+            Allocation(cell, lastMatch);
+        }
     }
 
     private void CheckFinish()

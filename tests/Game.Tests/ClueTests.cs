@@ -114,6 +114,7 @@ public class ClueTests : TestGame
         Assert.Equal("clue_002", puzzle.clues[0].clueParent.GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite.name);
 
         Player.Click("option2/optionBtn");
+        Assert.Equal(1, puzzle.optionBtns[1].mark.fillAmount);
         Assert.True(ClueRecodeManager.GetAnswer(1, out var answer));
         Assert.Equal(1, answer);
         Assert.True(puzzle.nextCanvasGroup.gameObject.activeSelf);
@@ -160,7 +161,8 @@ public class ClueTests : TestGame
 
     /// <summary>
     /// Typed commands, `;` between them; `N*command` repeats one; `keys 846` taps those keys of the mini keyboard;
-    /// `books` drags each book to the place it belongs (`books by taps` taps it there); `pipes` taps each pipe until it fits.
+    /// `books` drags each book to the place it belongs (`books by taps` taps it there; `books 2134` puts them in that order
+    /// instead); `pipes` taps each pipe until it fits.
     /// </summary>
     static void Moves(string moves)
     {
@@ -173,7 +175,7 @@ public class ClueTests : TestGame
             for (int i = 0; i < times; i++)
             {
                 if (command.StartsWith("keys ")) foreach (var key in command.Substring(5)) Player.Click($"key{key}/btn");
-                else if (command.StartsWith("books")) SortBooks(command == "books by taps");
+                else if (command.StartsWith("books")) SortBooks(command.EndsWith("by taps"), command.Split(' ').FirstOrDefault(w => w.All(char.IsDigit)) ?? "1234");
                 else if (command == "pipes")
                     foreach (var pipe in Object.FindObjectsOfType<WaterPipeCell>().Where(p => !p.isSource && !p.isUseless))
                         while (!pipe.IsMatch) Player.Click(pipe.name);
@@ -183,23 +185,25 @@ public class ClueTests : TestGame
     }
 
     /// <summary>
-    /// Puts Book1, Book2, ... each in its place by dragging it onto the book there (with none out of
-    /// place, a drag off the rack), or by tapping it and then that book.
+    /// Puts the books in the order, each in its place by dragging it onto the book there (with none out of
+    /// place, a drag off the rack), or by tapping it and then that book (with none out of place, Book1 twice).
     /// </summary>
-    static void SortBooks(bool byTaps)
+    static void SortBooks(bool byTaps, string order)
     {
         var rack = Player.Find("bookRack").transform;
         bool dragged = false;
         for (int i = 0; i < rack.childCount; i++)
         {
-            var book = rack.Find("Book" + (i + 1));
+            var book = rack.Find("Book" + order[i]);
             var at = rack.GetChild(i);
             if (at == book) continue;
             if (byTaps) { Player.Click(book.name); Player.Click(at.name); }
             else { var to = book.InverseTransformPoint(at.position); Player.Drag(book.name, 0, 0, to.x, to.y); }
             dragged = true;
         }
-        if (!byTaps && !dragged) Player.Drag("Book1", 0, 0, 0, 500);
+        if (dragged) return;
+        if (byTaps) { Player.Click("Book1"); Player.Click("Book1"); }
+        else Player.Drag("Book1", 0, 0, 0, 500);
     }
 
     static bool Play(string dialog, string moves)
@@ -217,11 +221,12 @@ public class ClueTests : TestGame
     [Theory]
     [InlineData("ArithmeticDialog", "keys 846", "keys 847")]
     [InlineData("BalanceDialog", "drag weight50 0 0 125 400; drag weight150 0 0 -625 400", "drag weight150 0 0 -625 400; drag weight80 0 0 -125 400")]
-    [InlineData("BookrackDialog", "books", "books by taps; drag Book1 0 0 200 0")]
+    [InlineData("BookrackDialog", "books", "books 2134")]
+    [InlineData("BookrackDialog", "books by taps", "books 2134 by taps")]
     [InlineData("ChooseSocketDialog", "click socket2", "click socket1; click socket3")]
     [InlineData("GearLockerDialog", "drag gearA 100 0 0 100; drag gearB 100 0 71 -71; click chest",
-        "drag gearA 100 0 0 100; drag gearB 100 0 71 71; click chest")]
-    [InlineData("GestureCodeDialog", "drag content -200 200 -200 0 0 0 200 0 200 -200 0 -200", "drag content -200 200 -200 0 200 0 200 -200")]
+        "drag gearA 100 0 0 100; drag gearB 100 0 71 71; click chest; drag gearA 100 0 -100 0; click chest")]
+    [InlineData("GestureCodeDialog", "drag content 0 200 -200 200; drag content -200 200 -200 0 0 0 200 0 200 -200 0 -200", "drag content -200 200 -200 0 200 0 200 -200")]
     [InlineData("HiddenBoxDialog", "click tile1; click tile2; 2*click tile3; click openBtn",
         "2*click tile1; click tile2; 2*click tile3; click openBtn")]
     [InlineData("LoginEmailDialog", "click inputField; keys 01012000; click loginButton",
@@ -230,7 +235,7 @@ public class ClueTests : TestGame
         "click lock1; click lock6; click lock2; click lock3; click lock4; click lock5")]
     [InlineData("WardrobeCodeDialog", "4*click digit2/bottom; 3*click digit3/top; click digit4/top; click door",
         "6*click digit2/top; 3*click digit3/top; click door")]
-    [InlineData("WaterPipeDialog", "pipes; click box", "click source; click box")]
+    [InlineData("WaterPipeDialog", "4*click spare; pipes; click box", "click source; click box")]
     public void EachMiniGameIsSolvedByItsRightMovesAndNotByAWrongOne(string dialog, string right, string wrong)
     {
         Start();
@@ -238,6 +243,30 @@ public class ClueTests : TestGame
         Random.InitState(4);
         Assert.False(Play(dialog, wrong));
         Assert.True(Play(dialog, right));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ThePipesOpenTheBoxAlsoWhenEveryPipeStartsInPlace()
+    {
+        Start();
+        // A draw that turns every pipe into place at the start.
+        Random.InitState(30);
+        Assert.True(Play("WaterPipeDialog", "click box"));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void TheBalanceFinishesOnceAndKeepsItsWeightsAfterTheWin()
+    {
+        Start();
+        int finished = 0;
+        DialogUtil.ShowDialogWithContext("BalanceDialog", new MiniGameDialogContext { Clue = ClueOf("BalanceDialog"), finishCallback = () => finished++ });
+        Player.Wait(1);
+        // The 50 goes on while the pole still tilts from the 150; then a drag after the win.
+        Moves("drag weight150 0 0 -625 400; drag weight50 0 0 125 400; wait 3; drag weight120 0 0 0 300; wait 3");
+        Assert.Equal(1, finished);
+        Assert.Equal("leftPan", Player.Find("weight50").transform.parent.name);
         Assert.Empty(Player.Errors);
     }
 
