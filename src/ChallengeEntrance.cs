@@ -76,12 +76,14 @@ public class ChallengeEntrance
         // only to this list.
         Clear();
 
+        var round = feedModels;
         for (int i = feedModels.Count - 1; i >= 0; i--)
         {
             LoadPlayInfo load = new LoadPlayInfo(obj, mono);
             load.LoadInfo(feedModels[i].LevelID, () =>
             {
-                OnCompleted();
+                // A load of an earlier round, still running, counts for nothing in this one.
+                if (round == feedModels) OnCompleted();
             },()=>{
                 OnFail();
             });
@@ -99,9 +101,9 @@ public class ChallengeEntrance
     private void OnCompleted()
     {
         progress++;
-        // The scene changes only when every level has loaded; if one fails, progress never reaches
-        // the count and the player stays here.
-        if (progress == feedModels.Count)
+        // One call arrives per picture, two a level: the scene changes only when every level has
+        // loaded; if one fails, progress never reaches the count and the player stays here.
+        if (progress == feedModels.Count * 2)
         {
             OnlineGameManager.Instance.SetOnlineType(OnlineType.ChallengeLevel);
             SceneNavigator.GotoPhotoBattle();
@@ -109,9 +111,10 @@ public class ChallengeEntrance
     }
 
     /// <summary>
-    /// Unlike OnError, this leaves the loading screen up.
+    /// Like OnError, this ends the loading screen, so the player can leave or try again.
     /// </summary>
     private void OnFail(){
         SearchFailureDialog.ShowDialog();
+        LevelTransitionDialog.EndLoading(true);
     }
 }

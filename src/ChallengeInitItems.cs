@@ -138,7 +138,7 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         {
             var mark = Instantiate(wrongMarkPrefab, transform);
             mark.transform.position = vec;
-            ShowResult();
+            // ShowResult runs as this event's listener.
             GameEvents.ChallengeFailEvent.Invoke();
         }
     }

@@ -24,8 +24,8 @@ public class ChallengeLevelAnimation
 	}
 
 	/// <summary>
-	/// Picks a random offset of one rect size to the right and up to one rect size up; if both
-	/// random values are zero it draws again.
+	/// Picks a random offset of one rect size to the left, none or to the right, and none or one
+	/// rect size up; if both random values are zero it draws again.
 	/// </summary>
 	public static Vector2 GetAnchoredPosiotion(RectTransform rect)
 	{
@@ -35,7 +35,7 @@ public class ChallengeLevelAnimation
 		{
 			return GetAnchoredPosiotion(rect);
 		}
-		return new Vector2(rect.anchoredPosition.x + rect.sizeDelta.x + (float)num, rect.anchoredPosition.y + rect.sizeDelta.y * (float)num2);
+		return new Vector2(rect.anchoredPosition.x + rect.sizeDelta.x * (float)num, rect.anchoredPosition.y + rect.sizeDelta.y * (float)num2);
 	}
 
 	private void ShowNextLevelAni(RectTransform old1, RectTransform old2, RectTransform upRect, RectTransform downRect, Action onCompleted)

@@ -100,9 +100,12 @@ public class ChallengeTests : TestGame
         Assert.NotSame(grid, Active<ChallengeInitItems>());
         // Diminishing: each grid has the full 20 s.
         Assert.Equal(20, TimeLeft);
+        int timeOuts = 0;
+        GameEvents.ChallengeTimeOutEvent.AddListener(() => timeOuts++);
         TapOther();
         Assert.True(Shown("ChallengeTimeOutDialog"));
         Assert.Contains("scoreText \"1\"", Screen);
+        Assert.Equal(1, timeOuts);
         Assert.Empty(Player.Errors);
     }
 

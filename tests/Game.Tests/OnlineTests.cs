@@ -315,9 +315,20 @@ public class OnlineTests : ServerTestGame
     }
 
     [Fact]
-    public void TheChallengeButtonPlaysTheDailyLevelsInARowInPhotoBattle()
+    public void TheChallengeButtonPlaysTheDailyLevelsInARowInPhotoBattleOnceEveryPictureHasLoaded()
     {
         OpenFeed();
+        using var http = new HttpClient();
+        var lists = JsonNode.Parse(http.GetStringAsync(server.Url + "level/dailyLists").Result)["data"]["lists"].AsArray();
+        // A picture the server lacks: the failure dialog, then the feed, free to try again.
+        var picture = Path.Combine(server.DataDir, "pictures", lists[0]["level"]["imgUrl2"].ToString().Split('/').Last());
+        File.Move(picture, picture + ".away");
+        Player.Click("challengeBtn");
+        Player.Wait(1);
+        Assert.NotNull(Active<SearchFailureDialog>());
+        Player.Click("closeBtn");
+        Assert.Equal(("BattleMain", null), (Scene, Active<LevelTransitionDialog>()));
+        File.Move(picture + ".away", picture);
         Player.Click("challengeBtn");
         Player.Wait(2);
         Assert.Equal(("PhotoBattle", OnlineType.ChallengeLevel), (Scene, OnlineGameManager.Instance.GetOnlineType()));
@@ -327,8 +338,7 @@ public class OnlineTests : ServerTestGame
         FindAll();
         FindAll();
         Assert.NotNull(Active<ChallengeWinDialog>());
-        using var http = new HttpClient();
-        var daily = JsonNode.Parse(http.GetStringAsync(server.Url + "level/dailyLists").Result)["data"]["lists"].AsArray().Select(l => l["level"]["levelId"].ToString());
+        var daily = lists.Select(l => l["level"]["levelId"].ToString());
         Assert.Contains(UserFav.Instance.GetPlayHistory(20).Single(), daily);
         Assert.Empty(Player.Errors);
     }

@@ -14,6 +14,9 @@ public sealed class ServerFixture : IDisposable
 
     public string Url => server.Url;
 
+    /// <summary>The server's store: store.json and pictures/.</summary>
+    public string DataDir => dataDir;
+
     public ServerFixture()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
