@@ -127,11 +127,11 @@ public class NewModeGameController : BaseController {
 
     private void OnWrongEvent() {
         // A reduce-timer popup appears only while the wrong count is below how many penalties the
-        // total time could absorb. E.g. 60s with a 10s penalty gives 6. wrongCount is not
-        // incremented here.
+        // total time could absorb. E.g. 60s with a 10s penalty gives 6.
         if (wrongCount < TIME_TOTAL / TIME_DECREASE_ON_WRONG) {
             Instantiate(reduceTimerPrefab, canvas.transform);
         }
+        wrongCount++;
 
         Vibrate();
     }

@@ -189,6 +189,13 @@ public class NewModePictureArea : LevelArea, IPointerClickHandler {
         GameObject readyGo = null;
         
         var sequence = DOTween.Sequence();
+        storySeq = sequence;
+        // A kill before the answer shows takes the ReadyGo overlay with it.
+        sequence.OnKill(() => {
+            if (readyGo) {
+                Object.Destroy(readyGo);
+            }
+        });
         if (fadeGroup != null) {
             sequence.Append(fadeGroup.DOFade(0, 1));
         }

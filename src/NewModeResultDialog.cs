@@ -253,7 +253,7 @@ public class NewModeResultDialog : Dialog<NewModeResultDialogContext>
                 Reg.isNewModePlayFirstFail = false;
             }
         }
-
+        Close();
     }
     //查看答案
     public void OnAnswerClick()

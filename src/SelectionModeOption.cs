@@ -57,6 +57,8 @@ public class SelectionModeOption : MonoBehaviour {
 
     public void OnClick() {
         if (IsBlocked) return;
+        // One pick decides the level: every option is blocked at once, not after the delayed result.
+        GetComponentInParent<SelectionModeGameArea>().SetBlock(true);
         if (IsTheAnswer) {
             PlayCorrectAnim();
         }
