@@ -58,6 +58,9 @@ public class AddHeartsAnimation : MonoBehaviour
         });
 		// Unscaled time keeps the effect running while the game is paused.
 		sequence.SetUpdate(true);
+		sequence.OnComplete(() => {
+			Destroy(gameObject);
+		});
     }
 
 	// Static methods

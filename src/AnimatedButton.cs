@@ -115,7 +115,7 @@ public class AnimatedButton : UIBehaviour, IPointerClickHandler, IPointerDownHan
         float interval = Time.realtimeSinceStartup - realtimeSinceStartup;
         if (interval < minInterval)
         {
-            Timer.Schedule(minInterval - interval, () => {
+            Timer.ScheduleRealtime(minInterval - interval, () => {
                 ChangeBtnColor(0);
                 ChangeBtnSprite(0);
             }, this);

@@ -19,9 +19,9 @@ public class DirectMoving : MonoBehaviour
     void Update()
     {
         rect.anchoredPosition = new Vector2(rect.anchoredPosition.x - (Time.deltaTime * speed), rect.anchoredPosition.y);
-        // Once x becomes positive it jumps back by verticalSize. For a seamless loop, verticalSize
+        // Once x passes -verticalSize it jumps forward by verticalSize. For a seamless loop, verticalSize
         // should match the repeating width.
-        if(rect.anchoredPosition.x >0)
+        if(rect.anchoredPosition.x < -verticalSize)
         {
             RepositionBackground();
         }
@@ -29,6 +29,6 @@ public class DirectMoving : MonoBehaviour
 
     private void RepositionBackground()
     {
-        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x - verticalSize, rect.anchoredPosition.y);
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + verticalSize, rect.anchoredPosition.y);
     }
 }

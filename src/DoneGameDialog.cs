@@ -45,6 +45,7 @@ public class DoneGameDialog : Dialog<DoneGameDialogContext>
     private string[] evaluateStrs = new string[] { "Didn't find all the differences", "Found all the differences" };
 
     private float startFlashShadowX;
+    private Sequence doneFloatScaleSequence;
 
     [Header("Float Video ad")]
     [SerializeField] GameObject[] floatVideoAdPositions;
@@ -419,9 +420,14 @@ public class DoneGameDialog : Dialog<DoneGameDialogContext>
     {
         // The loop repeats a wait, a shine sweep and two pulses with no end.
         float delay = 2f;
+        // One pulse loop at a time: a later load event finds it already running.
+        if (doneFloatScaleSequence != null)
+        {
+            return;
+        }
 
         buttonObject.transform.localScale = Vector3.one;
-        Sequence doneFloatScaleSequence = DOTween.Sequence();
+        doneFloatScaleSequence = DOTween.Sequence();
         doneFloatScaleSequence.AppendInterval(delay);
         doneFloatScaleSequence.Append(flashShadow.transform.DOLocalMoveX(-startFlashShadowX, 0.6f));
         doneFloatScaleSequence.Append(buttonObject.transform.DOScale(1.1f, 0.2f));

@@ -41,6 +41,7 @@ public class FloatVideoAd : MonoBehaviour
     private bool isLoadedVideoOnPlayer;
     private bool isDownloadCurrently;
     private float rotation;
+    private Sequence shakeSequence;
 
     public static GameObject createObject(GameObject container)
     {
@@ -119,6 +120,8 @@ public class FloatVideoAd : MonoBehaviour
     {
         videoPlayer.prepareCompleted -= OnVideoPrepared;
         videoPlayer.loopPointReached -= OnEndReached;
+        Destroy(videoPlayer.targetTexture);
+        shakeSequence?.Kill();
     }
 
     void OnDownloadCompleted(bool isDownload)
@@ -214,6 +217,7 @@ public class FloatVideoAd : MonoBehaviour
         // Loops forever with a one-second pause before each shake.
         seq.SetLoops(-1);
         seq.SetUpdate(true);
+        shakeSequence = seq;
     }
 
     private AdContent randomAdContent(AdContent[] adContents)

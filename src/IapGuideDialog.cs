@@ -52,10 +52,10 @@ public class IapGuideDialog: Dialog<IapGuideDialogContext> {
     public override void Show() {
         base.Show();
         payableUnit = dialogContext.PayableUnit;
-        // Close() does not return here, so listeners, texts and analytics below still run for an
-        // empty SKU.
+        // An empty SKU closes the dialog before listeners, texts and analytics are set up.
         if (string.IsNullOrEmpty(payableUnit.Sku)){
             Close();
+            return;
         }
 
         continueButton.onClick.AddListener(OnPayClicked);

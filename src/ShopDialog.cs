@@ -332,6 +332,8 @@ public class ShopDialog : Dialog<ShopDialogContext>
         {
             content.sizeDelta = new Vector2(0, content.sizeDelta.y - moveHeightY);
         });
+        // Unscaled time: the shop sets the time scale to zero while it is open.
+        sequence.SetUpdate(true);
     }
     #endregion
     #endregion

@@ -292,7 +292,7 @@ public class SpinRewardDialog : Dialog<SpinRewardDialogContext>
                         new GiftRemindDialogContext(true, 10), null);
                     UserStrategy.AddInfiniteLifeEndTime();
                 }
-                else if (itemValue.itemType > 0)
+                else if (itemValue.itemValue > 0)
                 {
                     AddHeartsAnimation.AddHearts(itemValue.itemValue, items[selectedItemIndex].transform.position, false);
                 }

@@ -51,6 +51,7 @@ public class WinDialog : Dialog<WinDialogContext>
     [SerializeField]
     private Text levelTitle;
     private float startFlashShadowX;
+    private Sequence videoButtonSequence;
 
     private ChapterInfo chapterInfo;
     private ChapterInfo lastChapterInfo;
@@ -377,6 +378,7 @@ public class WinDialog : Dialog<WinDialogContext>
     protected virtual void OnDestroy()
     {
         UnRegisterAdCallBack();
+        videoButtonSequence?.Kill();
     }
 
     private void UnRegisterAdCallBack()
@@ -566,6 +568,11 @@ public class WinDialog : Dialog<WinDialogContext>
 
     private void PlayVideoButtonAnim(GameObject buttonObject)
     {
+        // One pulse loop at a time: a later load event finds it already running.
+        if (videoButtonSequence != null)
+        {
+            return;
+        }
         float duration = 2.0f;
         buttonObject.transform.localScale = Vector3.one;
 
@@ -581,6 +588,7 @@ public class WinDialog : Dialog<WinDialogContext>
         s.Append(buttonObject.transform.DOScale(1.0f, 0.2f));
         s.AppendInterval(0.1f);
         s.SetLoops(-1);
+        videoButtonSequence = s;
     }
 
     private void ShowAdsIfNeeded()

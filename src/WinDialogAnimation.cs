@@ -107,6 +107,7 @@ public class WinDialogAnimation : MonoBehaviour
 		seq.OnComplete(() =>
 		{
 			// The star object is gone after landing, so collecting cannot be replayed.
+			image.transform.DOKill();
 			Destroy(image.gameObject);
 		});
 		return seq;
