@@ -291,6 +291,7 @@ public class DoneGameDialog : Dialog<DoneGameDialogContext>
     void OnDestroy()
     {
         UnRegisterAdCallBack();
+        doneFloatScaleSequence?.Kill();
     }
 
     private void UnRegisterAdCallBack()

@@ -147,6 +147,8 @@ public class NewModeGameController : BaseController {
     }
 
     public void OnPause() {
+        // A finished round is neither paused nor resumed.
+        if (gameState == GameState.GameOver) return;
         gameState = GameState.Pause;
         // Setting timeScale to 0 also freezes Timer-scheduled callbacks and tweens that use scaled
         // time; OnResume restores it.
@@ -155,6 +157,7 @@ public class NewModeGameController : BaseController {
     }
 
     public void OnResume() {
+        if (gameState == GameState.GameOver) return;
         gameState = GameState.Ready;
         Time.timeScale = 1;
         gameMode.BlockClick(false);
