@@ -300,7 +300,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
     /// Changes the pivot while moving localPosition back by the same amount, so the picture stays
     /// put on screen. The offset is scaled by the rect's local scale, the zoom times sourceScale.
     /// </summary>
-    static void SetPivot(RectTransform rectTransform, Vector2 pivot, Vector2 sourceScale)
+    static void SetPivot(RectTransform rectTransform, Vector2 pivot)
     {
         if (rectTransform == null)
         {
@@ -366,7 +366,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
 
     void HandleImagePivotChange(Vector2 pivot)
     {
-        SetPivot(this.rawImage.rectTransform, pivot, this.sourceScale);
+        SetPivot(this.rawImage.rectTransform, pivot);
     }
 
     void HandleImageScaleChange(float scale)
@@ -421,7 +421,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
     public void ZoomOut()
     {
         var pivot = new Vector2(0.5f, 0.5f);
-        SetPivot(this.rawImage.rectTransform, pivot, this.sourceScale);
+        SetPivot(this.rawImage.rectTransform, pivot);
         var anchorPos = Vector2.zero;
 
         // Only animates back when zoomed in. The pivot reset above always happens.
@@ -441,7 +441,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
     {
         var pivot = new Vector2(0.5f, 0.5f);
 
-        SetPivot(rectTransform, pivot, this.sourceScale);
+        SetPivot(rectTransform, pivot);
         this.scale = 2;
         // Moves the point to the centre. Example: point (100,50), scale 2, sourceScale (1,1) gives
         // (-200,-100) before clamping.
