@@ -13,6 +13,7 @@ public class BottomBar : MonoBehaviour
     /// </summary>
     float TIME_TOTAL;
     float TIME_DECREASE_ON_WRONG;
+    float addedTime;
     const float TIME_LEFT_TO_WARNING = 30f;
     const float TIME_LEFT_TO_WARNING_SOUND = 11f;
     const float WARNING_SOUND_INTERVAL = 2f;
@@ -72,6 +73,7 @@ public class BottomBar : MonoBehaviour
         TIME_TOTAL = ConfigController.GetLevelTime();
         TIME_DECREASE_ON_WRONG = UserStrategy.GetPunishTime();
         timeLeft = TIME_TOTAL;
+        addedTime = 0f;
         timeState = 0;
         isOver = false;
         countDownTimer = 2f;
@@ -112,16 +114,17 @@ public class BottomBar : MonoBehaviour
     public void SetTotalTime(float totalTime) {
         TIME_TOTAL = totalTime;
         timeLeft = TIME_TOTAL;
+        addedTime = 0f;
         timeState = 0;
         isOver = false;
         progressMask.sizeDelta = new Vector2(progressMaxSize, progressMask.sizeDelta.y);
     }
 
     /// <summary>
-    /// Truncated to whole seconds. For example, 90 total with 12.7 left gives 77.
+    /// Truncated to whole seconds, added time counted. For example, 90 total with 12.7 left gives 77.
     /// </summary>
     public int GetElapsedTime() {
-        return (int)(TIME_TOTAL - timeLeft);
+        return (int)(TIME_TOTAL + addedTime - timeLeft);
     }
 
     public float GetTimeLeft() {
@@ -137,6 +140,7 @@ public class BottomBar : MonoBehaviour
         if(timeLeft <= 5f)
         {
             timeLeft += 10f;
+            addedTime += 10f;
         }
     }
 
@@ -444,6 +448,7 @@ public class BottomBar : MonoBehaviour
     /// </summary>
     public void OnAddTime(float extraTime) {
         timeLeft += extraTime;
+        addedTime += extraTime;
         isOver = false;
         countDownTimer = 2f;
         isPause = false;

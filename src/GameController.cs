@@ -484,7 +484,7 @@ public class GameController : BaseController
 		{
 			SoundManager.HintSound();
 			WalletManager.Instance.ConsumeCoins(100);
-			ShowHint(consumedCoins: false);
+			ShowHint(consumedCoins: true);
 			FirebaseAnalyticsUtil.recordUserBehavior("Play_hint_coin");
 		}
 		else

@@ -40,8 +40,9 @@ public class LevelResManager
 		}
 		var node = JSONNode.LoadFromStream (stream);
 		var config=LevelResConfig.Parse (node);
-		// The id is always set to "1", whatever file was read.
-		config.LevelId = "1";
+		// The id is always set to "1", whatever file was read; a file Parse rejects gives null.
+		if (config != null)
+			config.LevelId = "1";
 		return config;
 
 	}

@@ -320,9 +320,8 @@ public class UserStrategy
     {
         int endSecs = GetInfiniteLifeEndTime();
         int now = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
-        // Active only while the end lies in the future and at most INFINITE_LIFE_TIME (600 s)
-        // ahead.
-        return endSecs > now && endSecs - now <= INFINITE_LIFE_TIME;
+        // Active while the end lies in the future; grants in a row add up beyond INFINITE_LIFE_TIME.
+        return endSecs > now;
     }
     #endregion
 

@@ -99,9 +99,10 @@ public class LaunchTests : TestGame
         Assert.False(UserStrategy.IsInfiniteLifeTime());
         Assert.Equal(4, WalletManager.Instance.ConsumeHeart());
 
-        // A grant while one runs would end more than ten minutes ahead: the code counts that as none.
+        // A grant while one runs adds its ten minutes to the end, and both count.
         UserStrategy.AddInfiniteLifeEndTime();
         UserStrategy.AddInfiniteLifeEndTime();
-        Assert.False(UserStrategy.IsInfiniteLifeTime());
+        Assert.InRange(UserStrategy.GetInfiniteLifeEndTime() - Utils.TimeUtil.GetCurrentServerUnixTimeStamp(), 1199, 1200);
+        Assert.True(WalletManager.Instance.IsHeartsInfinite());
     }
 }
