@@ -297,7 +297,7 @@ public abstract class BasePhotoList : MonoBehaviour
 			}
 			RecycleCell(i);
 		}
-		for (int num3 = Mathf.Max(num2, minCellIndex); num3 < maxCellIndex; num3++)
+		for (int num3 = Mathf.Max(num2, minCellIndex); num3 >= minCellIndex; num3++)
 		{
 			if (num3 >= maxCellIndex)
 			{
