@@ -162,10 +162,10 @@ public class GameController : BaseController
 		// checks the same condition to remove them.
 		if (UserStrategy.ShouldHintCostCoin())
 		{
-			CoinGroup component = coinGroupButton.GetComponent<CoinGroup>();
-			if (component != null)
+			CoinGroup coinGroup = coinGroupButton.GetComponent<CoinGroup>();
+			if (coinGroup != null)
 			{
-				component.SetLogTag("Play_coins");
+				coinGroup.SetLogTag("Play_coins");
 			}
 			coinGroupButton.gameObject.SetActive(value: true);
 			// The free-hint button is shown from display level 3 on.
@@ -286,8 +286,8 @@ public class GameController : BaseController
 		{
 			// In the tutorial level the next guide step is one past the matches so far. Answer
 			// orders are 1-based, which is why 1 is subtracted to index Answers.
-			int order = matchCount + 1;
-			gameArea.ShowGuide(order, gameSession.Answers[answerOrder - 1]);
+			int step = matchCount + 1;
+			gameArea.ShowGuide(step, gameSession.Answers[answerOrder - 1]);
 		}
 		ScheduleAutoHint(TIME_WAIT_SHOW_HINT_BTN_ANIM);
 		FirebaseAnalyticsUtil.recordUserBehavior("Play_tap_ok_" + matchCount);
@@ -301,20 +301,20 @@ public class GameController : BaseController
 		}
 		Sprite sprite = null;
 		Clue clue = null;
-		foreach (Clue clue2 in levelInfo.Clues)
+		foreach (Clue curClue in levelInfo.Clues)
 		{
-			if (clue2.Order == answerPosition.Order)
+			if (curClue.Order == answerPosition.Order)
 			{
-				clue = clue2;
-				if (!clue2.IsAnswer)
+				clue = curClue;
+				if (!curClue.IsAnswer)
 				{
-					sprite = clue2.GetSprite(forceChecked: false);
+					sprite = curClue.GetSprite(forceChecked: false);
 					collectClueTime = Time.realtimeSinceStartup;
-					clue2.SetAnalyse(ClueRecodeManager.IsClueAnalysed(clue2));
+					curClue.SetAnalyse(ClueRecodeManager.IsClueAnalysed(curClue));
 					FirebaseAnalyticsUtil.recordUserBehavior("find_clue_show");
 					DifferencesListItem item = bottomBar.Bingo(sprite);
 					ClueFireworksAnim.Show(answerPosition.Position, item.transform.position);
-					collectClues.Add(clue2);
+					collectClues.Add(curClue);
 					// Clue progress only counts toward UserStrategy when this is a level not
 					// passed before. Replays stop at the break above.
 					if (LevelManager.Instance.GetDisplayLevel() <= LevelManager.Instance.GetPassedDisplayLevel())
@@ -330,7 +330,7 @@ public class GameController : BaseController
 		// clue had that order. Bingo still runs with a null sprite.
 		if (sprite == null)
 		{
-			DifferencesListItem item2 = bottomBar.Bingo(sprite);
+			DifferencesListItem item = bottomBar.Bingo(sprite);
 			// The answer dialog refers to the previous chapter. It is shown at most once per
 			// chapter, and the record is saved before showing.
 			int lastChapter = chapter - 1;
@@ -341,7 +341,7 @@ public class GameController : BaseController
 				// The game pauses while the answer dialog is up. If the level was won meanwhile,
 				// OnWin skipped Win because isShowLastAnswer was set, so Win runs here on close.
 				OnPause();
-				ClueFireworksAnim.Show(answerPosition.Position, item2.transform.position, delegate
+				ClueFireworksAnim.Show(answerPosition.Position, item.transform.position, delegate
 				{
 					FindAnswerDialog.ShowDialog(lastChapter, delegate
 					{
@@ -356,7 +356,7 @@ public class GameController : BaseController
 			}
 			else
 			{
-				ClueFireworksAnim.Show(answerPosition.Position, item2.transform.position);
+				ClueFireworksAnim.Show(answerPosition.Position, item.transform.position);
 			}
 		}
 	}
@@ -701,10 +701,10 @@ public class GameController : BaseController
 			{
 				// Endings are indexed from 0 while chapters start at 1. A missing or null ending
 				// falls back to the win dialog directly.
-				int num = chapter - 1;
-				if (num < endings.Length && endings[num] != null)
+				int endingIndex = chapter - 1;
+				if (endingIndex < endings.Length && endings[endingIndex] != null)
 				{
-					StoryEnding storyEnding = UnityEngine.Object.Instantiate(endings[num]);
+					StoryEnding storyEnding = UnityEngine.Object.Instantiate(endings[endingIndex]);
 					storyEnding.Completion = callback;
 				}
 				else
@@ -864,13 +864,13 @@ public class GameController : BaseController
 	{
 		if (level == 1 && chapter == 1)
 		{
-			int num = chapter - 1;
-			if (!HasPlayedSynopsis() && synopses != null && num < synopses.Length)
+			int synopsisIndex = chapter - 1;
+			if (!HasPlayedSynopsis() && synopses != null && synopsisIndex < synopses.Length)
 			{
-				GameObject gameObject = synopses[num];
-				if ((bool)gameObject)
+				GameObject synopsis = synopses[synopsisIndex];
+				if (synopsis)
 				{
-					UnityEngine.Object.Instantiate(gameObject);
+					UnityEngine.Object.Instantiate(synopsis);
 					MarkSynopsisPlayed();
 				}
 			}
@@ -960,10 +960,10 @@ public class GameController : BaseController
 		// The floating video ad is prepared only when no interstitial would be shown at the end.
 		if (!UserStrategy.ShouldShowInterstialAd(displayLevel) || !AppInterstialAd.IsAdLoadedWhenShow(2))
 		{
-			GameObject gameObject = FloatVideoAd.createObject(base.gameObject);
-			if ((bool)gameObject)
+			GameObject adObject = FloatVideoAd.createObject(gameObject);
+			if (adObject)
 			{
-				floatVideoAd = gameObject.GetComponent<FloatVideoAd>();
+				floatVideoAd = adObject.GetComponent<FloatVideoAd>();
 			}
 		}
 	}
