@@ -680,7 +680,7 @@ public class GameController : BaseController
 		}
 		// The level is the chapter's last when its 1-based number equals the level count. A
 		// chapter with 8 levels ends at level 8.
-		isChapterEnd = ((chapterInfo.LevelList.Length == level) ? true : false);
+		isChapterEnd = chapterInfo.LevelList.Length == level;
 		// This is a first pass if the chapter is beyond the next unpassed one, or if it is that
 		// chapter and the level is past the last passed one. It must be computed before
 		// UpdateUserData below records the win and moves PassedChapter and PassedLevel.
@@ -938,7 +938,7 @@ public class GameController : BaseController
 
 	private void ResetTimingForHintButtonAnim()
 	{
-		waitToShowHintBtnAnim = 10f;
+		waitToShowHintBtnAnim = TIME_WAIT_SHOW_HINT_BTN_ANIM;
 	}
 
 	private void OnAddTimeVideoRewarded(float extraTime)
@@ -979,7 +979,7 @@ public class GameController : BaseController
 
 	private void ShowFloatIAPGuide(AppEvent<int> evt)
 	{
-		if (!(specialOfferEntry == null))
+		if (specialOfferEntry != null)
 		{
 			specialOfferEntry.gameObject.SetActive(value: true);
 			FirebaseAnalyticsUtil.recordUserBehavior("iap_float_btn_show");
@@ -989,7 +989,7 @@ public class GameController : BaseController
 
 	private void HideFloatIAPGuide(AppEvent evt)
 	{
-		if (!(specialOfferEntry == null))
+		if (specialOfferEntry != null)
 		{
 			specialOfferEntry.gameObject.SetActive(value: false);
 		}
