@@ -59,7 +59,7 @@ public class BottomBar : MonoBehaviour
     /// Counts down from WARNING_SOUND_INTERVAL. The tick sound plays only on frames where it is
     /// still at the full interval.
     /// </summary>
-    float countDownTimer = 2f;
+    float countDownTimer = WARNING_SOUND_INTERVAL;
     bool isPause;
     bool isShowMoreTime;
     bool isRewarded;
@@ -76,7 +76,7 @@ public class BottomBar : MonoBehaviour
         addedTime = 0f;
         timeState = 0;
         isOver = false;
-        countDownTimer = 2f;
+        countDownTimer = WARNING_SOUND_INTERVAL;
         isPause = false;
         isShowMoreTime = false;
     }
@@ -450,7 +450,7 @@ public class BottomBar : MonoBehaviour
         timeLeft += extraTime;
         addedTime += extraTime;
         isOver = false;
-        countDownTimer = 2f;
+        countDownTimer = WARNING_SOUND_INTERVAL;
         isPause = false;
         timeState = 0;
         ResetTimerUI();
