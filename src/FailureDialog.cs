@@ -229,7 +229,7 @@ public class FailureDialog : Dialog<FailureDialogContext>
             Close();
             WalletManager.Instance.AddHearts(1);
 
-            GameEvents.GameAddTimeEvent.Invoke(60f);
+            GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
         }
     }
 }

@@ -89,7 +89,7 @@ public class TimeOutDialog : Dialog<TimeOutDialogContext>
 			// Time is added in the close callback, after the dialog is gone.
 			Close(() =>
 			{
-				GameEvents.GameAddTimeEvent.Invoke(60f);
+				GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
 			});
         }
         else
@@ -172,7 +172,7 @@ public class TimeOutDialog : Dialog<TimeOutDialogContext>
 			// Same 60-second grant as paying coins.
 			Close(() =>
 			{
-				GameEvents.GameAddTimeEvent.Invoke(60f);
+				GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
 			});
 		}
 		isRewarded = false;
