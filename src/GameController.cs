@@ -278,9 +278,9 @@ public class GameController : BaseController
 		{
 			AppRewardAd.Double.LoadAd();
 		}
-		if (matchCount == 1 && UserStrategy.ShouldShowInterstialAd(displayLevel) && !AppInterstialAd.isAdLoaded(2))
+		if (matchCount == 1 && UserStrategy.ShouldShowInterstialAd(displayLevel) && !AppInterstialAd.isAdLoaded(AdViewIDConstants.Win))
 		{
-			AppInterstialAd.LoadAd(2);
+			AppInterstialAd.LoadAd(AdViewIDConstants.Win);
 		}
 		if (chapter == 1 && level == 1)
 		{
@@ -734,12 +734,12 @@ public class GameController : BaseController
 
 	private void ShowInterstitialAdOrHintAd(int displayLevel)
 	{
-		if (!GiftManager.Instance.IsShowRewardButton(displayLevel) && UserStrategy.ShouldShowInterstialAd(displayLevel) && AppInterstialAd.IsAdLoadedWhenShow(2))
+		if (!GiftManager.Instance.IsShowRewardButton(displayLevel) && UserStrategy.ShouldShowInterstialAd(displayLevel) && AppInterstialAd.IsAdLoadedWhenShow(AdViewIDConstants.Win))
 		{
-			AppInterstialAd.ShowAd(2);
+			AppInterstialAd.ShowAd(AdViewIDConstants.Win);
 			CPlayerPrefs.RecordInterstialShowTime();
 			UserStrategy.retryCountForAd = 0;
-			AppInterstialAd.LoadAd(2);
+			AppInterstialAd.LoadAd(AdViewIDConstants.Win);
 			FirebaseAnalyticsUtil.recordUserBehavior("Finish_interstitial_ad_show");
 		}
 		// The ad retry counter is also cleared on every tenth display level.
@@ -958,7 +958,7 @@ public class GameController : BaseController
 	{
 		int displayLevel = LevelManager.Instance.GetDisplayLevel();
 		// The floating video ad is prepared only when no interstitial would be shown at the end.
-		if (!UserStrategy.ShouldShowInterstialAd(displayLevel) || !AppInterstialAd.IsAdLoadedWhenShow(2))
+		if (!UserStrategy.ShouldShowInterstialAd(displayLevel) || !AppInterstialAd.IsAdLoadedWhenShow(AdViewIDConstants.Win))
 		{
 			GameObject adObject = FloatVideoAd.createObject(gameObject);
 			if (adObject)
