@@ -182,19 +182,19 @@ public class WinDialog : Dialog<WinDialogContext>
 
     private void PlatButtonAnim()
     {
-        float oldGiftTime = 0.6f;
-        float rewardTime = 0.6f;
+        float rewardDelay = 0.6f;
+        float btnDelay = 0.6f;
         // When the reward offer is shown and not forced to show at once, the main buttons wait
         // 2.2s instead of 0.6s so the offer appears first.
         if (!isShowQuestionBtn && isShowRewardBtn && !UserStrategy.IsDoubleBtnNotDelayShow(LevelManager.Instance.GetDisplayLevel() - 1))
         {
-            rewardTime = 2.2f;
+            btnDelay = 2.2f;
         }
 
         btn1.gameObject.SetActive(true);
         btn2.gameObject.SetActive(true);
-        PlayFadeAndScaleAnim(btn1, rewardTime);
-        PlayFadeAndScaleAnim(btn2, rewardTime);
+        PlayFadeAndScaleAnim(btn1, btnDelay);
+        PlayFadeAndScaleAnim(btn2, btnDelay);
 
         adButton.gameObject.SetActive(false);
         if (isShowQuestionBtn)
@@ -227,7 +227,7 @@ public class WinDialog : Dialog<WinDialogContext>
                     adButton.ShowLoading(true);
                 }
 
-                PlayFadeAndScaleAnim(rewardGroup, oldGiftTime, ShowRewardButton);
+                PlayFadeAndScaleAnim(rewardGroup, rewardDelay, ShowRewardButton);
             }
         }
     }

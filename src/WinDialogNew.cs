@@ -190,19 +190,19 @@ public class WinDialogNew : Dialog<WinDialogNewContext>
 
     private void PlatButtonAnim()
     {
-        // The video button waits 2.2 s instead of 0.6 s unless strategy allows an immediate show;
-        // btn1 and btn2 use that same delay.
-        float btn2Delay = 0.6f;
-        float videoBtnDelay = btn2Delay;
+        // btn1 and btn2 wait 2.2 s instead of 0.6 s while the reward offer shows, unless strategy
+        // allows an immediate show.
+        float rewardDelay = 0.6f;
+        float btnDelay = rewardDelay;
         if (!isShowQuestionBtn && isShowRewardBtn && !UserStrategy.IsDoubleBtnNotDelayShow(LevelManager.Instance.GetDisplayLevel() - 1))
         {
-            videoBtnDelay = 2.2f;
+            btnDelay = 2.2f;
         }
 
         btn1.gameObject.SetActive(true);
         btn2.gameObject.SetActive(true);
-        PlayFadeAndScaleAnim(btn1, videoBtnDelay);
-        PlayFadeAndScaleAnim(btn2, videoBtnDelay);
+        PlayFadeAndScaleAnim(btn1, btnDelay);
+        PlayFadeAndScaleAnim(btn2, btnDelay);
         adButton.gameObject.SetActive(false);
 
         if (isShowQuestionBtn)
@@ -236,7 +236,7 @@ public class WinDialogNew : Dialog<WinDialogNewContext>
                     adButton.GetComponent<Button>().interactable = false;
                     adButton.ShowLoading(true);
                 }
-                PlayFadeAndScaleAnim(rewardGroup, btn2Delay, ShowRewardButton);
+                PlayFadeAndScaleAnim(rewardGroup, rewardDelay, ShowRewardButton);
             }
         }
     }
@@ -625,11 +625,11 @@ public class WinDialogNew : Dialog<WinDialogNewContext>
 
     public bool ShowHiddenLevel()
     {
-        bool showTest = dialogContext != null && dialogContext.IsChapterEnd;
+        bool isChapterEnd = dialogContext != null && dialogContext.IsChapterEnd;
         bool isFirstPass = dialogContext != null && dialogContext.IsFirstPass;
         // With no context, chapter 1 is used and both flags count as false.
         int chapter = dialogContext?.Chapter??1;
-        if (UserStrategy.ShouldShowHiddenLevel(showTest, isFirstPass, chapter))
+        if (UserStrategy.ShouldShowHiddenLevel(isChapterEnd, isFirstPass, chapter))
         {
             DialogUtil.ShowDialogWithContext("NewModeReminderDialog", new NewModeReminderDialogContext(LevelManager.Instance.GetNewModeLevelInfo(LevelManager.Instance.NewModeCurrentLevel)));
             return true;
