@@ -190,12 +190,11 @@ public class PauseDialog : Dialog<PauseDialogContext> {
         // This Close overload is not the override above, so resumeTimer is not checked and
         // GameResumeEvent is not fired here; PreferDialog fires it when it closes.
         Close(() => {
-            var currentChapterId = LevelManager.Instance.CurrentChapter;
             var currentLevel = LevelManager.Instance.CurrentLevel;
             var chapter = LevelManager.Instance.GetCurrentChapter();
-            var c = LevelManager.Instance.GetLevelInfo(chapter, currentLevel);
+            var levelInfo = LevelManager.Instance.GetLevelInfo(chapter, currentLevel);
             // A LevelId in the context wins; otherwise the current level info's Id is used.
-            string levelId = string.IsNullOrEmpty(dialogContext.LevelId) ? c.Id.ToString() : dialogContext.LevelId;
+            string levelId = string.IsNullOrEmpty(dialogContext.LevelId) ? levelInfo.Id.ToString() : dialogContext.LevelId;
             DialogUtil.ShowDialogWithContext<PreferDialogContext>("PreferDialog", new PreferDialogContext(levelId));
             PlatformUtils.ReportEvent("game", "feedBack", "click");
         });
