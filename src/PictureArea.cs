@@ -391,8 +391,8 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
             var item = diffItems[answers[i].Order];
             // Bit i of random decides which side differs for answer i. isDown flips the choice, so
             // the two pictures are complementary. Works for up to 31 answers.
-            bool b = (random & (1 << i)) == 0;
-            item.SetIsAnother(isDown == b);
+            bool downIsAnother = (random & (1 << i)) == 0;
+            item.SetIsAnother(isDown == downIsAnother);
         }
 
         rawImage.texture = StoryAssetsManager.Instance.GetLevelPicture(levelId);
