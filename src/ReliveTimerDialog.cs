@@ -30,18 +30,16 @@ public class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
             consumeButton.interactable = false;
         }
         energyCostText.text = 200.ToString();
-        // This local hides the timer field, so the level time shown here never affects the
-        // countdown.
-        var time = ConfigController.GetLevelTime();
-        if (time % 60 == 0)
+        var levelTime = ConfigController.GetLevelTime();
+        if (levelTime % 60 == 0)
         {
             // Whole minutes show as minutes, for example 120 as "+2MIN"; anything else shows in
             // seconds.
-            timerText.text = $"+{time / 60}MIN";
+            timerText.text = $"+{levelTime / 60}MIN";
         }
         else
         {
-            timerText.text = $"+{time}s";
+            timerText.text = $"+{levelTime}s";
         }
     }
     void Update()
