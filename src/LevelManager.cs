@@ -132,10 +132,10 @@ public class LevelManager
     {
         //作者信息
         Dictionary<int, AuthorInfo> authors = new Dictionary<int, AuthorInfo>();
-        JSONNode ret = JSON.Parse(Resources.Load<TextAsset>("authors").text).AsArray;
-        for (int i = 0; i < ret.Count; i++)
+        JSONNode authorNodes = JSON.Parse(Resources.Load<TextAsset>("authors").text).AsArray;
+        for (int i = 0; i < authorNodes.Count; i++)
         {
-            AuthorInfo author = AuthorInfo.Parse(ret[i]);
+            AuthorInfo author = AuthorInfo.Parse(authorNodes[i]);
             // Authors are keyed by level id; a later entry with the same id replaces an earlier
             // one.
             authors[author.LevelId] = author;
