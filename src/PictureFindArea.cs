@@ -74,21 +74,21 @@ using UnityEngine.UI;
 	        Vector2 pivotPos = new Vector2(pivot.x * targetSize.x, pivot.y * targetSize.y);
 	        Vector2 adjustPos = targetPos;
 	        // left, move to right
-	        Vector2 xPos = adjustPos + rawImageSize / 2f - pivotPos;
-	        if (xPos.x > 0) {
+	        Vector2 cornerPos = adjustPos + rawImageSize / 2f - pivotPos;
+	        if (cornerPos.x > 0) {
 	            adjustPos.x = pivotPos.x - rawImageSize.x / 2f;
 	        }
 	        // right, move to left
-	        else if (xPos.x + targetSize.x < rawImageSize.x) {
+	        else if (cornerPos.x + targetSize.x < rawImageSize.x) {
 	            adjustPos.x = pivotPos.x - rawImageSize.x / 2f + rawImageSize.x - targetSize.x;
 	        }
 
 	        // up,move to down
-	        if (xPos.y > 0) {
+	        if (cornerPos.y > 0) {
 	            adjustPos.y = pivotPos.y - rawImageSize.y / 2f;
 	        }
 	        // down, move to up
-	        else if (xPos.y + targetSize.y < rawImageSize.y) {
+	        else if (cornerPos.y + targetSize.y < rawImageSize.y) {
 	            adjustPos.y = pivotPos.y - rawImageSize.y / 2f + rawImageSize.y - targetSize.y;
 	        }
 	        return adjustPos;
