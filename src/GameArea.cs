@@ -399,10 +399,10 @@ public class GameArea : MonoBehaviour
         this.downArea.ShowAutoHint(focusAnswer.Position);
     }
 
-    public void BlockClick(bool flag)
+    public void BlockClick(bool isBlock)
     {
-        this.upArea.BlockClick(flag);
-        this.downArea.BlockClick(flag);
+        this.upArea.BlockClick(isBlock);
+        this.downArea.BlockClick(isBlock);
     }
 }
 

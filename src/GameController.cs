@@ -419,7 +419,7 @@ public class GameController : BaseController
 		{
 			gameState = GameState.Pause;
 			bottomBar.Pause();
-			gameArea.BlockClick(flag: true);
+			gameArea.BlockClick(isBlock: true);
 		}
 	}
 
@@ -429,7 +429,7 @@ public class GameController : BaseController
 		{
 			gameState = GameState.Ready;
 			bottomBar.Resume();
-			gameArea.BlockClick(flag: false);
+			gameArea.BlockClick(isBlock: false);
 		}
 	}
 
@@ -437,7 +437,7 @@ public class GameController : BaseController
 	{
 		gameState = GameState.Ready;
 		bottomBar.Reset();
-		gameArea.BlockClick(flag: false);
+		gameArea.BlockClick(isBlock: false);
 	}
 
 	public void OnHintClick()
@@ -593,7 +593,7 @@ public class GameController : BaseController
 		if (gameState != GameState.GameOver)
 		{
 			gameState = GameState.GameOver;
-			gameArea.BlockClick(flag: true);
+			gameArea.BlockClick(isBlock: true);
 			gameArea.HideHint();
 			bottomBar.OnFail();
 			// The time-out offer is shown once per level, and only to players holding at least 200
@@ -647,7 +647,7 @@ public class GameController : BaseController
 	{
 		gameState = GameState.GameOver;
 		isWin = true;
-		gameArea.BlockClick(flag: true);
+		gameArea.BlockClick(isBlock: true);
 		bottomBar.OnWin();
 		gameArea.HideHint();
 		// When a clue collection or last-answer dialog is still open, Win is deferred until that
