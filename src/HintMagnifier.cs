@@ -30,7 +30,7 @@ public class HintMagnifier : MonoBehaviour
         GameObject hint = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Hint/HintMagnifier"), parent);
 
         var magnifier = hint.GetComponent<HintMagnifier>();
-        (magnifier.GetComponent<RectTransform>()).anchoredPosition = position;
+        magnifier.GetComponent<RectTransform>().anchoredPosition = position;
         return magnifier;
     }
 
