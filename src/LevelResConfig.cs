@@ -51,8 +51,7 @@ public class LevelResConfig
 			var posItem = new LevelItemPos () { Pos = pos };
 			posList.Add (posItem);
 		}
-		var result = new LevelResConfig{ Pictures=urls, ItemsPos = posList };
-		return result;
+		return new LevelResConfig{ Pictures=urls, ItemsPos = posList };
 	}
 
 	/// <summary>
@@ -61,7 +60,7 @@ public class LevelResConfig
 	/// </summary>
 	public static List<LevelResConfig> ParseList (JSONNode nodeList)
 	{
-		var futureList = new List<LevelResConfig> ();
+		var configList = new List<LevelResConfig> ();
 		JSONArray list = nodeList ["lists"].AsArray;
 		for (var i = 0; i < list.Count; i++) {
 			JSONNode node = list [i];
@@ -88,9 +87,9 @@ public class LevelResConfig
 				posList.Add (posItem);
 			}
 			var result = new LevelResConfig{ LevelId = levelId,Pictures = urls, ItemsPos = posList };
-			futureList.Add (result);
+			configList.Add (result);
 		}
-		return futureList;
+		return configList;
 	}
 
 	/// <summary>
