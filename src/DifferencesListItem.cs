@@ -62,9 +62,9 @@ public class DifferencesListItem : MonoBehaviour
 
     private void AddEffects()
     {
-        GameObject obj = Resources.Load<GameObject>("Prefabs/CorrectParticle");
-        obj = Instantiate(obj, transform);
+        GameObject particle = Resources.Load<GameObject>("Prefabs/CorrectParticle");
+        particle = Instantiate(particle, transform);
         // Each reveal adds a new particle object at half its prefab scale.
-        obj.transform.localScale = obj.transform.localScale / 2;
+        particle.transform.localScale = particle.transform.localScale / 2;
     }
 }
