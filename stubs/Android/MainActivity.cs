@@ -1,5 +1,5 @@
 // Stand-in for the game's Android activity (the Java side PlatformUtils, AppStartBridge and
-// GiftCodeMonitor call through AndroidJavaClass). Plain answers from the settings of DESIGN.md;
+// GiftCodeMonitor call through AndroidJavaClass). Plain answers from the settings README.md lists;
 // analytics, toast, share, notifications, rate, store and records are written to the log.
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): the Java bridge. A call on an AndroidJavaClass
 // reaches the Java-side stand-in in stubs/Android (namespace Android) by the class's simple name
-// and the method's name (DESIGN rule 12).
+// and the method's name.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): assets. Textures keep real pixels; decoding
-// and encoding hand on to the served packages StbImageSharp and StbImageWriteSharp (DESIGN rule 13).
+// and encoding hand on to the packages StbImageSharp and StbImageWriteSharp.
 using System;
 using System.IO;
 using System.Text;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): cameras, canvases, audio, video, particles,
-// animators and renderers. They render and play nothing and keep the state the code reads (rule 14).
+// animators and renderers. They render and play nothing and keep the state the code reads.
 using System;
 
 namespace UnityEngine

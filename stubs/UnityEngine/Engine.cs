@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the frame loop and the life cycle of
-// behaviours, coroutines, destruction and scene loading (DESIGN rules 2, 3, 4, 9).
+// behaviours, coroutines, destruction and scene loading.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -57,7 +57,7 @@ namespace UnityEngine
         internal bool keepOnLoad;
         /// <summary>Not in a scene: a loaded prefab or a prefab field's template; no life cycle runs.</summary>
         internal bool isAsset;
-        /// <summary>Built by the stand-in in place of a prefab or scene object (DESIGN rule 7).</summary>
+        /// <summary>Built by the stand-in in place of a prefab or scene object.</summary>
         internal bool standInBuilt;
         internal int wireDepth;
 
@@ -112,7 +112,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            // A stand-in-built object holds what its prefab would have held (DESIGN rule 7).
+            // A stand-in-built object holds what its prefab would have held.
             if (standInBuilt && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !destroyed)
                 return AddComponent(type);
             return null;

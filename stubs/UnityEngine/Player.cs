@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (not Unity's code): the start. It does the host's part: sets up
 // the application, creates the persistent objects the first scene would hold, loads the scene,
-// runs frames and takes typed commands from standard input (DESIGN, "The player").
+// runs frames and takes typed commands from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

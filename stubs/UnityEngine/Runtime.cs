@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): time, input, application, screen, log,
-// PlayerPrefs, Resources and scene management (DESIGN rules 4, 5, 6, 9, 12).
+// PlayerPrefs, Resources and scene management.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,7 +93,7 @@ namespace UnityEngine
         public static void LogException(Exception e) => Out.WriteLine("Exception: " + e);
     }
 
-    /// <summary>DESIGN rule 5: a file in persistentDataPath.</summary>
+    /// <summary>Kept in a file in persistentDataPath.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, JsonElement> values;
@@ -133,7 +133,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
     }
 
-    /// <summary>DESIGN rule 6: text and art from src/Resources (copied beside the binary), prefabs built.</summary>
+    /// <summary>Text and art from src/Resources (copied beside the binary), prefabs built.</summary>
     public static class Resources
     {
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): events, the UI as a plain 2D model and the
-// event system (DESIGN rule 10). Components keep the values the code sets and reads.
+// event system. Components keep the values the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
