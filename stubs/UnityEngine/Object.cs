@@ -66,7 +66,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            components_add(new RectTransform());
+            Attach(new RectTransform());
             Engine.AddRoot(this);
             foreach (var t in components) AddComponent(t);
         }
@@ -74,10 +74,10 @@ namespace UnityEngine
         {
             this.name = name;
             isAsset = asset;
-            components_add(new RectTransform());
+            Attach(new RectTransform());
             if (!asset) Engine.AddRoot(this);
         }
-        void components_add(Component c) { c.gameObject = this; components.Add(c); }
+        void Attach(Component c) { c.gameObject = this; components.Add(c); }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
@@ -101,7 +101,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
-            components_add(c);
+            Attach(c);
             if (standInBuilt) Wiring.Wire(c, wireDepth);
             if (c is MonoBehaviour mb && !isAsset) Engine.Register(mb);
             if (activeInHierarchy) Engine.ActivateComponent(c);
