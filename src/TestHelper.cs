@@ -6,7 +6,7 @@ public class TestHelper
     /// <summary>
     /// Chapter number at and beyond which the mini game mode is turned off.
     /// </summary>
-    public const int CHAPTER_CHAPTER = 10;
+    public const int MINI_GAME_OFF_CHAPTER = 10;
 
     /// <summary>
     /// 积分模式
@@ -29,11 +29,11 @@ public class TestHelper
         
         // -1 means use the current chapter.
         var chapter = currentChapter != -1 ? currentChapter : LevelManager.Instance.CurrentChapter;
-        if(chapter == CHAPTER_CHAPTER && chapter > 1)
+        if(chapter == MINI_GAME_OFF_CHAPTER && chapter > 1)
         {
             return false;
         }
-        if(chapter > CHAPTER_CHAPTER)
+        if(chapter > MINI_GAME_OFF_CHAPTER)
         {
             return false;
         }
