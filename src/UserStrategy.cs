@@ -110,9 +110,9 @@ public class UserStrategy
             return false;
         }
 
-        // Within 60 seconds (CHALLENGE_UNLOCKED_LEVLES) of the last recorded rewarded video no
+        // Within 60 seconds (NO_INTERSTITIAL_SECONDS_AFTER_VIDEO) of the last recorded rewarded video no
         // interstitial shows.
-        if (Utils.TimeUtil.GetCurrentServerUnixTimeStamp() - CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0) < CHALLENGE_UNLOCKED_LEVLES)
+        if (Utils.TimeUtil.GetCurrentServerUnixTimeStamp() - CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0) < NO_INTERSTITIAL_SECONDS_AFTER_VIDEO)
         {
             return false;
         }
@@ -414,7 +414,7 @@ public class UserStrategy
     }
     #endregion
 
-    private const int CHALLENGE_UNLOCKED_LEVLES = 60;
+    private const int NO_INTERSTITIAL_SECONDS_AFTER_VIDEO = 60;
     private static int launchCount = 0;
 
     // 启动次数
