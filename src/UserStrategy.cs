@@ -122,8 +122,7 @@ public class UserStrategy
             return false;
         }
 
-        List<AdMultipleInfo> times = GetInterstialTimesMultiple();
-        return ShouldShowInterstialAdByLevel(level, times);
+        return ShouldShowInterstialAdByLevel(level, GetInterstialTimesMultiple());
     }
 
 
@@ -135,11 +134,11 @@ public class UserStrategy
         if (json != null)
         {
             List<AdMultipleInfo> list = new List<AdMultipleInfo>();
-            JSONArray array = json["multiple"].AsArray;
+            JSONArray tierNodes = json["multiple"].AsArray;
 
-            for (int i = 0; i < array.Count; i++)
+            for (int i = 0; i < tierNodes.Count; i++)
             {
-                JSONNode node = array[i];
+                JSONNode node = tierNodes[i];
                 if (node != null)
                 {
                     AdMultipleInfo info = new AdMultipleInfo();
@@ -166,19 +165,19 @@ public class UserStrategy
     /// the built-in tiers, level 15 falls in the 20 tier and needs 2 × GetInterstialLevelTimes()
     /// retries. Above the highest tier it returns false.
     /// </summary>
-    private static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> result)
+    private static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> tiers)
     {
-        if (result == null || result.Count == 0)
+        if (tiers == null || tiers.Count == 0)
         {
             return false;
         }
 
-        result.Sort(delegate(AdMultipleInfo x, AdMultipleInfo y)
+        tiers.Sort(delegate(AdMultipleInfo x, AdMultipleInfo y)
         {
             return x.level.CompareTo(y.level);
         });
 
-        foreach (AdMultipleInfo item in result)
+        foreach (AdMultipleInfo item in tiers)
         {
             if (level <= item.level)
             {
@@ -284,7 +283,7 @@ public class UserStrategy
     #region 打开通知栏消息
     public static void ShowNotificationGuide()
     {
-        int count = LevelManager.Instance.GetDisplayLevel();
+        int level = LevelManager.Instance.GetDisplayLevel();
     }
     #endregion Notification
 
