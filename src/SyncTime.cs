@@ -26,8 +26,8 @@ public class SyncTime : MonoSingleton<SyncTime>
 	public void OnTimestampSynced(string time)
 	{
 		// Expects decimal seconds. Convert.ToInt64 throws FormatException on anything else.
-		long num = Convert.ToInt64(time);
-		UnityEngine.Debug.Log("On server time synced: " + num + "," + TimeUtil.IsSameDay(num, num));
+		long timestamp = Convert.ToInt64(time);
+		UnityEngine.Debug.Log("On server time synced: " + timestamp + "," + TimeUtil.IsSameDay(timestamp, timestamp));
 		SaveTimestampAndWatch(time);
 	}
 
@@ -64,14 +64,14 @@ public class SyncTime : MonoSingleton<SyncTime>
 			{
 				return DateTime.Now;
 			}
-			int provider = Convert.ToInt32(syncedTimestamp + stopwatch.Elapsed.TotalSeconds);
+			int serverSeconds = Convert.ToInt32(syncedTimestamp + stopwatch.Elapsed.TotalSeconds);
 			// The epoch is shifted to local time, so the result is local, not UTC.
-			DateTime dateTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+			DateTime epoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
 			// Appending seven zeros multiplies seconds by 10^7, giving 100 ns ticks: 1091 becomes
 			// 10910000000.
-			long ticks = long.Parse(provider + "0000000");
-			TimeSpan value = new TimeSpan(ticks);
-			return dateTime.Add(value);
+			long ticks = long.Parse(serverSeconds + "0000000");
+			TimeSpan sinceEpoch = new TimeSpan(ticks);
+			return epoch.Add(sinceEpoch);
 		}
 	}
 
