@@ -84,16 +84,16 @@ public class ConfigController : MonoBehaviour {
     /// </summary>
     public static JSONNode GetTrigger(string key)
     {
-        string s = PlatformUtils.getConfigString();
-        JSONNode iconJsonData = null;
+        string configJson = PlatformUtils.getConfigString();
+        JSONNode node = null;
         try{
-            if (!string.IsNullOrEmpty(s))
+            if (!string.IsNullOrEmpty(configJson))
             {
-                iconJsonData = JSON.Parse(s);
-                iconJsonData = iconJsonData[key];
+                node = JSON.Parse(configJson);
+                node = node[key];
             }
         }catch{}
-        return iconJsonData;
+        return node;
     }
 
     public static int GetInterstialTestMode()
