@@ -28,13 +28,13 @@ public class CollectedStar : MonoBehaviour
 			SoundManager.ProStar(order);
 			UnityUtil.SetAlpha(collectedImg, 0f);
 			collectedImg.gameObject.SetActive(value: true);
-			float num = 0.2f;
+			float growDuration = 0.2f;
 			// Fades in over 0.1s while growing to 2x over 0.2s, then settles back to 1x over 0.1s,
 			// and then fires the particles.
 			showTween = DOTween.Sequence();
 			showTween.Append(collectedImg.DOFade(1f, 0.1f));
-			showTween.Join(collectedImg.transform.DOScale(2f, num).SetEase(Ease.InSine));
-			showTween.Append(collectedImg.transform.DOScale(1f, num / 2f).SetEase(Ease.OutSine));
+			showTween.Join(collectedImg.transform.DOScale(2f, growDuration).SetEase(Ease.InSine));
+			showTween.Append(collectedImg.transform.DOScale(1f, growDuration / 2f).SetEase(Ease.OutSine));
 			showTween.AppendCallback(delegate
 			{
 				particle.Play();

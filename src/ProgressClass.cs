@@ -38,13 +38,13 @@ public class ProgressClass : MonoBehaviour
     {
         if (value >= classValue && !isCollected)
         {
-            float d = 0.2f;
+            float scaleDuration = 0.2f;
             isCollected = true;
             iconImg.gameObject.SetActive(true);
             iconImg.transform.localScale = Vector3.zero;
-            classText.transform.DOScale(0, isInit ? 0 : d);
+            classText.transform.DOScale(0, isInit ? 0 : scaleDuration);
             iconImg
-                .transform.DOScale(Vector3.one, isInit ? 0 : d)
+                .transform.DOScale(Vector3.one, isInit ? 0 : scaleDuration)
                 .SetEase(Ease.OutBack);
             if (!isInit)
             {
