@@ -56,7 +56,7 @@ public class HomeController : BaseController
         }
         if (UserStrategy.ShouldGiveDailyReward())
         {
-            RewardDialog.ShowReward(300);
+            RewardDialog.ShowReward(ConfigController.AdFreeUserRewardEveryDay);
             UserStrategy.RecordVIPRewardCoinssGotTime();
         }
 
