@@ -108,7 +108,6 @@ public class HomeController : BaseController
     //return true 跳转LevelScene, return false 在HomeScene 播放领取动画
     bool OnHandleNotification()
     {
-        bool result = false;
         // Each notification kind is handled once per session through its Reg flag, and the checks
         // run in a fixed order so only the first match takes effect.
         if (!Reg.isHintNotifyHandled && PlatformUtils.IsFromHintNotify())
@@ -142,7 +141,7 @@ public class HomeController : BaseController
             return true;
         }
 
-        return result;
+        return false;
     }
 
     protected override bool HandleBackEvent()
