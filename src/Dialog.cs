@@ -143,8 +143,8 @@ public class Dialog : MonoBehaviour
         // the stack too. Those dialogs are not closed.
         while (dialogs.Count > 0 && dialogs.Contains(this))
         {
-            var tmp = dialogs.Pop();
-            if (tmp == this)
+            var popped = dialogs.Pop();
+            if (popped == this)
             {
                 break;
             }
