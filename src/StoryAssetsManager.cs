@@ -17,9 +17,9 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
         return Resources.Load<PictureArea>($"Levels/Level_{levelId:000}");
     }
 
-    public PictureArea GetSamePictureAreaPrefab(int levelId, string str)
+    public PictureArea GetSamePictureAreaPrefab(int levelId, string suffix)
     {
-        return Resources.Load<PictureArea>($"Levels/Level_{levelId:000}{str}");
+        return Resources.Load<PictureArea>($"Levels/Level_{levelId:000}{suffix}");
     }
 
     public NewModePictureArea GetNewModePictureAreaPrefab(int levelId)
