@@ -79,9 +79,9 @@ public class SceneNavigator
         // feedModel; otherwise this loop never exits.
         while (feedModelGroup.Count < count)
         {
-            var storyIndex = UnityEngine.Random.Range(0, feedModels.Count);
-            if (!feedModelGroup.Contains(feedModels[storyIndex]))
-                feedModelGroup.Add(feedModels[storyIndex]);
+            var modelIndex = UnityEngine.Random.Range(0, feedModels.Count);
+            if (!feedModelGroup.Contains(feedModels[modelIndex]))
+                feedModelGroup.Add(feedModels[modelIndex]);
         }
 
         var levelIds = new List<string>();
