@@ -171,8 +171,7 @@ public class SceneNavigator
     /// <returns></returns>
     public static bool GotoHiddenLevel()
     {
-        var sceneName = "NewModeGame";
-        TransitionHelper.Instance.DoTransition(sceneName);
+        TransitionHelper.Instance.DoTransition("NewModeGame");
         return true;
     }
 
