@@ -18,8 +18,8 @@ public static class ScreenSize
             return Screen.height;
         }
         var reference = scaler.referenceResolution;
-        float logWidth = (float)System.Math.Log((float)Screen.width / reference.x, 2);
-        float logHeight = (float)System.Math.Log((float)Screen.height / reference.y, 2);
+        float logWidth = (float)System.Math.Log(Screen.width / reference.x, 2);
+        float logHeight = (float)System.Math.Log(Screen.height / reference.y, 2);
         float scale = Mathf.Pow(2, Mathf.Lerp(logWidth, logHeight, scaler.matchWidthOrHeight));
         return Screen.height / scale;
     }
