@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static Camera main_;
+        static Camera mainCamera;
         /// <summary>
         /// The one camera, orthographic at the origin. The game's canvases render through it, so a
         /// screen canvas spans its view: a canvas unit (a screen pixel) is 2 * orthographicSize /
@@ -16,12 +16,12 @@ namespace UnityEngine
         {
             get
             {
-                if (!main_)
+                if (!mainCamera)
                 {
                     var go = new GameObject("Main Camera", true);
-                    main_ = go.AddComponent<Camera>();
+                    mainCamera = go.AddComponent<Camera>();
                 }
-                return main_;
+                return mainCamera;
             }
         }
         public float orthographicSize { get; set; } = 9.6f;
