@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): web requests done for real with
-// System.Net.Http (DESIGN rule 11). A request completes at the start of the next frame, which
+// System.Net.Http. A request completes at the start of the next frame, which
 // waits for its answer, so runs stay repeatable.
 using System;
 using System.Collections.Generic;
