@@ -278,18 +278,18 @@ public abstract class BasePhotoList : MonoBehaviour
 
 	private void AdjustCurrentCells()
 	{
-		// Turns the visible row range into a half-open cell range [num, num2), limited to the
-		// model count.
-		int num = minRowIndex * GetCellColumnCount();
-		int num2 = maxRowIndex * GetCellColumnCount();
-		num = Mathf.Max(num, 0);
-		num2 = Mathf.Min(num2, feedModels.Count);
-		if (num == minCellIndex && num2 == maxCellIndex)
+		// Turns the visible row range into a half-open cell range [startCell, endCell), limited
+		// to the model count.
+		int startCell = minRowIndex * GetCellColumnCount();
+		int endCell = maxRowIndex * GetCellColumnCount();
+		startCell = Mathf.Max(startCell, 0);
+		endCell = Mathf.Min(endCell, feedModels.Count);
+		if (startCell == minCellIndex && endCell == maxCellIndex)
 		{
 			return;
 		}
 		// Frees the cells that scrolled off the top of the old range.
-		for (int i = minCellIndex; i < num; i++)
+		for (int i = minCellIndex; i < startCell; i++)
 		{
 			if (i >= maxCellIndex)
 			{
@@ -297,29 +297,29 @@ public abstract class BasePhotoList : MonoBehaviour
 			}
 			RecycleCell(i);
 		}
-		for (int num3 = Mathf.Max(num2, minCellIndex); num3 >= minCellIndex; num3++)
+		for (int cellIndex = Mathf.Max(endCell, minCellIndex); cellIndex >= minCellIndex; cellIndex++)
 		{
-			if (num3 >= maxCellIndex)
+			if (cellIndex >= maxCellIndex)
 			{
 				break;
 			}
-			RecycleCell(num3);
+			RecycleCell(cellIndex);
 		}
-		for (int num4 = num; num4 < cellContainers.Count && num4 < num2; num4++)
+		for (int cellIndex = startCell; cellIndex < cellContainers.Count && cellIndex < endCell; cellIndex++)
 		{
-			PhotoFeedCellContainer photoFeedCellContainer = cellContainers[num4];
+			PhotoFeedCellContainer photoFeedCellContainer = cellContainers[cellIndex];
 			// Only containers newly in range take a cell from the pool. Containers that were
 			// already shown keep theirs and are only refreshed.
-			if (num4 < minCellIndex || num4 >= maxCellIndex)
+			if (cellIndex < minCellIndex || cellIndex >= maxCellIndex)
 			{
-				PhotoFeedCell element = GetCellElement(num4);
+				PhotoFeedCell element = GetCellElement(cellIndex);
 				photoFeedCellContainer.Element = element;
 			}
-			PhotoFeedModel levelCellInfo = feedModels[num4];
-			ElementInit(photoFeedCellContainer, levelCellInfo, num4);
+			PhotoFeedModel levelCellInfo = feedModels[cellIndex];
+			ElementInit(photoFeedCellContainer, levelCellInfo, cellIndex);
 		}
-		minCellIndex = num;
-		maxCellIndex = num2;
+		minCellIndex = startCell;
+		maxCellIndex = endCell;
 	}
 
 	/// <summary>
@@ -345,7 +345,6 @@ public abstract class BasePhotoList : MonoBehaviour
 	{
 		float height = scrollRect.viewport.rect.height;
 		float y = scrollRect.content.anchoredPosition.y;
-		_ = scrollRect.content.rect.height;
 		// A row covers the cell height plus spacing. The extra row at the bottom covers a partly
 		// visible last row.
 		minRowIndex = (int)(y / GetCellHeight());
@@ -365,7 +364,7 @@ public abstract class BasePhotoList : MonoBehaviour
 	private void ScrollToCell(int index)
 	{
 		Vector2 anchoredPosition = scrollRect.content.anchoredPosition;
-		anchoredPosition.y = Mathf.Max(0f, (float)(index - 1) * GetCellHeight());
+		anchoredPosition.y = Mathf.Max(0f, (index - 1) * GetCellHeight());
 		scrollRect.content.anchoredPosition = anchoredPosition;
 	}
 
@@ -374,16 +373,16 @@ public abstract class BasePhotoList : MonoBehaviour
 	/// </summary>
 	private PhotoFeedCell GetCellElement(int cellIndex)
 	{
-		PhotoFeedCellContainer c = cellContainers[cellIndex];
+		PhotoFeedCellContainer container = cellContainers[cellIndex];
 		if (cellReusePool.Count > 0)
 		{
 			PhotoFeedCell photoFeedCell = cellReusePool[cellReusePool.Count - 1];
 			cellReusePool.RemoveAt(cellReusePool.Count - 1);
-			photoFeedCell.transform.SetParent(c.transform);
+			photoFeedCell.transform.SetParent(container.transform);
 			photoFeedCell.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
 			return photoFeedCell;
 		}
-		return Object.Instantiate(cellPrefab, c.transform);
+		return Object.Instantiate(cellPrefab, container.transform);
 	}
 
 	private void RecycleCell(int cellIndex)
