@@ -28,14 +28,14 @@ public class ApiLevelFeed : BaseAPI
 
 	public static PhotoFeedModelList ParseResponse(string data)
 	{
-		JSONNode jSONNode = JSONNode.Parse(data);
+		JSONNode json = JSONNode.Parse(data);
 		// If pageCount is missing, AsInt yields 0.
-		int asInt = jSONNode["data"]["pageCount"].AsInt;
-		JSONNode asArray = jSONNode["data"]["lists"];
-		var photoFeedModels = PhotoFeedModel.CreateModelList(asArray);
+		int pageCount = json["data"]["pageCount"].AsInt;
+		JSONNode lists = json["data"]["lists"];
+		var photoFeedModels = PhotoFeedModel.CreateModelList(lists);
 		return new PhotoFeedModelList
 		{
-			PagesCount = asInt,
+			PagesCount = pageCount,
 			PhotoFeedModels = photoFeedModels
 		};
 	}

@@ -26,7 +26,7 @@ public class ApiLevelList : BaseAPI
 		}
 		UserInfo loginUserInfo = LoginHelper.GetLoginUserInfo();
 		// userId falls back to "0" when nobody is logged in.
-		HttpClientBuilder request = new HttpClientBuilder().Path("level/localLists").Param("userId", (loginUserInfo != null) ? loginUserInfo.Id : "0").Param("id", ((object)stringBuilder).ToString()).Method(HttpMethod.Get);
+		HttpClientBuilder request = new HttpClientBuilder().Path("level/localLists").Param("userId", (loginUserInfo != null) ? loginUserInfo.Id : "0").Param("id", stringBuilder.ToString()).Method(HttpMethod.Get);
 		SendRequest(request);
 	}
 }

@@ -20,14 +20,14 @@ public class ApiUserLogin : BaseAPI
 	/// </summary>
 	public static string ConvertBody(UserInfo userInfo)
 	{
-		JSONNode jSONNode = new JSONObject();
-		jSONNode.Add("authType", (int)userInfo.AuthType);
-		jSONNode.Add("uniqId", userInfo.ThirdPartyUserId);
-		jSONNode.Add("firstName", userInfo.FirstName);
-		jSONNode.Add("lastName", userInfo.LastName);
-		jSONNode.Add("profileUrl", userInfo.Picture);
-		jSONNode.Add("email", userInfo.Email);
-		Debug.Log("Upload body:" + jSONNode.ToString());
-		return jSONNode.ToString();
+		JSONNode json = new JSONObject();
+		json.Add("authType", (int)userInfo.AuthType);
+		json.Add("uniqId", userInfo.ThirdPartyUserId);
+		json.Add("firstName", userInfo.FirstName);
+		json.Add("lastName", userInfo.LastName);
+		json.Add("profileUrl", userInfo.Picture);
+		json.Add("email", userInfo.Email);
+		Debug.Log("Upload body:" + json.ToString());
+		return json.ToString();
 	}
 }

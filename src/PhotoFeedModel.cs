@@ -27,10 +27,10 @@ public struct PhotoFeedModel
 	public static List<PhotoFeedModel> CreateModelList(JSONNode node)
 	{
 		List<PhotoFeedModel> list = new List<PhotoFeedModel>();
-		JSONArray asArray = node.AsArray;
-		for (int i = 0; i < asArray.Count; i++)
+		JSONArray items = node.AsArray;
+		for (int i = 0; i < items.Count; i++)
 		{
-			list.Add(CreateModel(asArray[i]));
+			list.Add(CreateModel(items[i]));
 		}
 		return list;
 	}
@@ -41,17 +41,17 @@ public struct PhotoFeedModel
 	/// </summary>
 	public static PhotoFeedModel CreateModel(JSONNode node)
 	{
-		JSONNode jSONNode = node["user"];
-		JSONNode jSONNode2 = node["level"];
+		JSONNode user = node["user"];
+		JSONNode level = node["level"];
 		return new PhotoFeedModel
 		{
-			LevelID = jSONNode2["levelId"],
-			PreviewImage1URL = jSONNode2["previewUrl"],
-			AuthorID = jSONNode["userId"],
-			AuthorName = jSONNode["userNick"],
-			AvatarImageURL = jSONNode["profileUrl"],
-			LikeCount = jSONNode2["likeCount"],
-			PlayCount = jSONNode2["playCount"]
+			LevelID = level["levelId"],
+			PreviewImage1URL = level["previewUrl"],
+			AuthorID = user["userId"],
+			AuthorName = user["userNick"],
+			AvatarImageURL = user["profileUrl"],
+			LikeCount = level["likeCount"],
+			PlayCount = level["playCount"]
 		};
 	}
 }

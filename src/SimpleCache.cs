@@ -51,10 +51,10 @@ public class SimpleCache
 		FileInfo fileInfo = new FileInfo(GetDicFile());
 		if (fileInfo.Exists)
 		{
-			JSONNode jSONNode = JSONNode.LoadFromFile(fileInfo.FullName)["caches"];
-			if (jSONNode != null)
+			JSONNode caches = JSONNode.LoadFromFile(fileInfo.FullName)["caches"];
+			if (caches != null)
 			{
-				foreach (KeyValuePair<string, JSONNode> item in (JSONObject)jSONNode)
+				foreach (KeyValuePair<string, JSONNode> item in (JSONObject)caches)
 				{
 					cacheFileDic.Add(item.Key, item.Value);
 				}
@@ -87,19 +87,19 @@ public class SimpleCache
 	private void Save(string key, string data)
 	{
 		WriteString(GetCacheFile(key), data);
-		JSONNode jSONNode = new JSONObject();
-		JSONNode jSONNode2 = new JSONObject();
-		foreach (KeyValuePair<string, int> cacheFileDic in this.cacheFileDic)
+		JSONNode index = new JSONObject();
+		JSONNode caches = new JSONObject();
+		foreach (KeyValuePair<string, int> entry in cacheFileDic)
 		{
-			jSONNode2.Add(cacheFileDic.Key, cacheFileDic.Value);
+			caches.Add(entry.Key, entry.Value);
 		}
-		jSONNode.Add("caches", jSONNode2);
-		jSONNode.SaveToFile(GetDicFile());
+		index.Add("caches", caches);
+		index.SaveToFile(GetDicFile());
 	}
 
 	public void SaveCache(string key, string data)
 	{
-		SaveCache(key, data, 2592000);
+		SaveCache(key, data, DEFAULT_CACHE_TIME);
 	}
 
 	public void SaveCache(string key, string data, int expired)
@@ -134,16 +134,16 @@ public class SimpleCache
 		{
 			return true;
 		}
-		int num = cacheFileDic[key];
+		int expiry = cacheFileDic[key];
 		// Still valid at the exact expiry second. Expired only after it.
-		return TimeUtil.GetCurrentUnixTimeStamp() > num;
+		return TimeUtil.GetCurrentUnixTimeStamp() > expiry;
 	}
 
 	private void LruClear()
 	{
 		// Evicts the entry with the smallest expiry stamp, at most one per save. The index
 		// therefore stays at 1001 entries or fewer.
-		if (cacheFileDic.Count > 1000)
+		if (cacheFileDic.Count > MAX_CACHE_FILE)
 		{
 			string oldestKey = cacheFileDic.OrderBy((KeyValuePair<string, int> x) => x.Value).First().Key;
 			cacheFileDic.Remove(oldestKey);
