@@ -77,8 +77,8 @@ public class DownloadManager
 
     public void DeleteOldFiles()
     {
-        DirectoryInfo direction = new DirectoryInfo(Application.persistentDataPath);
-        FileInfo[] files = direction.GetFiles(PREFIX + "*");
+        DirectoryInfo directory = new DirectoryInfo(Application.persistentDataPath);
+        FileInfo[] files = directory.GetFiles(PREFIX + "*");
         // Only files with the prefix count; the oldest by write time are deleted until
         // MAX_CACHE_NUM remain, e.g. 23 files delete the 3 oldest.
         if (files.Length <= MAX_CACHE_NUM) return;

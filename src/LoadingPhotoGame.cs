@@ -144,9 +144,9 @@ public class LoadingPhotoGame
     /// New feed entries are added to the manager even when empty, but play starts only when at
     /// least one entry arrived; else it returns to the main scene.
     /// </summary>
-    private void OnFeedsSuccess(string success)
+    private void OnFeedsSuccess(string data)
     {
-        photoFeedModelList = ApiLevelFeed.ParseResponse(success);
+        photoFeedModelList = ApiLevelFeed.ParseResponse(data);
         var photoFeedModels = photoFeedModelList.PhotoFeedModels;
         OnlineGameManager.Instance.AddFeedModels(currentListType, photoFeedModels);
         OnlineGameManager.Instance.GetListData(currentListType).loadedPage++;

@@ -52,7 +52,7 @@ public class OnlineBattleController : BaseGameController
             AppInterstialAd.LoadAd(2);
         }
 
-        hintCoinText.text = 100.ToString();
+        hintCoinText.text = WalletManager.HintCost.ToString();
         if (UserStrategy.ShouldHintCostCoin())
         {
             CoinGroup coinGroup = coinGroupButton.GetComponent<CoinGroup>();
@@ -120,7 +120,7 @@ public class OnlineBattleController : BaseGameController
         base.SetupBottomBar();
         bottomBar.SetDifferencesCount(levelResConfig.ItemsPos.Count);
         // Every level in this mode gets a fixed 60 s.
-        bottomBar.SetTotalTime((int)60);
+        bottomBar.SetTotalTime(60);
     }
 
     protected override void OnMatchedEvent(int answerOrder)

@@ -39,7 +39,7 @@ public class PhotoBattleController : BaseGameController
         {
             AppInterstialAd.LoadAd(2);
         }
-        hintCoinText.text = 100.ToString();
+        hintCoinText.text = WalletManager.HintCost.ToString();
         if (UserStrategy.ShouldHintCostCoin())
         {
             CoinGroup coinGroup = coinGroupButton.GetComponent<CoinGroup>();
@@ -113,7 +113,7 @@ public class PhotoBattleController : BaseGameController
             int count = levelResConfig.ItemsPos.Count + Singleton<OnlineGameManager>.Instance.GetConfigPosCount();
             // Time is 30 s per item; for example, 5 differences plus 2 focus frames gives 7 × 30 =
             // 210 s.
-            bottomBar.SetTotalTime((int)(count * 30));
+            bottomBar.SetTotalTime(count * 30);
         }
     }
 

@@ -98,7 +98,7 @@ public class PhotoEditorController : BaseController
         GameEvents.ImageCompressedEvent.Invoke(path);
     }
 
-    private void ShowSendBtn(Vector2 temp)
+    private void ShowSendBtn(Vector2 anchoredPosition)
     {
         this.sendBtn.image.sprite = this.sendEnableSprite;
     }
@@ -107,7 +107,7 @@ public class PhotoEditorController : BaseController
     /// The send sprite goes back to its start look only when the answer list is empty after the
     /// removal.
     /// </summary>
-    private void RemoveAnswer(int i)
+    private void RemoveAnswer(int id)
     {
         if (this.answerBuild.answers.Count <= 0)
         {

@@ -55,14 +55,14 @@ public class PhotoEditorGameArea : MonoBehaviour
     private void GetPicturePath(string path)
     {
         Debug.Log("SelectPic>>>>>>>>>>>>: GetPicturePath start....");
-        var t = TimeUtil.GetCurrentServerUnixTimeStamp();
+        var startTime = TimeUtil.GetCurrentServerUnixTimeStamp();
           
         if (null != selectPicture)
         {
             paths[index] = path;
             CutPicDialog.ShowDialog(path, CutCallBack);
         }
-        Debug.Log("Set pic time:" + (TimeUtil.GetCurrentServerUnixTimeStamp() - t));
+        Debug.Log("Set pic time:" + (TimeUtil.GetCurrentServerUnixTimeStamp() - startTime));
     }
 
     /// <summary>
@@ -154,18 +154,18 @@ public class PhotoEditorGameArea : MonoBehaviour
         {
             // A retry (Save again) counts its two pictures and takes the marks afresh.
             compressedCount = 0;
-            var answers = upAnswerBuild.getAnswers();
-            var answers1 = downAnswerBuild.getAnswers();
+            var upAnswers = upAnswerBuild.getAnswers();
+            var downAnswers = downAnswerBuild.getAnswers();
             // Pairs up and down answers by index, assuming both sides have the same count; extra
             // down answers are ignored.
             var items = new System.Collections.Generic.List<LevelItemPos>();
-            for (int i = 0; i < answers.Count; i++)
+            for (int i = 0; i < upAnswers.Count; i++)
             {
-                items.Add(levelGen.AddItem(answers[i].rect.anchoredPosition, answers1[i].rect.anchoredPosition));
+                items.Add(levelGen.AddItem(upAnswers[i].rect.anchoredPosition, downAnswers[i].rect.anchoredPosition));
             }
-            var params_obj = levelGen.GetUploadConfig();
+            var uploadConfig = levelGen.GetUploadConfig();
             items.ForEach(item => levelGen.RemoveItem(item));
-            var api = new ApiUploadLevel(gameObject, params_obj);
+            var api = new ApiUploadLevel(gameObject, uploadConfig);
             api.AddPics(picPath1,picPath2);
 
             api.OnSuccess = OnUploadSuccess;

@@ -92,8 +92,8 @@ public class SyncPictureAnswer
     void OnUpLoad(string config, string pic1, string pic2)
     {
         // The config must hold an "ext" array, which is passed to the request.
-        var stylerJson = JSON.Parse(config)["ext"].AsArray;
-        ApiUploadLevel uploadLevel = new ApiUploadLevel(obj,stylerJson);
+        var levelConfig = JSON.Parse(config)["ext"].AsArray;
+        ApiUploadLevel uploadLevel = new ApiUploadLevel(obj,levelConfig);
         uploadLevel.AddPics(pic1, pic2);
         uploadLevel.OnSuccess = OnUploadSuccess;
         uploadLevel.OnError = OnUploadFail;
