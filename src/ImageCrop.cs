@@ -86,8 +86,8 @@ public class ImageCrop : MonoBehaviour
             yOffset = (int) ((sourceHeight - sourceWidth / targetAspect) * 0.5f);
         }
 
-        Color32[] data = source.GetPixels32();
-        Color32[] data2 = new Color32[targetWidth * targetHeight];
+        Color32[] sourcePixels = source.GetPixels32();
+        Color32[] targetPixels = new Color32[targetWidth * targetHeight];
         for (int y = 0; y < targetHeight; y++)
         {
             for (int x = 0; x < targetWidth; x++)
@@ -95,20 +95,20 @@ public class ImageCrop : MonoBehaviour
                 // Clamping keeps the Ceil neighbours below inside the source data.
                 var p = new Vector2(Mathf.Clamp(xOffset + x / factor, 0, sourceWidth - 1),
                     Mathf.Clamp(yOffset + y / factor, 0, sourceHeight - 1));
-                var c11 = data[Mathf.FloorToInt(p.x) + sourceWidth * (Mathf.FloorToInt(p.y))];
-                var c12 = data[Mathf.FloorToInt(p.x) + sourceWidth * (Mathf.CeilToInt(p.y))];
-                var c21 = data[Mathf.CeilToInt(p.x) + sourceWidth * (Mathf.FloorToInt(p.y))];
-                var c22 = data[Mathf.CeilToInt(p.x) + sourceWidth * (Mathf.CeilToInt(p.y))];
+                var c11 = sourcePixels[Mathf.FloorToInt(p.x) + sourceWidth * (Mathf.FloorToInt(p.y))];
+                var c12 = sourcePixels[Mathf.FloorToInt(p.x) + sourceWidth * (Mathf.CeilToInt(p.y))];
+                var c21 = sourcePixels[Mathf.CeilToInt(p.x) + sourceWidth * (Mathf.FloorToInt(p.y))];
+                var c22 = sourcePixels[Mathf.CeilToInt(p.x) + sourceWidth * (Mathf.CeilToInt(p.y))];
                 // The fractional parts weight a bilinear blend of the four neighbouring pixels.
                 var f = new Vector2(Mathf.Repeat(p.x, 1), Mathf.Repeat(p.y, 1));
-                data2[x + y * targetWidth] = Color.Lerp(Color.Lerp(c11, c12, f.y), Color.Lerp(c21, c22, f.y), f.x);
+                targetPixels[x + y * targetWidth] = Color.Lerp(Color.Lerp(c11, c12, f.y), Color.Lerp(c21, c22, f.y), f.x);
             }
         }
 
 
         // Apply(true) also builds mipmaps.
         Texture2D tex = new Texture2D(targetWidth, targetHeight);
-        tex.SetPixels32(data2);
+        tex.SetPixels32(targetPixels);
         tex.Apply(true);
         return tex;
     }

@@ -97,7 +97,6 @@ public class ResDownloadManager {
     /// </summary>
     public static string GetLocalFile(string resourceId, string url) {
 		var extension=Path.GetExtension(url);
-		var fileName=Path.GetFileNameWithoutExtension(url);
 		string localDir=persistentDataPath+"/"+DOWNLOAD_DIR;
 		if(!Directory.Exists(localDir))
 			Directory.CreateDirectory(localDir);

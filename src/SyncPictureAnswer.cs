@@ -34,8 +34,7 @@ public class SyncPictureAnswer
     {
         if (finishConfig.Count > 0)
         {
-            string str = string.Join(",", finishConfig);
-            File.WriteAllText(finishConfigPath, str);
+            File.WriteAllText(finishConfigPath, string.Join(",", finishConfig));
         }
     }
 
