@@ -11,7 +11,7 @@ using System;
 /// </summary>
 public class MatchInfoManager : Singleton<MatchInfoManager>
 {
-    Dictionary<Competitor, Sprite> ComparerPhoto;
+    Dictionary<Competitor, Sprite> competitorPhotos;
 
     Competitor userInfo;
     BattleUsersInfo battleUsersInfo;
@@ -28,7 +28,7 @@ public class MatchInfoManager : Singleton<MatchInfoManager>
     public MatchInfoManager()
     {
         Init();
-        ComparerPhoto = new Dictionary<Competitor, Sprite>();
+        competitorPhotos = new Dictionary<Competitor, Sprite>();
     }
 
     void Init()
@@ -37,7 +37,7 @@ public class MatchInfoManager : Singleton<MatchInfoManager>
 
     public void LoadInfo(Image image, Competitor competitor, MonoBehaviour mono, Action callback = null)
     {
-        if (ComparerPhoto.TryGetValue(competitor, out var sprite))
+        if (competitorPhotos.TryGetValue(competitor, out var sprite))
         {
             image.sprite = sprite;
             callback?.Invoke();
@@ -70,8 +70,8 @@ public class MatchInfoManager : Singleton<MatchInfoManager>
             var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
             image.sprite = sprite;
 
-            if (!ComparerPhoto.ContainsKey(competitor))
-                ComparerPhoto.Add(competitor, sprite);
+            if (!competitorPhotos.ContainsKey(competitor))
+                competitorPhotos.Add(competitor, sprite);
             callback?.Invoke();
         }
         uwr.Dispose();
