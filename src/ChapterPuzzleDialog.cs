@@ -52,10 +52,9 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         nextCanvasGroup.alpha = 0f;
         nextCanvasGroupBtn.enabled = false;
         chapterInfo = LevelManager.Instance.GetChapter(dialogContext.Chapter);
-        var tt = chapterInfo.Question;
+        var question = chapterInfo.Question;
         // An empty or missing question falls back to a fixed title.
-        string t = (string.IsNullOrEmpty(tt) ? "Find the truth" : tt);
-        titleText.text = t;
+        titleText.text = string.IsNullOrEmpty(question) ? "Find the truth" : question;
         guideText.text = chapterInfo.GameGuide;
         isShowAnswer = ClueRecodeManager.IsShowAnswer(dialogContext.Chapter);
         // GetAnswer returns whether an answer exists and writes the stored index into the field;
@@ -127,10 +126,9 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
             int answer = i;
             tempOption.optionBtn.onClick.AddListener(delegate
             {
-                ChapterPuzzleOption[] array = optionBtns;
-                for (int j = 0; j < array.Length; j++)
+                for (int j = 0; j < optionBtns.Length; j++)
                 {
-                    array[j].optionBtn.enabled = false;
+                    optionBtns[j].optionBtn.enabled = false;
                 }
                 tempOption.ShowMark();
                 ShowResult(dialogContext.Chapter, answer);
@@ -169,17 +167,17 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
             }
             for (int l = 0; l < level.Clues.Length; l++)
             {
-                Clue clue2 = level.Clues[l];
-                if (!clue2.IsAnswer)
+                Clue clue = level.Clues[l];
+                if (!clue.IsAnswer)
                 {
-                    clueList.Add(clue2);
+                    clueList.Add(clue);
                     if (level.Order <= LevelManager.Instance.PassedLevel)
                     {
-                        MarkClueCollected(clue2, cIndex);
+                        MarkClueCollected(clue, cIndex);
                     }
                     else
                     {
-                        MarkClueCollected(clue2, cIndex, isCollected: false);
+                        MarkClueCollected(clue, cIndex, isCollected: false);
                     }
                     cIndex++;
                 }
@@ -198,11 +196,11 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         if (isCollected)
         {
 
-            var _GameObject = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
+            var clueObj = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
             // Every clue image is a 120 x 120 box; preserveAspect keeps the sprite's proportions
             // inside it.
-            _GameObject.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
-            var img = _GameObject.GetComponent<UnityEngine.UI.Image>();
+            clueObj.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
+            var img = clueObj.GetComponent<UnityEngine.UI.Image>();
             img.preserveAspect = true;
             clueImgList.Add(img);
             // The image must be added to clueImgList first, because UpdateClueView indexes that
@@ -234,9 +232,9 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         }
         else
         {
-            var _GameObject = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
-            _GameObject.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
-            var img = _GameObject.GetComponent<UnityEngine.UI.Image>();
+            var clueObj = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
+            clueObj.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
+            var img = clueObj.GetComponent<UnityEngine.UI.Image>();
             img.preserveAspect = true;
             img.sprite = clue.GetSprite();
             // An uncollected clue is drawn as a black silhouette at 60% alpha and gets no click
