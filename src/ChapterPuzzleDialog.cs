@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
 {
@@ -11,25 +12,25 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
 
     protected const float CLUE_IMG_SIZE = 120f;
 
-    public UnityEngine.UI.Button closeBtn;
+    public Button closeBtn;
 
     public WinDialogNewClue[] clues;
 
-    public UnityEngine.GameObject imagePrefab;
+    public GameObject imagePrefab;
 
-    private System.Collections.Generic.List<UnityEngine.UI.Image> clueImgList;
+    private List<Image> clueImgList;
 
-    public UnityEngine.CanvasGroup nextCanvasGroup;
+    public CanvasGroup nextCanvasGroup;
 
-    public UnityEngine.UI.Button nextCanvasGroupBtn;
+    public Button nextCanvasGroupBtn;
 
-    public UnityEngine.UI.Text titleText;
+    public Text titleText;
 
-    public UnityEngine.UI.Text guideText;
+    public Text guideText;
 
     protected ChapterInfo chapterInfo;
 
-    protected System.Collections.Generic.List<Clue> clueList;
+    protected List<Clue> clueList;
 
     protected bool isShowAnswer;
 
@@ -47,7 +48,7 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         // The list is rebuilt on each Show, and MarkClueCollected appends to it, so its indices
         // line up with clue slot indices only if every slot before a collected clue is also
         // collected.
-        clueImgList = new System.Collections.Generic.List<UnityEngine.UI.Image>();
+        clueImgList = new List<Image>();
         nextCanvasGroup.gameObject.SetActive(false);
         nextCanvasGroup.alpha = 0f;
         nextCanvasGroupBtn.enabled = false;
@@ -199,8 +200,8 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
             var clueObj = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
             // Every clue image is a 120 x 120 box; preserveAspect keeps the sprite's proportions
             // inside it.
-            clueObj.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
-            var img = clueObj.GetComponent<UnityEngine.UI.Image>();
+            clueObj.GetComponent<RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
+            var img = clueObj.GetComponent<Image>();
             img.preserveAspect = true;
             clueImgList.Add(img);
             // The image must be added to clueImgList first, because UpdateClueView indexes that
@@ -210,7 +211,7 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
             clues[index].SetClickEvent(delegate
             {
                 FirebaseAnalyticsUtil.recordUserBehavior("truth_clue_check");
-                System.Action finishCallback = null;
+                Action finishCallback = null;
                 // The analyse callback is attached only on the first analysis, so saving and
                 // refreshing happen once per clue.
                 if (!ClueRecodeManager.IsClueAnalysed(clue))
@@ -233,8 +234,8 @@ public class ChapterPuzzleDialog : Dialog<ChapterPuzzleDialogContext>
         else
         {
             var clueObj = UnityEngine.Object.Instantiate(imagePrefab, clues[index].clueParent);
-            clueObj.GetComponent<UnityEngine.RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
-            var img = clueObj.GetComponent<UnityEngine.UI.Image>();
+            clueObj.GetComponent<RectTransform>().sizeDelta = new Vector2(CLUE_IMG_SIZE, CLUE_IMG_SIZE);
+            var img = clueObj.GetComponent<Image>();
             img.preserveAspect = true;
             img.sprite = clue.GetSprite();
             // An uncollected clue is drawn as a black silhouette at 60% alpha and gets no click
