@@ -32,24 +32,24 @@ public class GearItem : MonoBehaviour, IPointerDownHandler {
   public void OnPointerDown(PointerEventData eventData) {
     beginDrag?.Invoke(this);
     Vector3 mousePosition = mainCamera.ScreenToWorldPoint(Input.mousePosition);
-    Vector3 localPos = gear.transform.position;
+    Vector3 gearPos = gear.transform.position;
     // The angle of the pointer relative to the gear when the press starts; later drags rotate by
     // how far that angle has changed.
-    offsetAngle = Vector2.SignedAngle(mousePosition - localPos, localPos);
+    offsetAngle = Vector2.SignedAngle(mousePosition - gearPos, gearPos);
     startAngle = gear.transform.eulerAngles.z;
   }
 
   public void Rotate(Vector3 pos) {
-    Transform transform1 = gear.transform;
-    Vector3 localPos = transform1.position;
-    float newAngle = Vector2.SignedAngle(pos - localPos, localPos);
+    Transform gearTransform = gear.transform;
+    Vector3 gearPos = gearTransform.position;
+    float newAngle = Vector2.SignedAngle(pos - gearPos, gearPos);
     // The angle is subtracted, so the gear follows the pointer; at the press, newAngle equals
     // offsetAngle and the gear stays at startAngle.
     float currentAngle = startAngle - (newAngle - offsetAngle);
     // Linked gears turn by the same delta before this gear's angle is written, because the delta
     // is read from the old angle.
-    connectGear.ForEach(x => { x.Rotate(currentAngle - transform1.eulerAngles.z); });
-    transform1.eulerAngles = new Vector3(0, 0, currentAngle);
+    connectGear.ForEach(x => { x.Rotate(currentAngle - gearTransform.eulerAngles.z); });
+    gearTransform.eulerAngles = new Vector3(0, 0, currentAngle);
   }
 
   /// <summary>
@@ -57,7 +57,7 @@ public class GearItem : MonoBehaviour, IPointerDownHandler {
   /// gear away.
   /// </summary>
   private void Rotate(float angle) {
-    Transform transform1 = gear.transform;
-    transform1.eulerAngles = new Vector3(0, 0, transform1.eulerAngles.z + angle);
+    Transform gearTransform = gear.transform;
+    gearTransform.eulerAngles = new Vector3(0, 0, gearTransform.eulerAngles.z + angle);
   }
 }
