@@ -5,7 +5,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class MazeGame : ChapterPuzzleContent, IDragHandler, IEventSystemHandler, IBeginDragHandler, IEndDragHandler
+public class MazeGame : ChapterPuzzleContent, IDragHandler, IBeginDragHandler, IEndDragHandler
 {
     [SerializeField]
     private RectTransform player;
@@ -60,7 +60,7 @@ public class MazeGame : ChapterPuzzleContent, IDragHandler, IEventSystemHandler,
     public void OnPlayClick()
     {
         // Records the start world position for Reset; it must be called before any move.
-        sourcePos = (Vector2)player.transform.position;
+        sourcePos = player.transform.position;
         map.gameObject.SetActive(true);
         recordingPen.gameObject.SetActive(false);
     }
@@ -77,22 +77,22 @@ public class MazeGame : ChapterPuzzleContent, IDragHandler, IEventSystemHandler,
         {
             return;
         }
-        Vector2 vector = eventData.position - startDragPos;
-        float num = Mathf.Abs(vector.x);
-        float num2 = Mathf.Abs(vector.y);
+        Vector2 swipe = eventData.position - startDragPos;
+        float absX = Mathf.Abs(swipe.x);
+        float absY = Mathf.Abs(swipe.y);
         int z = 0;
         PointDirEnum dir;
-        if (num > num2)
+        if (absX > absY)
         {
             // The larger axis of the swipe decides the direction; a tie counts as vertical. For a
             // swipe of (-40, 10): left, 180 degrees.
-            z = ((vector.x > 0f) ? 0 : 180);
-            dir = ((vector.x > 0f) ? PointDirEnum.right : PointDirEnum.left);
+            z = ((swipe.x > 0f) ? 0 : 180);
+            dir = ((swipe.x > 0f) ? PointDirEnum.right : PointDirEnum.left);
         }
         else
         {
-            z = ((vector.y > 0f) ? 90 : (-90));
-            dir = ((vector.y > 0f) ? PointDirEnum.up : PointDirEnum.down);
+            z = ((swipe.y > 0f) ? 90 : (-90));
+            dir = ((swipe.y > 0f) ? PointDirEnum.up : PointDirEnum.down);
         }
         player.transform.eulerAngles = Vector3.forward * z;
         TryMove(dir);
@@ -113,9 +113,9 @@ public class MazeGame : ChapterPuzzleContent, IDragHandler, IEventSystemHandler,
             isAnimating = true;
             playerPoint = targetPoint.pos;
             Vector3 position = targetPoint.transform.position;
-            float num = Vector2.Distance(player.transform.position, position);
+            float distance = Vector2.Distance(player.transform.position, position);
             // The duration is distance / 5, a constant speed of 5 world units per second.
-            player.transform.DOMove(position, num / 5f).OnComplete(delegate
+            player.transform.DOMove(position, distance / 5f).OnComplete(delegate
             {
                 isAnimating = false;
                 CheckFinish();
