@@ -75,16 +75,16 @@ public class ChapterPuzzleMail : ChapterPuzzleContent
         }
         else
         {
-            char[] array = str.ToCharArray();
+            char[] chars = str.ToCharArray();
             for (int i = 0; i < answerList.Count; i++)
             {
                 Text text = answerList[i];
-                if (i >= array.Length)
+                if (i >= chars.Length)
                 {
                     text.text = null;
                     continue;
                 }
-                text.text = array[i].ToString();
+                text.text = chars[i].ToString();
             }
         }
         // Shorter input waits for more characters; a full-length wrong code clears the keyboard

@@ -159,11 +159,11 @@ public class GestureCodeDialog : CMiniGameDialog, IBeginDragHandler, IDragHandle
       }
     }
 
-    GameObject obj = eventData.pointerCurrentRaycast.gameObject;
+    GameObject hitObj = eventData.pointerCurrentRaycast.gameObject;
     // Raycast hits are filtered by object name and by the last object hit, so staying on one cell
     // does not report it again.
-    if (obj == null || !obj.name.Contains("GestureCodeCell") || obj == lastConnectObj) return;
-    lastConnectObj = obj;
+    if (hitObj == null || !hitObj.name.Contains("GestureCodeCell") || hitObj == lastConnectObj) return;
+    lastConnectObj = hitObj;
     GestureCodeCell cell = lastConnectObj.GetComponent<GestureCodeCell>();
     if (cell != null){
       cell.OnPointerEnter();

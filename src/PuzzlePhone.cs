@@ -36,7 +36,7 @@ public class PuzzlePhone : MonoBehaviour
         {
             var button = numButtons[i];
             // Buttons 0 to 8 enter digits 1 to 9; the tenth button enters 0.
-            int num = (i + 1) % 10;
+            int digit = (i + 1) % 10;
             button.onClick.AddListener(delegate
             {
                 // After a win further presses change nothing.
@@ -45,7 +45,7 @@ public class PuzzlePhone : MonoBehaviour
                     return;
                 }
 
-                input += num;
+                input += digit;
 
                 // Checked only once enough digits are in; a wrong full code clears the input.
                 if (input.Length >= passcode.Length)
