@@ -23,11 +23,9 @@ public class FindShoeprintsGame : DragChooseGame {
   }
 
   protected override void CheckAnswer(DragChooseOption option, bool isCorrect) {
-    DragChooseOption temp = option;
-    // Copied into a local so the closure keeps the option that was checked when the sweep ends.
     ScanAnimation(() => {
       if (isCorrect) {
-        temp.MatchCorrect(MatchCorrect);
+        option.MatchCorrect(MatchCorrect);
       }
       else {
         MatchWrong();
