@@ -28,7 +28,7 @@ public class BalanceDialog : CMiniGameDialog, IDragHandler, IEndDragHandler, IBe
     /// Current pole angle; it starts equal to sourceRotation so the first tween's duration is
     /// measured from the resting tilt.
     /// </summary>
-    private int rotation = -20;
+    private int rotation = sourceRotation;
     private List<BalanceCell> currentCells;
     private int totalWeight;
     private const int ratio = 10;
