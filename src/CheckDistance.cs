@@ -12,7 +12,7 @@ public class CheckDistance : MonoBehaviour
     /// The menu entry logs the local distance to the target once, then removes this component.
     /// </summary>
     [ContextMenu("Check %e")]
-    public void RenameAll()
+    public void LogDistance()
     {
        print(Vector2.Distance(transform.localPosition,target.localPosition));
        DestroyImmediate(this);
