@@ -42,16 +42,16 @@ public class PuzzleMode : MonoBehaviour
         Debug.Log("height = " + height);
         // This is the tile size in pixels. For example, 1024 px over 4 columns gives 256, so
         // column 2 starts at x 512.
-        var num1 = (float)picture.width / cutSize.x;
-        var num2 = (float)picture.height / cutSize.y;
+        var tileWidth = (float)picture.width / cutSize.x;
+        var tileHeight = (float)picture.height / cutSize.y;
         var itemList = new List<PuzzleItem>();
-        foreach (var pair in ScaleTextureCutOut(picture, cutSize, Mathf.FloorToInt(num1), Mathf.FloorToInt(num2)))
+        foreach (var pair in ScaleTextureCutOut(picture, cutSize, Mathf.FloorToInt(tileWidth), Mathf.FloorToInt(tileHeight)))
         {
-            var piece = Instantiate(holderPrefab, holderArea);
+            var holder = Instantiate(holderPrefab, holderArea);
             var puzzle = Instantiate(itemPrefab, itemArea);
             var pos = pair.Key;
-            var originPos = new Vector2(pos.x * num1, pos.y * num2);
-            puzzle.Init(pair.Value, originPos, piece);
+            var originPos = new Vector2(pos.x * tileWidth, pos.y * tileHeight);
+            puzzle.Init(pair.Value, originPos, holder);
             puzzle.gameObject.SetActive(false);
             itemList.Add(puzzle);
         }
@@ -60,11 +60,11 @@ public class PuzzleMode : MonoBehaviour
         // randomCount must not exceed cutSize.x * cutSize.y, or GetRange throws. Tiles left out
         // stay inactive and are never checked for a match.
         puzzleList.AddRange(itemList.GetRange(0, randomCount));
-        var num3 = puzzleList.Count / 2;
-        var num4 = puzzleList.Count % 2;
+        var pairCount = puzzleList.Count / 2;
+        var unpairedCount = puzzleList.Count % 2;
         // This pairs index i with Count-1-i and gives each tile the other's origin as its target.
         // With 5 tiles that is 0↔4 and 1↔3, leaving index 2.
-        for (var i = 0; i < num3; i++)
+        for (var i = 0; i < pairCount; i++)
         {
             var idx1 = i;
             var idx2 = puzzleList.Count - 1 - i;
@@ -76,16 +76,16 @@ public class PuzzleMode : MonoBehaviour
             puzzleList[idx2].SetOnClickAction(pos1, CheckMatch);
         }
 
-        // With an odd count, the middle tile (index num3) is tied to a random other picked tile.
+        // With an odd count, the middle tile (index pairCount) is tied to a random other picked tile.
         // That tile's target is replaced by the middle tile's origin.
-        if (num4 == 1)
+        if (unpairedCount == 1)
         {
             int idx2;
             do
             {
                 idx2 = Random.Range(0, puzzleList.Count);
-            } while (idx2 == num3);
-            var idx1 = num3;
+            } while (idx2 == pairCount);
+            var idx1 = pairCount;
             var pos1 = puzzleList[idx1].originPos;
             var pos2 = puzzleList[idx2].newPos;
             puzzleList[idx1].gameObject.SetActive(true);
@@ -122,10 +122,10 @@ public class PuzzleMode : MonoBehaviour
             isMoving = true;
             curPiece.SetSelected(true);
             piece.SetSelected(true);
-            var num = piece.rectTransform.anchoredPosition;
+            var piecePos = piece.rectTransform.anchoredPosition;
             var original = curPiece.rectTransform.anchoredPosition;
             var sequence = DOTween.Sequence();
-            sequence.Append(curPiece.rectTransform.DOAnchorPos(num, 0.2f));
+            sequence.Append(curPiece.rectTransform.DOAnchorPos(piecePos, 0.2f));
             sequence.Join(piece.rectTransform.DOAnchorPos(original, 0.2f));
             // The callback reads the curPiece field when the swap ends, so both CheckPos calls
             // must run before it is cleared. isMoving keeps the field unchanged until then.
@@ -199,8 +199,8 @@ public class PuzzleMode : MonoBehaviour
     private Vector3 GetItemPos(PuzzleItem item)
     {
         var rectTrans = item.GetComponent<RectTransform>();
-        var offset = rectTrans.rect;
-        var offsetVec = new Vector2(offset.width / 2, offset.height / 2);
+        var rect = rectTrans.rect;
+        var offsetVec = new Vector2(rect.width / 2, rect.height / 2);
         return rectTrans.TransformPoint(offsetVec);
     }
 
@@ -232,12 +232,12 @@ public class PuzzleMode : MonoBehaviour
         // Strips are as long as the container's diagonal so they still cover it after rotation. A
         // 1080×1920 container gives about 2203, which makes 12 strips of 200, the first centred at
         // -1100.
-        var rect = container.rect.size;
-        var length = rect.magnitude;
-        var num = Mathf.CeilToInt(length / cellSize);
-        var startX = num * cellSize * -0.5f;
-        cellList = new Image[num];
-        for (var i = 0; i < num; i++)
+        var containerSize = container.rect.size;
+        var length = containerSize.magnitude;
+        var count = Mathf.CeilToInt(length / cellSize);
+        var startX = count * cellSize * -0.5f;
+        cellList = new Image[count];
+        for (var i = 0; i < count; i++)
         {
             var image = Instantiate(cellPrefab);
             image.rectTransform.SetParent(container, false);
@@ -258,9 +258,9 @@ public class PuzzleMode : MonoBehaviour
         // Strips start edge-on (90° about Y) and turn flat, each starting 0.02 s after the
         // previous one. With 12 strips the blind closes in 0.72 s.
         tweener = DOTween.Sequence();
-        var num = cellList.Length;
+        var count = cellList.Length;
         
-        for (var i = 0; i < num; i++)
+        for (var i = 0; i < count; i++)
         {
             cellList[i].rectTransform.localEulerAngles = Vector3.up * 90;
             tweener.Insert(i * 0.02f, cellList[i].rectTransform.DOLocalRotate(Vector3.zero, 0.5f, RotateMode.FastBeyond360));
@@ -274,9 +274,9 @@ public class PuzzleMode : MonoBehaviour
         KillTween();
         tweener = DOTween.Sequence();
         
-        var num = cellList.Length;
+        var count = cellList.Length;
         var idx = 0;
-        for (var i = num - 1; i >= 0; i--)
+        for (var i = count - 1; i >= 0; i--)
         {
             cellList[i].rectTransform.localEulerAngles = Vector3.zero;
             tweener.Insert(idx * 0.02f, cellList[i].rectTransform.DOLocalRotate(Vector3.up * 90, 0.5f, RotateMode.FastBeyond360));
