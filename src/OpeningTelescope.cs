@@ -17,29 +17,29 @@ public class OpeningTelescope : MonoBehaviour
 
 	public void PlayAnim(Action onComplete)
 	{
-		float b;
+		float targetScale;
 
-		// Visible world height. num1 is the matching width, e.g. size 5 at 1080x1920 gives 10 high
+		// Visible world height. viewWidth is the matching width, e.g. size 5 at 1080x1920 gives 10 high
 		// and 5.625 wide.
-		float orthographicSize = Camera.main.orthographicSize * 2.0f;
-		float num1 = orthographicSize / Screen.height * Screen.width;
+		float viewHeight = Camera.main.orthographicSize * 2.0f;
+		float viewWidth = viewHeight / Screen.height * Screen.width;
 
 		if (Screen.height > Screen.width)
 		{
 			// Final scale is the longer side divided by 6, e.g. 10 / 12 * 2 = 1.67.
-			b = orthographicSize / 12f * 2f;
+			targetScale = viewHeight / 12f * 2f;
 		}
 		else
 		{
 
-			b = num1 / 12f * 2f;
+			targetScale = viewWidth / 12f * 2f;
 		}
 		
 		DOTween.Sequence()
 			.AppendInterval(0.5f)
 			.Append(telescope.DOLocalMove(target.localPosition, 1.2f, false).SetEase(Ease.OutBack))
 			.AppendInterval(0.35f)
-			.Append(telescope.DOScale(b, 0.65f).SetEase(Ease.InCirc))
+			.Append(telescope.DOScale(targetScale, 0.65f).SetEase(Ease.InCirc))
 			.AppendInterval(0.5f)
 			.OnComplete(delegate
 		{
