@@ -15,7 +15,7 @@ public class OpeningClues : MonoBehaviour
 	private Image image;
 	private RectTransform rectTransform;
 	private float initPosY;
-	private float tmpAngle;
+	private float rotatedAngle;
 	private bool isPlayingOutAnim;
 
 	void Start()
@@ -26,10 +26,10 @@ public class OpeningClues : MonoBehaviour
 		initPosY = rectTransform.anchoredPosition.y;
 		if (anim == OpeningClueAnim.Rotate)
 		{
-			// Rotate clues start already turned 120 degrees and tmpAngle counts that, so the spin
+			// Rotate clues start already turned 120 degrees and rotatedAngle counts that, so the spin
 			// in Update covers only the remaining 240 degrees before reaching finalAngle (360).
 			rectTransform.Rotate(0f, 0f, 120f);
-			tmpAngle += 120f;
+			rotatedAngle += 120f;
 		}
 		Timer.Schedule(showDelay, PlayInAnim, this);
 		GameEvents.OpeningOutEvent.AddListener(OnOpeningOut);
@@ -37,17 +37,17 @@ public class OpeningClues : MonoBehaviour
 	void Update()
 	{
 		// rotationState: -1 waits for PlayInAnim, 0 spins, 2 stops for good. Other animations
-		// never set it, and their tmpAngle stays 0.
+		// never set it, and their rotatedAngle stays 0.
 		if (rotationState == 2) { return; }
 		if (rotationState == 0)
 		{
 			// At 900 degrees per second the remaining 240 degrees take about 0.27 s. The last
 			// frame can overshoot past 360.
-			float num = rotateSpeed * Time.deltaTime;
-			rectTransform.Rotate(0f, 0f, num);
-			tmpAngle += num;
+			float angleStep = rotateSpeed * Time.deltaTime;
+			rectTransform.Rotate(0f, 0f, angleStep);
+			rotatedAngle += angleStep;
 		}
-		if (tmpAngle >= finalAngle)
+		if (rotatedAngle >= finalAngle)
 		{
 			rotationState = 2;
 		}
