@@ -43,12 +43,12 @@ public class Opening : MonoBehaviour
         if (!string.IsNullOrEmpty(chapterConfig.Description))
         {
             var path = $"Prefabs/Opening/C{chapterConfig.StoryId:000}";
-            GameObject packageAssetRequest = Resources.Load<GameObject>(path);
-            if (packageAssetRequest == null)
+            GameObject openingPrefab = Resources.Load<GameObject>(path);
+            if (openingPrefab == null)
             {
                 return false;
             }
-            var opening = Instantiate(packageAssetRequest, parent);
+            var opening = Instantiate(openingPrefab, parent);
             return opening.GetComponent<Opening>().Show(chapterConfig, level, onComplete);
         }
         return false;
@@ -162,8 +162,7 @@ public class Opening : MonoBehaviour
 
     private void HideCharacters()
     {
-        OpeningCharacter[] array = characters;
-        foreach (OpeningCharacter openingCharacter in array)
+        foreach (OpeningCharacter openingCharacter in characters)
         {
             openingCharacter.PlayOutAnim(null);
         }
