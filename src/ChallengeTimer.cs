@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Counts a challenge round down from CHALLENGE_TIME_LIMIT and raises ChallengeFailEvent when it
+/// Counts a challenge round down from timeLimit and raises ChallengeFailEvent when it
 /// runs out.
 /// </summary>
 public class ChallengeTimer : MonoBehaviour
@@ -15,7 +15,7 @@ public class ChallengeTimer : MonoBehaviour
     [SerializeField] private RotationPivot clockPointerPivotMin;
     public Text digitTime;
 
-    private float CHALLENGE_TIME_LIMIT = 20f;
+    private float timeLimit = 20f;
 
     private int timeState;
 
@@ -26,18 +26,18 @@ public class ChallengeTimer : MonoBehaviour
     void Awake()
     {
 		GameEvents.ChallengeFailEvent.AddListener(Pause);
-		GameEvents.ChallengeTimeLimitEvent.AddListener(SetCHALLENGE_TIME_LIMIT);
+		GameEvents.ChallengeTimeLimitEvent.AddListener(SetTimeLimit);
     }
 
     private void OnDestroy()
     {
         GameEvents.ChallengeFailEvent.RemoveListener(Pause);
-        GameEvents.ChallengeTimeLimitEvent.RemoveListener(SetCHALLENGE_TIME_LIMIT);
+        GameEvents.ChallengeTimeLimitEvent.RemoveListener(SetTimeLimit);
     }
 
-    private void SetCHALLENGE_TIME_LIMIT (float value)
+    private void SetTimeLimit (float value)
     {
-        CHALLENGE_TIME_LIMIT = value;
+        timeLimit = value;
     }
 
     void Update()
@@ -63,7 +63,7 @@ public class ChallengeTimer : MonoBehaviour
     public void TimeLeft()
     {
         // Elapsed time is timeCount. AddTime lowers it, so time left grows by the same amount.
-        float timeLeft = CHALLENGE_TIME_LIMIT - timeCount;
+        float timeLeft = timeLimit - timeCount;
         digitTime.text = Mathf.RoundToInt(timeLeft).ToString();
         // The event value is clamped at 0, but the on-screen text is not.
         GameEvents.ChallengeTimeLeftEvent.Invoke(timeLeft > 0 ? timeLeft : 0);
@@ -109,9 +109,9 @@ public class ChallengeTimer : MonoBehaviour
         {
             return;
         }
-        // val is the fraction of time left, e.g. 5 s elapsed of 20 s gives 0.75.
-        float val = 1f - timeCount / CHALLENGE_TIME_LIMIT;
-        if (val <= 0f)
+        // timeLeftRatio is the fraction of time left, e.g. 5 s elapsed of 20 s gives 0.75.
+        float timeLeftRatio = 1f - timeCount / timeLimit;
+        if (timeLeftRatio <= 0f)
         {
             digitTime.text = 0.ToString();
             OnTimeOut();
@@ -122,15 +122,15 @@ public class ChallengeTimer : MonoBehaviour
 
             // Under 60 s left, the hand turns once per second left. Otherwise it turns once per
             // minute left.
-            if (CHALLENGE_TIME_LIMIT - timeCount < 60)
+            if (timeLimit - timeCount < 60)
             {
-                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360 * val * CHALLENGE_TIME_LIMIT));
+                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360 * timeLeftRatio * timeLimit));
             }
             else
             {
-                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360 * val * CHALLENGE_TIME_LIMIT / 60f));
+                clockPointerPivot.SetRotation(Quaternion.Euler(0, 0, 360 * timeLeftRatio * timeLimit / 60f));
             }
-            clockPointerPivotMin.SetRotation(Quaternion.Euler(0, 0, 360 * val));
+            clockPointerPivotMin.SetRotation(Quaternion.Euler(0, 0, 360 * timeLeftRatio));
         }
     }
 
