@@ -113,11 +113,11 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         while (true)
         {
             // Keeps key out of the first and last rows and off the edge columns, with a wider
-            // right margin above 7 columns. The loop ends only when some v with 2 ≤ v < column - 1
-            // exists, so it needs at least 4 columns.
+            // right margin above 7 columns. The loop ends only when some keyColumn with
+            // 2 ≤ keyColumn < column - 1 exists, so it needs at least 4 columns.
             key = new System.Random().Next(column, count - column);
-            int v = key % column;
-            if (v > 1 && v < column - (column > 7 ? 2 : 1))
+            int keyColumn = key % column;
+            if (keyColumn > 1 && keyColumn < column - (column > 7 ? 2 : 1))
                 break;
         }
         return key;
@@ -128,8 +128,8 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         // Only the first tap is handled; ShowResult also sets isEnding on failure events.
         if (isEnding) return;
         isEnding = true;
-        var vec = (Vector2)Camera.main.ScreenToWorldPoint(eventData.position);
-        MatchResult result = MatchAnswer(vec);
+        var tapPos = (Vector2)Camera.main.ScreenToWorldPoint(eventData.position);
+        MatchResult result = MatchAnswer(tapPos);
         if (result == MatchResult.Correct)
         {
             GameEvents.ClickMatchedEvent.Invoke(0);
@@ -137,7 +137,7 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         else if (result == MatchResult.Wrong)
         {
             var mark = Instantiate(wrongMarkPrefab, transform);
-            mark.transform.position = vec;
+            mark.transform.position = tapPos;
             // ShowResult runs as this event's listener.
             GameEvents.ChallengeFailEvent.Invoke();
         }
@@ -175,9 +175,9 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         for (int i = 0; i < count; i++)
         {
             var image = Singleton<ChallengeAssetManager>.Instance.SpawnItems(content);
-            int v = UnityEngine.Random.Range(0, 2);
+            int flip = UnityEngine.Random.Range(0, 2);
             // Random horizontal flip per item.
-            image.transform.localScale = new Vector3(v == 0 ? -1 : 1, 1, 1);
+            image.transform.localScale = new Vector3(flip == 0 ? -1 : 1, 1, 1);
             if (i >= column)
             {
                 int curRow = i / column;
