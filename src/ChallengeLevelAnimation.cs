@@ -29,13 +29,13 @@ public class ChallengeLevelAnimation
 	/// </summary>
 	public static Vector2 GetAnchoredPosiotion(RectTransform rect)
 	{
-		int num = UnityEngine.Random.Range(-1, 2);
-		int num2 = UnityEngine.Random.Range(0, 2);
-		if (num == num2 && num == 0)
+		int xSteps = UnityEngine.Random.Range(-1, 2);
+		int ySteps = UnityEngine.Random.Range(0, 2);
+		if (xSteps == ySteps && xSteps == 0)
 		{
 			return GetAnchoredPosiotion(rect);
 		}
-		return new Vector2(rect.anchoredPosition.x + rect.sizeDelta.x * (float)num, rect.anchoredPosition.y + rect.sizeDelta.y * (float)num2);
+		return new Vector2(rect.anchoredPosition.x + rect.sizeDelta.x * xSteps, rect.anchoredPosition.y + rect.sizeDelta.y * ySteps);
 	}
 
 	private void ShowNextLevelAni(RectTransform old1, RectTransform old2, RectTransform upRect, RectTransform downRect, Action onCompleted)
