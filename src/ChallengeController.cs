@@ -163,7 +163,7 @@ public class ChallengeController : BaseController
         PreLoadAds();
         UserStrategy.retryCountForAd++;
 
-        hintCoinText.text = 100.ToString();
+        hintCoinText.text = WalletManager.HintCost.ToString();
         ScoreText.text = $"SCORE: {score}";
         
     }
@@ -189,8 +189,8 @@ public class ChallengeController : BaseController
         {
             // The last underscore-separated part of the answer object's name becomes the title,
             // e.g. a name "item_red_Apple" gives "Find The Apple".
-            string[] stings = challengeInitItems.option_answer.name.Split('_');
-            challengeTimer.SetTitle($"Find The {stings[stings.Length-1]}");
+            string[] nameParts = challengeInitItems.option_answer.name.Split('_');
+            challengeTimer.SetTitle($"Find The {nameParts[nameParts.Length-1]}");
         }
         //准备时间开始计时
         GameEvents.ChallengeTimeLimitEvent.Invoke(config.time);
@@ -258,7 +258,7 @@ public class ChallengeController : BaseController
         // Fades a blocking shadow in, swaps the puzzle while the screen is covered, then fades it
         // out. raycastTarget stays on until the fade-out completes so clicks cannot reach a
         // half-loaded puzzle.
-        Sequence seq=DOTween.Sequence()
+        DOTween.Sequence()
             .Append(shadow.DOFade(0.9f,duration))
             .AppendCallback(()=>
             {
@@ -288,9 +288,8 @@ public class ChallengeController : BaseController
 
     public void OnPauseClick()
     {
-        bool isConsumeHeart = false;
         DialogUtil.ShowDialogWithContext<PauseDialogContext>("ChallengePauseDialog",
-             new PauseDialogContext{ConsumesHeartIfQuit = isConsumeHeart});
+             new PauseDialogContext{ConsumesHeartIfQuit = false});
         OnPause();
     }
 
