@@ -97,10 +97,10 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
     /// </summary>
     public void OnAddTime()
     {
-        if (WalletManager.Instance.Coins >= 200)
+        if (WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
         {
-            WalletManager.Instance.ConsumeCoins(200);
-            PlatformUtils.ReportEvent("spent_coin", "timeout_add_time", 200.ToString());
+            WalletManager.Instance.ConsumeCoins(WalletManager.MoreTimeCoins);
+            PlatformUtils.ReportEvent("spent_coin", "timeout_add_time", WalletManager.MoreTimeCoins.ToString());
 
             Close(() => GameEvents.GameAddTimeEvent.Invoke(60f));
         }
