@@ -40,11 +40,11 @@ public class NewModeLevelInfo
             opsArray[i] = (string)opList[i];
         }
 
-        JSONArray objList = node["answerText"].AsArray;
-        string[] objsArray = new string[objList.Count];
-        for (int i = 0; i < objList.Count; i++)
+        JSONArray answerTextList = node["answerText"].AsArray;
+        string[] answerTextArray = new string[answerTextList.Count];
+        for (int i = 0; i < answerTextList.Count; i++)
         {
-            objsArray[i] = (string)objList[i];
+            answerTextArray[i] = (string)answerTextList[i];
         }
 
         return new NewModeLevelInfo
@@ -54,7 +54,7 @@ public class NewModeLevelInfo
             Tip = node["tip"],
             Question = node["question"],
             Answer = node["answer"].AsInt,
-            AnswerText = objsArray,
+            AnswerText = answerTextArray,
             Options = opsArray,
             GameType = gameType,
             StoryDuration = storyDuration
