@@ -27,18 +27,17 @@ public class NewModeChapterInfo {
         if (levelArrayNode != null) {
             levelInfoArray = new NewModeLevelInfo[levelArrayNode.Count];
             for (var i = 0; i < levelArrayNode.Count; i++) {
-                var levelInt = levelArrayNode[i].AsInt;
+                var levelId = levelArrayNode[i].AsInt;
                 // Throws if a level id is not in levelInfos. Order is written onto the shared
                 // level info object, so a level listed in two chapters keeps the last order
                 // assigned.
-                levelInfoArray[i] = levelInfos[levelInt];
+                levelInfoArray[i] = levelInfos[levelId];
                 levelInfoArray[i].Order = i + 1;
             }
         }
 
-        var levelInfo = new NewModeChapterInfo {
+        return new NewModeChapterInfo {
             Id = id, Title = title, Description = description, StoryId = storyId, LevelList = levelInfoArray
         };
-        return levelInfo;
     }
 }
