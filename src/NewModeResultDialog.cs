@@ -51,7 +51,7 @@ public class NewModeResultDialog : Dialog<NewModeResultDialogContext>
         CustomUtil.SetGroupAlpha(cancleBtn.gameObject, 0);
         CustomUtil.SetGroupAlpha(largeRetryBtn.gameObject, 0);
 
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         // Exact float equality, so only screens whose width over height comes out to exactly 0.75
         // (for example 1536x2048) get the lowered, 90% scaled panel.
         if (ratio == 0.75f)
@@ -168,10 +168,10 @@ public class NewModeResultDialog : Dialog<NewModeResultDialogContext>
         //UI初始化
         button.transform.localScale = Vector3.zero;
         Sequence alphaSeq = DOTween.Sequence();
-        Tweener t1 = CustomUtil.DoGroupFade(button.gameObject, 1, 0.5f).SetDelay(delay);
-        Tweener t2 = button.transform.DOScale(1, 0.5f).SetDelay(delay);
-        alphaSeq.Join(t1);
-        alphaSeq.Join(t2);
+        Tweener fadeTween = CustomUtil.DoGroupFade(button.gameObject, 1, 0.5f).SetDelay(delay);
+        Tweener scaleTween = button.transform.DOScale(1, 0.5f).SetDelay(delay);
+        alphaSeq.Join(fadeTween);
+        alphaSeq.Join(scaleTween);
         // With SetUpdate(true) the tween runs on unscaled time, so it still plays when timeScale
         // is 0.
         alphaSeq.SetUpdate(true);
