@@ -17,7 +17,7 @@ public class GameModePair {
 public class NewModeGameController : BaseController {
     private const float TIME_DELAY_AFTER_COLLECT_CLUE = 2.8f;
     private const float TIME_WAIT_SHOW_HINT_BTN_ANIM = 10;
-    private float waitToShowHintBtnAnim = 10;
+    private float waitToShowHintBtnAnim = TIME_WAIT_SHOW_HINT_BTN_ANIM;
     private float TIME_TOTAL;
     private float TIME_DECREASE_ON_WRONG;
 
@@ -329,7 +329,7 @@ public class NewModeGameController : BaseController {
 
     private void SetPlayHintVideoOnEnd() {
         shouldPlayHintVideoOnEnd = true;
-        var hintTip = Instantiate(hintTipPrefab, canvas.transform);
+        Instantiate(hintTipPrefab, canvas.transform);
     }
 
     #endregion
