@@ -308,8 +308,8 @@ public class NewModePictureArea : LevelArea, IPointerClickHandler {
         // Shifts the local point to be relative to the rect centre, the frame answer positions
         // use.
         var pivotOffset = answerTransform.pivot - Vector2.one / 2;
-        var rect = answerTransform.rect.size;
-        posInImageContainer += new Vector2(pivotOffset.x * rect.x, pivotOffset.y * rect.y);
+        var rectSize = answerTransform.rect.size;
+        posInImageContainer += new Vector2(pivotOffset.x * rectSize.x, pivotOffset.y * rectSize.y);
 
         NewModeMatchResult matchResult = MatchAnswer(posInImageContainer);
         if (matchResult == NewModeMatchResult.Correct) {
