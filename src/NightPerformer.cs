@@ -40,7 +40,7 @@ public class NightPerformer : SpecialEventPerformer
     {
         // Canvas height for a reference width of 1080. For example, a 1080x1920 screen gives 1.777
         // * 1080 = 1920.
-        float orthographicSize = Screen.height * 1f / Screen.width;
-        return 1080f * orthographicSize;
+        float aspectRatio = Screen.height * 1f / Screen.width;
+        return 1080f * aspectRatio;
     }
 }
