@@ -34,11 +34,11 @@ public class ScanArea : MonoBehaviour
     /// </summary>
     void PlayAnimation()
     {
-        int sRadioOfSize = 3;
+        int sizeRatio = 3;
         Vector2 size = rectTransform.sizeDelta;
 
-        rectTransform.sizeDelta = new Vector2(size.x * sRadioOfSize, 
-                         size.y * sRadioOfSize);
+        rectTransform.sizeDelta = new Vector2(size.x * sizeRatio, 
+                         size.y * sizeRatio);
 
         rectTransform.DOSizeDelta(size, 1);
     }
