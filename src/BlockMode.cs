@@ -73,8 +73,7 @@ public class BlockMode : SpecialEventPerformer
 
     private int GetRandomIdx()
     {
-        int idx = Random.Range(0, blockSprite.Length);
-        return idx;
+        return Random.Range(0, blockSprite.Length);
     }
 
     private Vector3 GetRandomTarget()
