@@ -76,7 +76,6 @@ public class PuzzlePerformer : SpecialEventPerformer
         
         //осциляций
         seqTween = DOTween.Sequence();
-        // Both arms fade together over 0.35s. Each arm needs an Image component.
         var step = 0.25f;
         // 1.75 / 0.25 gives 7 jumps, so the jumps span the same 1.75s as the shuffle.
         for (int i = 0; i < duration / step; i++)
