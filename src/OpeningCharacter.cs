@@ -69,7 +69,7 @@ public class OpeningCharacter : MonoBehaviour {
 		if (isPlayingOutAnim)
 			return;
 		isPlayingOutAnim = true;
-		Sequence seq = DOTween.Sequence().Append(rectTransform.DOAnchorPosX(movePosX, moveDuration).SetEase(Ease.InBack))
+		DOTween.Sequence().Append(rectTransform.DOAnchorPosX(movePosX, moveDuration).SetEase(Ease.InBack))
 			.OnComplete(() => {
 				Destroy(gameObject);
 				if (autoMoveOut) {
