@@ -6,19 +6,19 @@ using System;
 /// </summary>
 public class AppRewardAd
 {
-    public static AppRewardAd Double = new AppRewardAd(7, "doubleVideoLoaded", "doubleVideoRewarded", "doubleVideoClosed", "doubleVideoClicked");
+    public static AppRewardAd Double = new AppRewardAd(AdViewIDConstants.Double, "doubleVideoLoaded", "doubleVideoRewarded", "doubleVideoClosed", "doubleVideoClicked");
 
-    public static AppRewardAd Hint = new AppRewardAd(3, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+    public static AppRewardAd Hint = new AppRewardAd(AdViewIDConstants.Hint, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
     
-    public static AppRewardAd OnlineHint = new AppRewardAd(11, "olHintVideoLoaded", "olHintVideoRewarded", "olHintVideoClosed", "olHintVideoClicked");
+    public static AppRewardAd OnlineHint = new AppRewardAd(AdViewIDConstants.OnlineHint, "olHintVideoLoaded", "olHintVideoRewarded", "olHintVideoClosed", "olHintVideoClicked");
 
-    public static AppRewardAd FreeCoin = new AppRewardAd(4, "freeCoinVideoLoaded", "freeCoinVideoRewarded", "freeCoinVideoClosed", "freeCoinVideoClicked");
+    public static AppRewardAd FreeCoin = new AppRewardAd(AdViewIDConstants.FreeCoin, "freeCoinVideoLoaded", "freeCoinVideoRewarded", "freeCoinVideoClosed", "freeCoinVideoClicked");
 
-    public static AppRewardAd ScratchCard = new AppRewardAd(31, "SCVideoLoaded", "SCVideoRewarded", "SCVideoClosed", "SCVideoClicked");
+    public static AppRewardAd ScratchCard = new AppRewardAd(AdViewIDConstants.ScratchCard, "SCVideoLoaded", "SCVideoRewarded", "SCVideoClosed", "SCVideoClicked");
     
-    public static AppRewardAd Relive = new AppRewardAd(9, "reliveVideoLoaded", "reliveVideoRewarded", "reliveVideoClosed", "reliveVideoClicked");
+    public static AppRewardAd Relive = new AppRewardAd(AdViewIDConstants.Relive, "reliveVideoLoaded", "reliveVideoRewarded", "reliveVideoClosed", "reliveVideoClicked");
     
-    public static AppRewardAd MoreTime = new AppRewardAd(10, "moreTimeVideoLoaded", "moreTimeVideoRewarded", "moreTimeVideoClosed", "moreTimeVideoClicked");
+    public static AppRewardAd MoreTime = new AppRewardAd(AdViewIDConstants.MoreTime, "moreTimeVideoLoaded", "moreTimeVideoRewarded", "moreTimeVideoClosed", "moreTimeVideoClicked");
     
 
     public System.Action OnVideoLoaded { get; set;}
@@ -73,8 +73,7 @@ public class AppRewardAd
             // The caller's close handler runs first. The next ad is then loaded only if the host
             // asks for a reload on close.
             this.OnVideoClosed?.Invoke();
-            bool test = AndroidAdBridge.Instance.IsLoadAdOnVideoClose(ViewId);
-            if (test)
+            if (AndroidAdBridge.Instance.IsLoadAdOnVideoClose(ViewId))
             {
                 adBridge.LoadAd(ViewId);
             }
