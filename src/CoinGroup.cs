@@ -36,19 +36,19 @@ public class CoinGroup : MonoBehaviour
 		if (countDownTime > 0f)
 		{
 			// Real time is used so the count keeps running while timeScale is zero.
-			float num = Time.realtimeSinceStartup - lastTime;
-			float num2 = GetCurrentDisplayCount();
+			float elapsed = Time.realtimeSinceStartup - lastTime;
+			float displayCount = GetCurrentDisplayCount();
 			// Moves the elapsed share of the remaining gap. For example, 0.1s of 0.5s left with a
 			// gap of 100 adds 20.
-			int num3 = (int)(num / countDownTime * (float)(WalletManager.Instance.Coins - num2));
-			countDownTime -= num;
-			int num4 = (int)(num2 + (float)num3);
+			int step = (int)(elapsed / countDownTime * (WalletManager.Instance.Coins - displayCount));
+			countDownTime -= elapsed;
+			int newCount = (int)(displayCount + step);
 			// On the last frame it snaps to the exact balance so truncation leaves no shortfall.
 			if (countDownTime <= 0f)
 			{
-				num4 = WalletManager.Instance.Coins;
+				newCount = WalletManager.Instance.Coins;
 			}
-			text.text = num4.ToString();
+			text.text = newCount.ToString();
 		}
 		lastTime = Time.realtimeSinceStartup;
 	}
@@ -62,7 +62,7 @@ public class CoinGroup : MonoBehaviour
 		}
 		else
 		{
-			countDownTime = 0.5f;
+			countDownTime = AnimationDuration;
 		}
 	}
 
