@@ -152,15 +152,14 @@ public class EnergyGroup : MonoBehaviour
 
 	private void PlayConsumeAnimation(Vector3 animationPos, Action onComplete, bool isFinish)
 	{
-		float num = 0.8f;
-		float num2 = 0.15f;
+		float moveDuration = 0.8f;
+		float fadeDuration = 0.15f;
 		Vector3 position = animationLiveImage.transform.position;
-		Vector3 vector = animationPos;
 		// The control point is the midpoint shifted one unit left, which bends the CatmullRom
 		// path.
-		Vector3 vector2 = (position + animationPos) / 2f;
-		vector2.x--;
-		Vector3[] paths = new Vector3[3] { position, vector2, vector };
+		Vector3 controlPoint = (position + animationPos) / 2f;
+		controlPoint.x--;
+		Vector3[] paths = new Vector3[3] { position, controlPoint, animationPos };
 		Sequence sequence = DOTween.Sequence();
 		if (isFinish)
 		{
@@ -184,11 +183,11 @@ public class EnergyGroup : MonoBehaviour
 		{
 			SoundManager.ConsumeHeart();
 			animationLiveImage.gameObject.SetActive(value: true);
-			sequence.Append(animationLiveImage.transform.DOScale(1f, num));
-			sequence.Join(animationLiveImage.transform.DOPath(paths, num, PathType.CatmullRom));
+			sequence.Append(animationLiveImage.transform.DOScale(1f, moveDuration));
+			sequence.Join(animationLiveImage.transform.DOPath(paths, moveDuration, PathType.CatmullRom));
 			sequence.Append(animationLiveImage.transform.DOScale(3f, 0.5f).SetEase(Ease.OutQuad));
-			sequence.Append(animationLiveImage.transform.DOScale(0.6f, num2));
-			sequence.Join(animationLiveImage.DOFade(0f, num2));
+			sequence.Append(animationLiveImage.transform.DOScale(0.6f, fadeDuration));
+			sequence.Join(animationLiveImage.DOFade(0f, fadeDuration));
 			sequence.AppendCallback(delegate
 			{
 				animationParticle.Play();
