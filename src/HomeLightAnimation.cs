@@ -37,9 +37,9 @@ public class HomeLightAnimation : MonoBehaviour
 
 	private void PlayAnim(RectTransform transform, float timeCounter, float circleWidth, float circleHeight)
 	{
-		float num = Mathf.Cos(timeCounter) * circleWidth;
-		float num2 = Mathf.Sin(timeCounter) * circleHeight;
-		Vector2 target = new Vector2(num + offset.x, num2 + offset.y);
+		float x = Mathf.Cos(timeCounter) * circleWidth;
+		float y = Mathf.Sin(timeCounter) * circleHeight;
+		Vector2 target = new Vector2(x + offset.x, y + offset.y);
 		// Lerp with deltaTime only eases toward the point on the ellipse, so the real path is
 		// smaller and lags behind it.
 		transform.anchoredPosition = Vector3.Lerp(transform.anchoredPosition, target, Time.deltaTime);
