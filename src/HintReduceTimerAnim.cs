@@ -22,9 +22,9 @@ public class HintReduceTimerAnim : MonoBehaviour
 		clockPoint.DOFade(0f, 1f);
 		reduceText.DOFade(0f, 1f);
 		Sequence sequence = DOTween.Sequence();
-		RectTransform component = GetComponent<RectTransform>();
-		float num = component.anchoredPosition.y;
-		sequence.Append(component.DOAnchorPosY(num + 150f, 1f)).OnComplete(delegate
+		RectTransform rect = GetComponent<RectTransform>();
+		float startY = rect.anchoredPosition.y;
+		sequence.Append(rect.DOAnchorPosY(startY + 150f, 1f)).OnComplete(delegate
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		});
