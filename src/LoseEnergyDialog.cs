@@ -80,8 +80,7 @@ public class LoseEnergyDialog : Dialog<LoseEnergyDialogContext> {
             energyCountAnim.text = energyCount.text;
             energyCountAnim.gameObject.SetActive(true);
 
-            string anim = string.Format("{0}", energy);
-            energyCount.text = anim;
+            energyCount.text = string.Format("{0}", energy);
             UnityUtil.SetAlpha(energyCount, 0);
 
             Sequence energyChangeAnim = DOTween.Sequence()
