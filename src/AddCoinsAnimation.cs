@@ -111,15 +111,15 @@ public class AddCoinsAnimation : MonoBehaviour
 		coinAnimObj.PlayCoinsAnimation(coins, from, animNum);
 	}
 
-    public static void AddHearts(int coins, Vector3 from, bool caclCoinNum = true)
+    public static void AddHearts(int hearts, Vector3 from, bool caclCoinNum = true)
 	{
         var resPrefab = Resources.Load<AddCoinsAnimation>("Dialogs/AddCoinsAnimation");
         var coinAnimObj = Instantiate(resPrefab);
         var canvas = coinAnimObj.GetComponent<Canvas>();
         canvas.worldCamera = Camera.main;
 
-        var animNum = caclCoinNum ? CalculateAnimCoins(coins) : coins;
-        coinAnimObj.PlayHeartAnimation(coins, from, animNum);
+        var animNum = caclCoinNum ? CalculateAnimCoins(hearts) : hearts;
+        coinAnimObj.PlayHeartAnimation(hearts, from, animNum);
 	}
 
     public static void AddCoins(int coins, Vector3 from, int coinMultiplier)
@@ -137,8 +137,7 @@ public class AddCoinsAnimation : MonoBehaviour
 	{
 		// One sprite per 50 coins, clamped to 3..20: 40 coins gives 3, 500 gives 10, 5000 gives
 		// 20.
-		var animNum = Mathf.Max(Mathf.Min(coins / 50, 20), 3);
-		return animNum;
+		return Mathf.Max(Mathf.Min(coins / 50, 20), 3);
 	}
 #endregion
 }

@@ -90,7 +90,6 @@ public class AddHeartsAnimation : MonoBehaviour
 	private static int CalculateAnimHearts(int hearts)
 	{
 		// One sprite per 50 hearts clamped to 3..20, so small heart rewards always show 3 sprites.
-		var animNum = Mathf.Max(Mathf.Min(hearts / 50, 20), 3);
-		return animNum;
+		return Mathf.Max(Mathf.Min(hearts / 50, 20), 3);
 	}
 }
