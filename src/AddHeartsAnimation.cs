@@ -67,24 +67,24 @@ public class AddHeartsAnimation : MonoBehaviour
 	public static void AddHearts(int hearts, Vector3 from, bool caclCoinNum = true)
 	{
 		var resPrefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
-		var coinAnimObj = Instantiate(resPrefab);
-		var canvas = coinAnimObj.GetComponent<Canvas>();
+		var heartAnimObj = Instantiate(resPrefab);
+		var canvas = heartAnimObj.GetComponent<Canvas>();
 		canvas.worldCamera = Camera.main;
 
 		var animNum = caclCoinNum ? CalculateAnimHearts(hearts) : hearts;
-        coinAnimObj.PlayHeartsAnimation(hearts, from, animNum);
+        heartAnimObj.PlayHeartsAnimation(hearts, from, animNum);
 	}
 
-	public static void AddHearts(int hearts, Vector3 from, int coinMultiplier)
+	public static void AddHearts(int hearts, Vector3 from, int heartMultiplier)
 	{
 		var resPrefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
-		var coinAnimObj = Instantiate(resPrefab);
-		var canvas = coinAnimObj.GetComponent<Canvas>();
+		var heartAnimObj = Instantiate(resPrefab);
+		var canvas = heartAnimObj.GetComponent<Canvas>();
 		canvas.worldCamera = Camera.main;
 
 		// The multiplier scales only the number of sprites, not the hearts credited.
-		var animNum = CalculateAnimHearts(hearts) * coinMultiplier;
-        coinAnimObj.PlayHeartsAnimation(hearts, from, animNum);
+		var animNum = CalculateAnimHearts(hearts) * heartMultiplier;
+        heartAnimObj.PlayHeartsAnimation(hearts, from, animNum);
 	}
 
 	private static int CalculateAnimHearts(int hearts)
