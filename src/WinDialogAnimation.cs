@@ -51,18 +51,18 @@ public class WinDialogAnimation : MonoBehaviour
 		for (int i = 0; i < star; i++) {
 			// Copy of the loop index so the delayed callbacks see this star, not the last value of
 			// i.
-			int x = i;
+			int starIndex = i;
 			stars[i].gameObject.SetActive(true);
 			starSequence.AppendCallback(delegate
 			{
-				SoundManager.WinStar(x);
+				SoundManager.WinStar(starIndex);
 			});
 			starSequence.Append(stars[i].transform.DOLocalMove(Vector3.zero, 0.05f).SetEase(Ease.OutBack));
 			// The scale tween outlasts the 0.05 s move, so the particles and shake start when the
 			// star has settled.
 			starSequence.Join(stars[i].transform.DOScale(starSourceScale, 0.2f).OnComplete(delegate
 			{
-				starAnim[x].PlayParticle();
+				starAnim[starIndex].PlayParticle();
 				tileGroup.transform.DOShakePosition(0.3f, new Vector3(30f,30f,0), 30, 90f, false, true);
 			}));
 			starSequence.AppendInterval(0.3f);
@@ -126,8 +126,7 @@ public class WinDialogAnimation : MonoBehaviour
 	/// </summary>
 	private static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2) {
 		//使用二阶贝塞尔当前点计算公式 B(t) = ((1 - t) * (1 - t) * p0 + 2 * (1 - t) * t * p1 + t * t * p2)
-		var p = Mathf.Pow(1 - t, 2) * p0 + 2 * (1 - t) * t * p1 + t * t * p2;
-		return p;
+		return Mathf.Pow(1 - t, 2) * p0 + 2 * (1 - t) * t * p1 + t * t * p2;
 	}
  
 	/// <summary>
