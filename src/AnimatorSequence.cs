@@ -29,8 +29,8 @@ public class AnimatorSequence : MonoBehaviour
 			// Each sprite is set after its wait, so the first appears one interval in. The loop
 			// never ends by itself.
 			mainTween.AppendInterval(duration);
-			var fI = i;
-			mainTween.AppendCallback(() => { image.sprite = sprites[fI]; });
+			var spriteIndex = i;
+			mainTween.AppendCallback(() => { image.sprite = sprites[spriteIndex]; });
 		}
 
 		return mainTween.SetLoops(-1);
