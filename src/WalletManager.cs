@@ -61,8 +61,8 @@ public class WalletManager
                 var nowSeconds = TimeUtil.GetCurrentServerUnixTimeStamp();
                 // Seconds left equal start plus one period minus now. Starting 450 s ago with a
                 // 600 s period leaves 150.
-                var v = StartCountDownTime + HeartAutoFillSeconds - nowSeconds;
-                CountDownCenter.DefaultCenter.StartCountDown(v, "wmengy",
+                var rest = StartCountDownTime + HeartAutoFillSeconds - nowSeconds;
+                CountDownCenter.DefaultCenter.StartCountDown(rest, "wmengy",
                     OnEnergyCountDownUpdate);
             }
             else
@@ -252,7 +252,6 @@ public class WalletManager
     public int GetHeartCountingTimeLeft()
     {
         var nowSeconds = TimeUtil.GetCurrentServerUnixTimeStamp();
-        var countDown = StartCountDownTime + HeartAutoFillSeconds - nowSeconds;
-        return countDown;
+        return StartCountDownTime + HeartAutoFillSeconds - nowSeconds;
     }
 }
