@@ -260,9 +260,7 @@ public class FloatVideoAd : MonoBehaviour
     /// </summary>
     public static string GetTestAds()
     {
-        string test = "{" +
+        return "{" +
             "\"offers\":[{\"priority\":1,\"appId\":192,\"adType\":2,\"pkg\":\"com.example.sampleapp\",\"iconUrl\":\"http:\\/\\/ads.example\\/img\\/192_icon.png\",\"videoUrl\":\"http:\\/\\/ads.example\\/video\\/192_20181109.mp4\",\"imgUrl\":\"http:\\/\\/ads.example\\/img\\/192_image.png\",\"indexImgUrl\":\"\",\"title\":\"Husband is Back\",\"desc\":\"I'm sure you can't catch the 5th cheater\",\"callToAction\":\"Play Now\",\"link\":\"market:\\/\\/details?id=com.example.sampleapp&referrer=utm_source%3Dtrans%26utm_medium%3Dcpa%26utm_term%3DCats%26utm_content%3Dlogolink%26utm_campaign%3D192-ALL-ALL-0831-online-v1\"}]}";
-
-        return test;
     }
 }
