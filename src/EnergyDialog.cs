@@ -191,7 +191,7 @@ public class EnergyDialog : Dialog
     private int GetCurrentCost()
     {
         // 200 coins per missing heart.
-        return 200 * (WalletManager.Instance.MaxHeartCount - WalletManager.Instance.Hearts);
+        return WalletManager.EnergyCost * (WalletManager.Instance.MaxHeartCount - WalletManager.Instance.Hearts);
     }
 
     private void OnVideoReward(AppEvent<string> evt)
