@@ -180,8 +180,8 @@ public class SpinRewardDialog : Dialog<SpinRewardDialogContext>
     }
 
     /// <summary>
-    /// Weighted pick: nn falls in [0, total chance), and each non-Empty prize takes a band as wide
-    /// as its chance. With chances 10, 30, 60, an nn of 35 lands on the second prize.
+    /// Weighted pick: roll falls in [0, total chance), and each non-Empty prize takes a band as wide
+    /// as its chance. With chances 10, 30, 60, a roll of 35 lands on the second prize.
     /// </summary>
     void Spin()
     {
@@ -201,21 +201,21 @@ public class SpinRewardDialog : Dialog<SpinRewardDialogContext>
                 totalChances += itemValue.chance;
             }
 
-            float nn = UnityEngine.Random.Range(0, totalChances);
+            float roll = UnityEngine.Random.Range(0, totalChances);
 
             for (int i = 0; i < itemValues.Count; i++)
             {
                 var itemValue = itemValues[i];
                 if (itemValue.itemType != SpinRewardItemType.Empty)
                 {
-                    if (nn < itemValue.chance)
+                    if (roll < itemValue.chance)
                     {
                         targetIndex = i;
                         break;
                     }
                     else
                     {
-                        nn -= itemValue.chance;
+                        roll -= itemValue.chance;
                     }
                 }
             }
