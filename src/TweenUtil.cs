@@ -10,12 +10,12 @@ public static class TweenUtil
     /// </summary>
     public static Sequence DoFlare(this Transform tran, float interval = 0.8f)
     {
-        var be = DOTween.Sequence();
-        be.AppendInterval(interval);
-        be.AppendCallback(() => { tran.gameObject.SetActive(false); });
-        be.AppendInterval(interval);
-        be.AppendCallback(() => { tran.gameObject.SetActive(true); });
-        be.SetLoops(-1);
-        return be;
+        var seq = DOTween.Sequence();
+        seq.AppendInterval(interval);
+        seq.AppendCallback(() => { tran.gameObject.SetActive(false); });
+        seq.AppendInterval(interval);
+        seq.AppendCallback(() => { tran.gameObject.SetActive(true); });
+        seq.SetLoops(-1);
+        return seq;
     }
 }
