@@ -75,36 +75,36 @@ public class VideoController  {
         ads.Clear();
     }
 
-    private void Init(AppRewardAd obj)
+    private void Init(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = delegate ()
+        ad.OnVideoLoaded = delegate ()
         {
-            Reg.EventDispatcher.DispatchEvent(obj.EventLoaded);
+            Reg.EventDispatcher.DispatchEvent(ad.EventLoaded);
         };
-        obj.OnVideoRewarded = delegate ()
+        ad.OnVideoRewarded = delegate ()
         {
             // Each rewarded completion also adds one to the stored reward times.
-            Reg.EventDispatcher.DispatchEventWith<string>(obj.EventRewarded, "");
+            Reg.EventDispatcher.DispatchEventWith<string>(ad.EventRewarded, "");
             CPlayerPrefs.AddRewardTimes();
         };
-        obj.OnVideoClosed = delegate ()
+        ad.OnVideoClosed = delegate ()
         {
-            Reg.EventDispatcher.DispatchEvent(obj.EventClosed);
+            Reg.EventDispatcher.DispatchEvent(ad.EventClosed);
         };
-        obj.OnVideoClicked = delegate ()
+        ad.OnVideoClicked = delegate ()
         {
-            Reg.EventDispatcher.DispatchEvent(obj.EventClicked);
+            Reg.EventDispatcher.DispatchEvent(ad.EventClicked);
         };
     }
 
     /// <summary>
     /// Clears all four callbacks so the ad no longer dispatches events.
     /// </summary>
-    private void Destroy(AppRewardAd obj)
+    private void Destroy(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = null;
-        obj.OnVideoRewarded = null;
-        obj.OnVideoClosed = null;
-        obj.OnVideoClicked = null;        
+        ad.OnVideoLoaded = null;
+        ad.OnVideoRewarded = null;
+        ad.OnVideoClosed = null;
+        ad.OnVideoClicked = null;        
     }
 }
