@@ -16,8 +16,8 @@ public class AddTimeAnim : MonoBehaviour
     /// popup is destroyed.
     /// </summary>
     public static AddTimeAnim Show(Transform parent, float extraTime, Action onComplete = null){
-        var obj = Instantiate(Resources.Load<GameObject>("Prefabs/AddTime"), parent);
-        var anim = obj.GetComponent<AddTimeAnim>();
+        var popup = Instantiate(Resources.Load<GameObject>("Prefabs/AddTime"), parent);
+        var anim = popup.GetComponent<AddTimeAnim>();
         anim.Play(extraTime, onComplete);
         return anim;
     }
