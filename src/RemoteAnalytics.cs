@@ -344,8 +344,8 @@ public static class RemoteAnalytics
 		return CPlayerPrefs.GetBool(key, false);
 	}
 
-    private static string GetRecordLog(string key1, string key2)
+    private static string GetRecordLog(string prefix, string threshold)
 	{
-		return key1 + "_" + key2;
+		return prefix + "_" + threshold;
 	}
 }
