@@ -22,9 +22,9 @@ namespace SoftMasking {
         /// </summary>
         public Material Replace(Material material) {
             for (int n=0; n < _replacers.Count; ++n) {
-                Material material1;
-                if ((material1 = _replacers[n].Replace(material)) != null)
-                    return material1;
+                Material replacement;
+                if ((replacement = _replacers[n].Replace(material)) != null)
+                    return replacement;
             }
             
             return null;
