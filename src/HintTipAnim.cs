@@ -11,7 +11,7 @@ public class HintTipAnim : MonoBehaviour
 		base.transform.DOScale(new Vector3(1f, 0f, 1f), 0.25f).SetDelay(3f).OnComplete(delegate
 		{
 			// Checks that the object still exists, since it may already be gone.
-			if ((bool)base.gameObject)
+			if (base.gameObject)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
