@@ -40,28 +40,28 @@ public class RewardManager
     {
         if (UserStrategy.ShouldHintCostCoin())
         {
-            List<SpinRewardItemValue> list1 = new List<SpinRewardItemValue>();
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 50, chance = 10f });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 80, chance = 33f });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 120, chance = 5f });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 150, chance = 2f });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 1, chance = GetHeartChance(1) });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 2, chance = GetHeartChance(2) });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = -1, chance = GetHeartChance(-1) });
-            list1.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Random, itemValue = 0, chance = 0 });
-            return list1;
+            List<SpinRewardItemValue> hintCostCoinItems = new List<SpinRewardItemValue>();
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 50, chance = 10f });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 80, chance = 33f });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 120, chance = 5f });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 150, chance = 2f });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 1, chance = GetHeartChance(1) });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 2, chance = GetHeartChance(2) });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = -1, chance = GetHeartChance(-1) });
+            hintCostCoinItems.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Random, itemValue = 0, chance = 0 });
+            return hintCostCoinItems;
         }
 
-        List<SpinRewardItemValue> list2 = new List<SpinRewardItemValue>();
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 100, chance = 10f });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 200, chance = 33f });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 300, chance = 5f });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 500, chance = 2f });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 1, chance = GetHeartChance(1) });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 2, chance = GetHeartChance(2) });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = -1, chance = GetHeartChance(-1) });
-        list2.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Random, itemValue = 0, chance = 0 });
-        return list2;
+        List<SpinRewardItemValue> items = new List<SpinRewardItemValue>();
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 100, chance = 10f });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 200, chance = 33f });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 300, chance = 5f });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Coin, itemValue = 500, chance = 2f });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 1, chance = GetHeartChance(1) });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = 2, chance = GetHeartChance(2) });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Heart, itemValue = -1, chance = GetHeartChance(-1) });
+        items.Add(new SpinRewardItemValue() { itemType = SpinRewardItemType.Random, itemValue = 0, chance = 0 });
+        return items;
     }
 
     private static float GetHeartChance(int addHeart)
