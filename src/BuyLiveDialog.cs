@@ -53,7 +53,7 @@ public class BuyLiveDialog : Dialog
         Vector2 panelSizeDelta = panelRT.sizeDelta;
         // The panel shrinks by the free row's height plus one layout spacing. For example, a
         // 900-high panel with a 150 row and 20 spacing becomes 730.
-        var sizeY = new Vector2(panelSizeDelta.x, panelSizeDelta.y - freesize.y - layoutGroup.spacing);
-        panelRT.DOSizeDelta(sizeY, isHasAnim? 0.5f : 0);
+        var newSize = new Vector2(panelSizeDelta.x, panelSizeDelta.y - freesize.y - layoutGroup.spacing);
+        panelRT.DOSizeDelta(newSize, isHasAnim? 0.5f : 0);
     }
 }
