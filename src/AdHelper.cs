@@ -9,18 +9,18 @@ public class AdHelper
         int displayLevel = LevelManager.Instance.GetDisplayLevel();
 
         // check is can show ad
-        if (UserStrategy.ShouldShowInterstialAd(displayLevel) && AppInterstialAd.IsAdLoadedWhenShow(2))
+        if (UserStrategy.ShouldShowInterstialAd(displayLevel) && AppInterstialAd.IsAdLoadedWhenShow(AdViewIDConstants.Win))
         {
             LoadingDialog.StartLoading();
             
             // Show ad
-            AppInterstialAd.ShowAd(2);
+            AppInterstialAd.ShowAd(AdViewIDConstants.Win);
             // log ad show time
 
             CPlayerPrefs.RecordInterstialShowTime();
             UserStrategy.retryCountForAd = 0; // reset count
             // Reloads slot 2 at once so a later call can find an ad loaded.
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.LoadAd(AdViewIDConstants.Win);
             Timer.Schedule(1f, delegate
 			{
 				if (action != null)
@@ -52,10 +52,10 @@ public class AdHelper
         // Counts every call, so an ad shows on the second call at the earliest. Without a loaded
         // ad the count keeps climbing until one shows.
         UserStrategy.retryCountForOnlineInterstialAd++;
-        if (UserStrategy.retryCountForOnlineInterstialAd >= 2 && AppInterstialAd.IsAdLoadedWhenShow(2))
+        if (UserStrategy.retryCountForOnlineInterstialAd >= 2 && AppInterstialAd.IsAdLoadedWhenShow(AdViewIDConstants.Win))
         {
-            AppInterstialAd.ShowAd(2);
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.ShowAd(AdViewIDConstants.Win);
+            AppInterstialAd.LoadAd(AdViewIDConstants.Win);
             
             // The action is dropped when no behaviour is given, yet the method still returns true.
             if (action != null && behaviour != null)

@@ -47,9 +47,9 @@ public class OnlineBattleController : BaseGameController
         UserStrategy.retryCountForOnlineInterstialAd++;
         // The interstitial is preloaded from the second play onward, matching the threshold of 2
         // used when it is shown.
-        if (UserStrategy.retryCountForOnlineInterstialAd >= 2 && !AppInterstialAd.isAdLoaded(2))
+        if (UserStrategy.retryCountForOnlineInterstialAd >= 2 && !AppInterstialAd.isAdLoaded(AdViewIDConstants.Win))
         {
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.LoadAd(AdViewIDConstants.Win);
         }
 
         hintCoinText.text = WalletManager.HintCost.ToString();
@@ -250,10 +250,10 @@ public class OnlineBattleController : BaseGameController
         // The interstitial shows only after two or more plays with an ad ready; the counter resets
         // after showing, and a new ad is loaded at once.
         if (UserStrategy.retryCountForOnlineInterstialAd >= 2
-            && AppInterstialAd.IsAdLoadedWhenShow(2))
+            && AppInterstialAd.IsAdLoadedWhenShow(AdViewIDConstants.Win))
         {
-            AppInterstialAd.ShowAd(2);
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.ShowAd(AdViewIDConstants.Win);
+            AppInterstialAd.LoadAd(AdViewIDConstants.Win);
             FirebaseAnalyticsUtil.recordUserBehavior("Finish_interstitial_ad_show");
             UserStrategy.retryCountForOnlineInterstialAd = 0;
             return;
